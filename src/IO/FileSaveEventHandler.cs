@@ -1,0 +1,7 @@
+namespace ALTENOR.IO
+{
+	/// <summary>
+	/// Signature for handlers that react to a file save event.
+	/// </summary>
+	public delegate void FileSaveEventHandler(object sender, FileSaveEventArgs e);
+}

@@ -1,0 +1,115 @@
+using System;
+using System.Linq;
+using ALTENOR.Data;
+using ALTENOR.Data.Business;
+
+namespace ALTENOR.Services.Quote
+{
+    /// <summary>
+    /// Служба подбора цветовой таблицы
+    /// </summary>
+    public class ColorChartSelector : IColorChartSelector
+    {
+        /// <summary>
+        /// A non-US location decides first and always gives the import chart. Next, a job with no
+        /// tapered roof rafter in any building gets the Texas or standard chart by state. A job
+        /// with any tapered rafter falls through to the import chart. Both location checks look at
+        /// the site address, then the customer address, and either one alone is enough.
+        /// </summary>
+        public CommonTags SelectColorChartTag(Job job)
+        {
+            if (job == null)
+                throw new ArgumentNullException("job");
+
+            if (IsNonUSJob(job))
+            {
+                return CommonTags.ColorChartImport;
+            }
+
+            bool isDomestic = IsDomesticJob(job);
+
+            if (isDomestic)
+            {
+                return IsTexasJob(job) ?
+                    CommonTags.ColorChartTexasDomestic :
+                    CommonTags.ColorChartStandardOther;
+            }
+
+            return CommonTags.ColorChartImport;
+        }
+
+        /// <summary>
+        /// Определяет, является ли работа иностранной
+        /// </summary>
+        private bool IsNonUSJob(Job job)
+        {
+            // Проверяем адрес объекта и заказчика
+            if (job.SitePerson?.Address != null)
+            {
+                // A missing or empty country counts as US. Only "United States" or "US"
+                // (case-insensitive) are accepted as US, so a value like "USA" marks the job as
+                // non-US.
+                string country = job.SitePerson.Address.Country;
+                if (!string.IsNullOrEmpty(country) &&
+                    !country.Equals("United States", StringComparison.OrdinalIgnoreCase) &&
+                    !country.Equals("US", StringComparison.OrdinalIgnoreCase))
+                {
+                    return true;
+                }
+            }
+
+            if (job.Customer?.Address != null)
+            {
+                string country = job.Customer.Address.Country;
+                if (!string.IsNullOrEmpty(country) &&
+                    !country.Equals("United States", StringComparison.OrdinalIgnoreCase) &&
+                    !country.Equals("US", StringComparison.OrdinalIgnoreCase))
+                {
+                    return true;
+                }
+            }
+
+            return false;
+        }
+
+        /// <summary>
+        /// Определяет, является ли работа внутренней
+        /// </summary>
+        private bool IsDomesticJob(Job job)
+        {
+            // An empty building list counts as domestic. A null Buildings list or a null Building
+            // in it throws.
+            return !job.Buildings.Any(x => x.Building.RoofRafterType == BeamType.Tapered);
+        }
+
+        /// <summary>
+        /// Определяет, находится ли работа в Техасе
+        /// </summary>
+        private bool IsTexasJob(Job job)
+        {
+            if (job.SitePerson?.Address != null)
+            {
+                string state = job.SitePerson.Address.State;
+                if (!string.IsNullOrEmpty(state) &&
+                    (state.Equals("TX", StringComparison.OrdinalIgnoreCase) ||
+                     state.Equals("Texas", StringComparison.OrdinalIgnoreCase)))
+                {
+                    return true;
+                }
+            }
+
+            if (job.Customer?.Address != null)
+            {
+                string state = job.Customer.Address.State;
+                if (!string.IsNullOrEmpty(state) &&
+                    (state.Equals("TX", StringComparison.OrdinalIgnoreCase) ||
+                     state.Equals("Texas", StringComparison.OrdinalIgnoreCase)))
+                {
+                    return true;
+                }
+            }
+
+            return false;
+        }
+    }
+}
