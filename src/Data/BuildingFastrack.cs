@@ -1,10 +1,8 @@
 using System;
 using WW.Math;
-using ALTENOR.Data.Json;
 using WW.Collections.Generic;
 using System.Linq;
 using WW.Collections;
-using ALTENOR.Data.Classes.Extensions;
 
 namespace ALTENOR.Data
 {

@@ -4,7 +4,6 @@ using WW.Cad.Model;
 using WW.Math;
 using ALTENOR.ComponentModel;
 using System.Collections;
-using ALTENOR.Data.Resource;
 using WW.Collections.Generic;
 using System.Xml.Serialization;
 using System.ComponentModel;
@@ -387,7 +386,7 @@ namespace ALTENOR.Data {
 				}else{
 					transform =
 						WW.Math.Transformation3D.Translation( .5 * Building.Width, 0.0 ) *
-						WW.Math.Transformation3D.Scaling( -1.0, 1.0, 1.0 );
+						WW.Math.Transformation3D.Scaling( -1.0, 1.0 );
 				}
 
 				for( int i = 0; i < roofPoints.Count; ++i ){

@@ -20,7 +20,7 @@ namespace ALTENOR.Data
         /// Default constructor.
         /// </summary>
         public Frame()
-            : this(null)
+            : this((Frame)null)
         { }
 
         /// <summary>
@@ -460,9 +460,8 @@ namespace ALTENOR.Data
         public object Clone()
         {
             Frame clone = new Frame();
-            // The clone's constructor has already subscribed to the original wind columns, which
-            // it created itself. CopyFrom then replaces them with clones that are not subscribed,
-            // so changes to the clone's wind columns do not raise Modified.
+            // CopyFrom replaces the wind columns the constructor subscribed to with clones and
+            // subscribes those.
             clone.CopyFrom(this);
 
             return clone;
@@ -480,6 +479,10 @@ namespace ALTENOR.Data
             frontRightWindColumn = (WindColumn)from.frontRightWindColumn.Clone();
             backLeftWindColumn = (WindColumn)from.backLeftWindColumn.Clone();
             backRightWindColumn = (WindColumn)from.backRightWindColumn.Clone();
+            frontLeftWindColumn.Modified += OnWindColumnModified;
+            frontRightWindColumn.Modified += OnWindColumnModified;
+            backLeftWindColumn.Modified += OnWindColumnModified;
+            backRightWindColumn.Modified += OnWindColumnModified;
             
             nrOfInteriorColumns = from.nrOfInteriorColumns;
             columnSpacings.AddRange(from.columnSpacings);

@@ -477,7 +477,9 @@ namespace ALTENOR.Data
 
         void IDeserializationCallback.OnDeserialization(object sender)
         {
-            // Event subscriptions are not serialized, so they are rebuilt after deserialization.
+            // Event subscriptions are not serialized, so they are rebuilt after deserialization,
+            // including the base class's subscriptions to the framed openings and canopy.
+            base.OnDeserialization(sender);
             SubscribeToEvents();
         }
 

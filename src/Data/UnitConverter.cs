@@ -5,6 +5,16 @@ namespace ALTENOR.Data
 {
     public class UnitConverter
     {
+        /// <summary>
+        /// Metres in a foot.
+        /// </summary>
+        public const double FeetToMeter = 0.3048;
+
+        /// <summary>
+        /// Metres in an inch: despite the name, the factor turns inches into metres, not millimetres.
+        /// </summary>
+        public const double InchToMm = 0.0254;
+
         #region Private fields
         
         [field: NonSerialized]

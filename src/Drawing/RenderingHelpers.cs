@@ -6,7 +6,6 @@ using WW.Cad.Model.Entities;
 using WW.Math;
 using WW.Cad.Drawing;
 using WW.Cad.Model.Objects;
-using ALTENOR.Dxf.DxfCreators;
 using WW.OpenGL;
 using WW.OpenGL.Win;
 using WW.Math.Geometry;

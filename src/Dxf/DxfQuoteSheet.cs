@@ -1,5 +1,4 @@
 using ALTENOR.Data.Business;
-using ALTENOR.Data.Proposal;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -17,6 +16,7 @@ using WW.Cad.Model.Entities;
 using WW.Cad.Model.Objects;
 using WW.Math;
 using WW.Collections.Generic;
+using WW.Drawing.Printing;
 
 namespace ALTENOR.Dxf
 {

@@ -613,14 +613,14 @@ namespace ALTENOR.Dxf
         /// </summary>
         static Side CornerSidewall(string cornerId)
         {
-            // Any id not starting with FSW maps to Right, and in CornerEndwall any id not ending
-            // with LEW maps to Top. Both rely on the fixed CornerIds.
-            return cornerId.StartsWith("FSW", StringComparison.OrdinalIgnoreCase) ? Side.Left : Side.Right;
+            // Any id not starting with FSW maps to Back, and in CornerEndwall any id not ending
+            // with LEW maps to Right. Both rely on the fixed CornerIds.
+            return cornerId.StartsWith("FSW", StringComparison.OrdinalIgnoreCase) ? Side.Front : Side.Back;
         }
 
         static Side CornerEndwall(string cornerId)
         {
-            return cornerId.EndsWith("LEW", StringComparison.OrdinalIgnoreCase) ? Side.Bottom : Side.Top;
+            return cornerId.EndsWith("LEW", StringComparison.OrdinalIgnoreCase) ? Side.Left : Side.Right;
         }
 
         /// <summary>
@@ -642,7 +642,7 @@ namespace ALTENOR.Dxf
                 string cornerId = CornerIds[i];
                 Side end;
                 // This checks the sidewall first. With the current mapping, the sidewall sides
-                // (Left, Right) and endwall sides (Bottom, Top) never overlap, so only one branch
+                // (Front, Back) and endwall sides (Left, Right) never overlap, so only one branch
                 // can match.
                 if (leanToAttachmentSide == CornerSidewall(cornerId))
                     end = SidewallWrappedEndSide(cornerId);

@@ -7,7 +7,6 @@ using WW.Collections.Generic;
 using WW.Math;
 using ALTENOR.Data.Business;
 using ALTENOR.Data;
-using ALTENOR.Data.Proposal;
 using WW.Cad.Drawing.GDI;
 using WW.Cad.Model.Tables;
 

@@ -576,7 +576,7 @@ namespace ALTENOR.Dxf
                     replacementStrings.Add("_DownspoutsColorChoice", String.Empty);
                     replacementStrings.Add("_GutterColorChoiceNA", "N/A");
                     replacementStrings.Add("_DownspoutsColorChoiceNA", "N/A");
-                    replacementStrings.Add("_DS", "N/A");
+                    replacementStrings.Add("_DC", "N/A");
                 }
 
                 replacementStrings.Add("_RoofColorIncluded",

@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Text;
 using WW.Cad.Model;
 using WW.Cad.Model.Entities;
+using WW.Cad.Model.Objects;
 using WW.Cad.Model.Tables;
 using WW.Collections.Generic;
 using ALTENOR.Data.Business;

@@ -87,16 +87,11 @@ namespace ALTENOR.IO
                         // Directory entries carry no contents and are never added.
                         if (ze.IsFile)
                         {
-                            byte[] bb = new byte[ze.Size];
-                            // A single Read may return fewer bytes than requested, so an entry
-                            // larger than one read is rejected here rather than stored partially.
-                            int result = zis.Read(bb, 0, (int)ze.Size);
-                            if (result < ze.Size)
-                            {
-                                throw new ApplicationException(
-                                    "Error reading file."
-                                );
-                            }
+                            // Read to the end of the entry, since Size is -1 when the archive
+                            // gives it only after the data.
+                            MemoryStream ms = new MemoryStream();
+                            zis.CopyTo(ms);
+                            byte[] bb = ms.ToArray();
                             try
                             {
                                 // Add throws on a repeated name, so the first entry with that name

@@ -2,7 +2,6 @@ using System.IO;
 using System.Security.Cryptography;
 using System.Windows.Forms;
 using ALTENOR.Properties;
-using ALTENOR.Net.Mail;
 
 namespace ALTENOR.IO
 {

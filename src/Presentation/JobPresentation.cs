@@ -22,7 +22,6 @@ using WW.Drawing;
 using WW.Gdi;
 using WW.Math;
 using WW.Collections;
-using ALTENOR.Net.Mail;
 using ALTENOR.Security;
 using WW.Cad.Model.Groups;
 using WW.Cad.Render;
@@ -330,7 +329,7 @@ namespace ALTENOR.Presentation
         public DxfApprovalDrawingCreator.Floor GetFloorDrawing2D(int pageNumber, int pageCount, out DxfModel drawing2D)
         {
             drawing2D = DxfApprovalDrawingCreator.GetGuiDrawingTemplateDxfModel();
-            var jobDrawing = new DxfApprovalDrawingCreator.Floor(drawing2D.Layouts["Layout1"], job, SelectedBuilding, pageNumber, pageCount);
+            var jobDrawing = new DxfApprovalDrawingCreator.Floor(drawing2D.Layouts["Layout1"], job, SelectedBuilding, pageNumber, pageCount, null);
             jobDrawing.ModelHorizontalAlignment = HorizontalAlignment.Left;
             jobDrawing.ModelVerticalAlignment = VerticalAlignment.Top;
             return jobDrawing;
@@ -424,7 +423,7 @@ namespace ALTENOR.Presentation
         DxfApprovalDrawingCreator.EndWall GetEndWallDrawing2D(int pageNumber, int pageCount, out DxfModel drawing2D)
         {
             drawing2D = DxfApprovalDrawingCreator.GetGuiDrawingTemplateDxfModel();
-            var endWallDrawing = new DxfApprovalDrawingCreator.EndWall(drawing2D.Layouts["Layout1"], job, SelectedBuilding, pageNumber, pageCount);
+            var endWallDrawing = new DxfApprovalDrawingCreator.EndWall(drawing2D.Layouts["Layout1"], job, SelectedBuilding, pageNumber, pageCount, null);
             endWallDrawing.ShowBayDimensions = true;
             endWallDrawing.ModelHorizontalAlignment = HorizontalAlignment.Left;
             endWallDrawing.ModelVerticalAlignment = VerticalAlignment.Top;
@@ -434,7 +433,7 @@ namespace ALTENOR.Presentation
         DxfApprovalDrawingCreator.SideWall GetSideWallDrawing2D(int pageNumber, int pageCount, out DxfModel drawing2D)
         {
             drawing2D = DxfApprovalDrawingCreator.GetGuiDrawingTemplateDxfModel();
-            var sideWallDrawing = new DxfApprovalDrawingCreator.SideWall(drawing2D.Layouts["Layout1"], job, SelectedBuilding, pageNumber, pageCount);
+            var sideWallDrawing = new DxfApprovalDrawingCreator.SideWall(drawing2D.Layouts["Layout1"], job, SelectedBuilding, pageNumber, pageCount, null);
             sideWallDrawing.ModelHorizontalAlignment = HorizontalAlignment.Left;
             sideWallDrawing.ModelVerticalAlignment = VerticalAlignment.Top;
             return sideWallDrawing;

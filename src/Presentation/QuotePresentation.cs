@@ -65,8 +65,7 @@ namespace ALTENOR.Presentation
         // Calculates the total accessories markup factor from the job's markup layers.
         public void CalculateTotalAccessoriesMarkupFactor(Job job, Person user)
         {
-            JobPresentation jobPresentation = new JobPresentation(job, null, user, null, null);
-            List<JobMarkup> jobMarkupLayers = jobPresentation.Job.GetJobMarkupLayers();
+            List<JobMarkup> jobMarkupLayers = job.GetJobMarkupLayers();
 
             // Accessories markup            
             Instance.TotalAccessoriesMarkupFactor = 1.0;
@@ -78,8 +77,7 @@ namespace ALTENOR.Presentation
 
         public void CalculateTotalDoorMarkupFactor(Job job, Person user)
         {
-            JobPresentation jobPresentation = new JobPresentation(job, null, user, null, null);
-            List<BuildingMarkup> buildingMarkupLayers = jobPresentation.Job.SalesPerson.GetBuildingMarkupLayers();
+            List<BuildingMarkup> buildingMarkupLayers = job.SalesPerson.GetBuildingMarkupLayers();
 
             // Door markup
             Instance.TotalDoorMarkupFactor = 1.0;

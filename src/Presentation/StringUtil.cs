@@ -95,7 +95,7 @@ namespace ALTENOR.Presentation
         /// Returns the DescriptionAttribute text when the enum field has one, else the member name.
         /// Combined flags or undefined values have no matching field and fall back to ToString.
         /// </summary>
-        public static string GetEnumDescription(Enum value)
+        public static string GetEnumDescription(this Enum value)
         {
             Type type = value.GetType();
             string name = value.ToString();

@@ -214,8 +214,8 @@ namespace ALTENOR.Query
         }
 
         /// <summary>
-        /// Adds each person's average primary markup, then divides by total jobs sold. With person
-        /// A averaging 0.2 over 3 jobs and B averaging 0.4 over 1, the result is 0.6 / 4 = 0.15.
+        /// Adds the markups of all primary rows, then divides by total jobs sold. With person A
+        /// averaging 0.2 over 3 jobs and B averaging 0.4 over 1, the result is 1.0 / 4 = 0.25.
         /// </summary>
         public double AverageMarkupFraction()
         {
@@ -229,7 +229,7 @@ namespace ALTENOR.Query
             double totalAverageMarkup = 0;
             foreach (PersonnelT salesPerson in Keys)
             {
-                totalAverageMarkup += SalesPersonPrimaryAverageMarkupFraction(salesPerson);
+                totalAverageMarkup += SalesPersonPrimaryAverageMarkupFraction(salesPerson) * SalesPersonPrimaryTotalNumberSold(salesPerson);
             }
             return totalAverageMarkup / (double)totalNumberSold;
         }

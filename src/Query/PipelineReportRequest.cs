@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Xml.Serialization;
-using ALTENOR.MultiTenant.DataAccess;
 
 namespace ALTENOR.Query
 {

@@ -1,4 +1,3 @@
-using ASCE7.Seismic.Results;
 
 namespace ALTENOR.Query
 {

@@ -1,4 +1,3 @@
-using ASCE7.Snow.Results;
 
 namespace ALTENOR.Query
 {

@@ -1,4 +1,3 @@
-using ASCE7.Wind.Results;
 
 namespace ALTENOR.Query
 {

@@ -158,7 +158,7 @@ namespace ALTENOR.Services
 				}
 				else
 				{
-					building.BuildingType = building.IsLeanTo ? BuildingType.LeanToSheetedToBeEnclosed : BuildingType.Enclosed;
+					building.BuildingType = building.IsLeanTo ? BuildingType.PartiallySheetedToBeEnclosed : BuildingType.FullySheeted;
 				}
 				EnsureOpenSideWallsArePortalFramed(building);
 				UpgradeEndWallsToRigidFrameIfNeeded(building);
@@ -581,7 +581,7 @@ namespace ALTENOR.Services
 			if (attachedBuildings.Count > 0)
 			{
 				errors.Add(new ValidationError(
-					ValidationErrorCode.CannotRemoveBuildingWithAttachments,
+					ValidationErrorCode.BuildingHasDependencies,
 					ValidationErrorLevel.Error,
 					target,
 					attachedBuildings.Select(b => b.GetComputedDisplayName()).ToArray()));
@@ -608,7 +608,7 @@ namespace ALTENOR.Services
 						ValidationErrorCode.InvalidParentBuilding,
 						ValidationErrorLevel.Error,
 						target,
-						new object[] { building.ParentBuilding?.Id }));
+						new object[] { building.GetComputedDisplayName() }));
 				}
 			}
 

@@ -388,7 +388,7 @@ namespace ALTENOR.Services
             }
 
             // 1. Find all buildings that depend on the changed building (direct and indirect)
-            var dependentBuildings = GetAllDependentBuildings(job, changedBuilding.Id);
+            var dependentBuildings = GetAllDependentBuildings(job, changedBuilding);
             
             // 2. Recalculate positions for each dependent building in parent-first order
             // This ensures positions cascade correctly through the attachment chain
@@ -405,11 +405,11 @@ namespace ALTENOR.Services
         /// <summary>
         /// Recursively find all buildings that directly or indirectly depend on the given building
         /// </summary>
-        private List<JobBuilding> GetAllDependentBuildings(Job job, Guid buildingId)
+        private List<JobBuilding> GetAllDependentBuildings(Job job, JobBuilding building)
         {
             // A cycle in the parent links would make this recursion never end. A building
             // reachable through two paths would be listed and recalculated twice.
-            var directDependents = job.Buildings.Where(b => b.ParentBuilding != null && b.ParentBuilding.Id == buildingId).ToList();
+            var directDependents = job.Buildings.Where(b => ReferenceEquals(b.ParentBuilding, building)).ToList();
             var allDependents = new List<JobBuilding>();
             
             foreach (var dependent in directDependents)
@@ -417,7 +417,7 @@ namespace ALTENOR.Services
                 allDependents.Add(dependent);
                 
                 // Recursively find buildings that depend on this dependent
-                var indirectDependents = GetAllDependentBuildings(job, dependent.Id);
+                var indirectDependents = GetAllDependentBuildings(job, dependent);
                 allDependents.AddRange(indirectDependents);
             }
             

@@ -372,7 +372,12 @@ namespace ALTENOR.Services
 					JobNumber = originalJob.JobNumber,
 					ProjectName = originalJob.ProjectName + " - " + targetBuilding.GetComputedDisplayName(),
 					Customer = originalJob.Customer,
-					SitePerson = originalJob.SitePerson
+					SitePerson = originalJob.SitePerson,
+					JobData = originalJob.JobData,
+					JobQuote = originalJob.JobQuote,
+					DrawingCertification = originalJob.DrawingCertification,
+					Revision = originalJob.Revision,
+					SalesPerson = originalJob.SalesPerson
 				};
 
 				// Clone target building to prevent reference contamination

@@ -52,7 +52,7 @@ namespace ALTENOR.Services
       {
          // Only a main building with at least one wrapped corner can own corner pairs; anything
          // else yields an empty list rather than null.
-         if (root.RelationshipType != BuildingRelationshipType.MainBuilding || root.Building == null ||
+         if (root.RelationshipType != BuildingRelationshipType.Main || root.Building == null ||
              root.Building.WrappedCorners == WrappedCorners.None)
          {
             return new System.Collections.Generic.List<CornerLeanToPair>();

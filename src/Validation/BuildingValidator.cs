@@ -213,7 +213,7 @@ namespace ALTENOR.Validation
             EaveExtentionValidator.Validate(context, thisTarget, building.FrontWall, building.GroundSnowLoad, errors);
             EaveExtentionValidator.Validate(context, thisTarget, building.BackWall, building.GroundSnowLoad, errors);
 
-            foreach (Frame frame in building.Frames)
+            foreach (Frame frame in building.FrameLines)
             {
                 FrameValidator.Validate(job, thisTarget, building, frame, errors);
             }

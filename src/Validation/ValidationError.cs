@@ -91,7 +91,7 @@ namespace ALTENOR.Validation {
 		/// Used when no provider is passed, so messages then show US units.
 		/// </summary>
 		private static readonly IUnitConverterProvider fallbackUnitConverterProvider =
-			new UnitConverterProvider(MeasurementsSystem.US);
+			new UnitConverterProvider(MeasurementsSystem.Imperial);
 
 		/// <summary>
 		/// Builds the sales-facing message; limits are stored in internal units and converted only

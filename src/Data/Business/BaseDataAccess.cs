@@ -4,11 +4,8 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
-using ALTENOR.Encryption;
 using ALTENOR.Presentation;
 using ALTENOR.Security;
-using ALTENOR.Snapshot;
-using ALTENOR.Snapshot.Privilege;
 
 namespace ALTENOR.Data.Business
 {
@@ -968,6 +965,30 @@ namespace ALTENOR.Data.Business
         public bool AreSame()
         {
             return min.Equals(max);
+        }
+
+        /// <summary>
+        /// Two ranges are equal when their Min and Max are equal.
+        /// </summary>
+        public override bool Equals(object obj)
+        {
+            EnumRange<T> other = obj as EnumRange<T>;
+            return !ReferenceEquals(other, null) && min.Equals(other.min) && max.Equals(other.max);
+        }
+
+        public override int GetHashCode()
+        {
+            return min.GetHashCode() * 31 + max.GetHashCode();
+        }
+
+        public static bool operator ==(EnumRange<T> a, EnumRange<T> b)
+        {
+            return ReferenceEquals(a, null) ? ReferenceEquals(b, null) : a.Equals(b);
+        }
+
+        public static bool operator !=(EnumRange<T> a, EnumRange<T> b)
+        {
+            return !(a == b);
         }
     }
 

@@ -96,9 +96,7 @@ namespace ALTENOR.Data.Business {
 
 			if (result == null) {
 				result = new BomSheet();
-				// The clone is registered as null, so a later lookup finds no clone and another
-				// copy is made.
-				context.RegisterClone(this, null);
+				context.RegisterClone(this, result);
 				result.CopyFrom(this);
 			}
 

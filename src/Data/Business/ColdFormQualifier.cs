@@ -12,13 +12,13 @@ namespace ALTENOR.Data.Business
 			if (job == null || building == null) return false;
 			if (!Qualifies(building.GroundSnowLoad, job.WindSpeed, building.Width)) return false;
 			// Only peak and lean-to frames qualify.
-			if (building.FrameProfile != FrameProfile.Peak && building.FrameProfile != FrameProfile.LeanTo) return false;
+			if (building.FrameProfile != FrameProfile.Gable && building.FrameProfile != FrameProfile.LeanTo) return false;
 
 			// The slope must equal 0.25 within a small tolerance because a stored double may not
 			// be exact.
 			if (Math.Abs(building.BackRoofSlope - 0.25) > 0.00001) return false;
 			// A lean-to has no front slope, so it is checked only for a peak.
-			if (building.FrameProfile == FrameProfile.Peak && Math.Abs(building.FrontRoofSlope - 0.25) > 0.00001) return false;
+			if (building.FrameProfile == FrameProfile.Gable && Math.Abs(building.FrontRoofSlope - 0.25) > 0.00001) return false;
 
 			if (building.FrontWall.EaveHeight > 4.87681) return false;
 			if (building.BackWall.EaveHeight > 4.87681) return false;

@@ -8,36 +8,16 @@ namespace ALTENOR.Data.Business
     /// </summary>
     public delegate void CustomerChangedEventHandler(object sender, CustomerChangedEventArgs e);
 
-    /// <summary>
-    /// Derives from CancelEventArgs, so a handler can set Cancel to veto the change; the wrapped
-    /// PropertyChangedEventArgs names the property involved.
-    /// </summary>
-    public class CustomerChangedEventArgs: CancelEventArgs
+    public class CustomerChangedEventArgs: ValueChangedEventArgs<Customer>
     {
-        #region Fields
-
-        private readonly PropertyChangedEventArgs eventArgs;
-        private readonly Customer customer;
-
-        #endregion
-
         #region Construction
 
         /// <summary>
-        /// Arguments are stored as given, without null checks.
+        /// Carries the customer before and after a change; either one may be null.
         /// </summary>
-        public CustomerChangedEventArgs(Customer customer, PropertyChangedEventArgs eventArgs)
+        public CustomerChangedEventArgs(Customer oldValue, Customer newValue) : base(oldValue, newValue)
         {
-            this.customer = customer;
-            this.eventArgs = eventArgs;
         }
-        #endregion
-
-        #region Properties
-        public Customer Customer { get { return customer; } }
-
-        public PropertyChangedEventArgs EventArgs { get { return eventArgs; } }
-
         #endregion
     }
 }

@@ -865,6 +865,9 @@ namespace ALTENOR.Data.Business {
             // The Changed event and the collection handlers are not serialized, so they are
             // subscribed again after deserialization.
             SubscribeToEvents();
+            foreach (FileNode child in children) {
+                child.Changed += child_Changed;
+            }
         }
         #endregion
 

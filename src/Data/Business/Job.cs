@@ -548,9 +548,9 @@ namespace ALTENOR.Data.Business {
         /// </summary>
         public bool IsReadOnlyToUser(Person user) {
             bool isReadOnly =
-                jobStatus == JobStatus.Completed ||
-                jobStatus == JobStatus.Closed ||
-                jobStatus == JobStatus.ReadyForManufacturing;
+                jobStatus == JobStatus.Complete ||
+                jobStatus == JobStatus.Inactive ||
+                jobStatus == JobStatus.SentToVendor;
 
             return isReadOnly;
         }

@@ -1,6 +1,5 @@
 using ALTENOR.Data.Business;
 using System;
-using ALTENOR.Sales;
 using System.Linq;
 
 namespace ALTENOR.Data.Business
@@ -652,6 +651,7 @@ namespace ALTENOR.Data.Business
             // Every category is made non-null here, because the totals, the equality check and
             // CopyFrom all read their members without null checks. These setters pass
             // AssertWritable because a new record is never read-only.
+            this.Building = new JobAccountingCosts();
             this.Fabricated = new JobAccountingCosts();
             this.Secondary = new JobAccountingCosts();
             this.Insulation = new JobAccountingCosts();
@@ -818,6 +818,10 @@ namespace ALTENOR.Data.Business
                         Comparer.AreEqual(a.FinalSaleDate, b.FinalSaleDate) &&
                         a.OverageAmount == b.OverageAmount &&
                         a.Reconciled == b.Reconciled &&
+                        a.Building.Cost == b.Building.Cost &&
+                        a.Building.Shipping == b.Building.Shipping &&
+                        a.Building.SOA == b.Building.SOA &&
+                        a.Building.Tax == b.Building.Tax &&
                         a.Insulation.Cost == b.Insulation.Cost &&
                         a.Insulation.Shipping == b.Insulation.Shipping &&
                         a.Insulation.SOA == b.Insulation.SOA &&
@@ -1095,6 +1099,8 @@ namespace ALTENOR.Data.Business
             // JobAccounting
             id = from.id;
             versionId = from.versionId;
+            soldType = from.soldType;
+            currentDeliveryDate = from.currentDeliveryDate;
             // Goes through the context so the shared-reference and cycle rules of GraphClone also
             // apply to the sold job.
             soldJob = (Job)context.GraphClone(from.soldJob);
@@ -1102,6 +1108,11 @@ namespace ALTENOR.Data.Business
             finalSaleDate = from.finalSaleDate;
             overageAmount = from.overageAmount;
             reconciled = from.reconciled;
+
+            this.building.Cost = from.building.Cost;
+            this.building.Shipping = from.building.Shipping;
+            this.building.SOA = from.building.SOA;
+            this.building.Tax = from.building.Tax;
 
             this.insulation.Cost = from.insulation.Cost;
             this.insulation.Shipping = from.insulation.Shipping;

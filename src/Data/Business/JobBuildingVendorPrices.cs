@@ -7,7 +7,7 @@ namespace ALTENOR.Data.Business
 	/// Building pricing information that's specific to a job
 	/// </summary>
 	[Serializable]
-	public class JobBuildingVendorPrices : ALTENOR.Data.IGraphCloneable, ALTENOR.Data.IRevisionable
+	public class JobBuildingVendorPrices : ALTENOR.IGraphCloneable, ALTENOR.IRevisionable
 	{
 		#region Publically accessible stuff
 
@@ -191,7 +191,7 @@ namespace ALTENOR.Data.Business
 		/// The fresh context means nothing is shared with other clones. CopyFrom does not copy
 		/// isReadOnly, so the new revision starts writable.
 		/// </summary>
-		public ALTENOR.Data.IRevisionable CreateNewRevision()
+		public ALTENOR.IRevisionable CreateNewRevision()
 		{
 			JobBuildingVendorPrices result = (JobBuildingVendorPrices)this.GraphClone(new GraphCloneContext());
 			return result;

@@ -9,10 +9,10 @@ namespace ALTENOR.Data.Business
     public delegate void JobChangedEventHandler(object sender, JobChangedEventArgs e);
 
     /// <summary>
-    /// Derives from CancelEventArgs, so a handler can set Cancel to veto the change; the wrapped
-    /// PropertyChangedEventArgs names the property involved.
+    /// The other part of JobChangedEventArgs; the wrapped PropertyChangedEventArgs names the
+    /// property involved.
     /// </summary>
-    public class JobChangedEventArgs: CancelEventArgs
+    public partial class JobChangedEventArgs
     {
         #region Fields
 
@@ -24,9 +24,10 @@ namespace ALTENOR.Data.Business
         #region Construction
 
         /// <summary>
-        /// Arguments are stored as given, without null checks.
+        /// Arguments are stored as given, without null checks. The job is both the old and the
+        /// new value.
         /// </summary>
-        public JobChangedEventArgs(Job job, PropertyChangedEventArgs eventArgs)
+        public JobChangedEventArgs(Job job, PropertyChangedEventArgs eventArgs) : base(job, job)
         {
             this.job = job;
             this.eventArgs = eventArgs;

@@ -1,6 +1,6 @@
 namespace ALTENOR.Data.Business
 {
-	public class JobChangedEventArgs : ValueChangedEventArgs<Job>
+	public partial class JobChangedEventArgs : ValueChangedEventArgs<Job>
 	{
 		/// <summary>
 		/// Carries the job before and after a change; either one may be null.

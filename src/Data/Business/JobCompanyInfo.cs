@@ -1,4 +1,3 @@
-using ALTENOR.Data.TypedObject;
 using System;
 
 namespace ALTENOR.Data.Business

@@ -1,4 +1,3 @@
-using ALTENOR.Data.TypedObject;
 using System;
 using System.Collections.ObjectModel;
 

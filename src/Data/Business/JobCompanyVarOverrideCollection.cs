@@ -11,7 +11,7 @@ namespace ALTENOR.Data.Business
 	/// </summary>
 	[Serializable]
 	public class JobCompanyVarOverrideCollection :
-		ALTENOR.Data.IGraphCloneable, ALTENOR.Data.IRevisionable
+		ALTENOR.IGraphCloneable, ALTENOR.IRevisionable
 	{
 		/// <summary>
 		/// The comparison ignores order. Both must have the same count, every key of a must be

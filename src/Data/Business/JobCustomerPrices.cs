@@ -6,7 +6,7 @@ namespace ALTENOR.Data.Business
 	/// Important prices and info, to be used by reports
 	/// </summary>
 	[Serializable]
-	public class JobCustomerPrices : ICloneable, ALTENOR.Data.IGraphCloneable
+	public class JobCustomerPrices : ICloneable, ALTENOR.IGraphCloneable
 	{
 		// Properties ..............
 		public decimal Tax

@@ -6,7 +6,7 @@ namespace ALTENOR.Data.Business
 	/// Mezzanine pricing information that's specific to a job
 	/// </summary>
 	[Serializable]
-	public class JobMezzanineVendorPrices : ALTENOR.Data.IGraphCloneable, ALTENOR.Data.IRevisionable
+	public class JobMezzanineVendorPrices : ALTENOR.IGraphCloneable, ALTENOR.IRevisionable
 	{
 		#region Publically accessible stuff
 
@@ -125,7 +125,7 @@ namespace ALTENOR.Data.Business
 		/// <summary>
 		/// isReadOnly is not copied, so the revision starts writable whatever the source's flag.
 		/// </summary>
-		public ALTENOR.Data.IRevisionable CreateNewRevision()
+		public ALTENOR.IRevisionable CreateNewRevision()
 		{
 			JobMezzanineVendorPrices result = (JobMezzanineVendorPrices)this.GraphClone(new GraphCloneContext());
 			return result;

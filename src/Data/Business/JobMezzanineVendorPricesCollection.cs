@@ -8,7 +8,7 @@ namespace ALTENOR.Data.Business
 	/// A collection of mezzanine pricing information that's specific to a job
 	/// </summary>
 	[Serializable]
-	public class JobMezzanineVendorPricesCollection : List<JobMezzanineVendorPrices>, ALTENOR.Data.IGraphCloneable
+	public class JobMezzanineVendorPricesCollection : List<JobMezzanineVendorPrices>, ALTENOR.IGraphCloneable
 	{
 		#region Publically accessible stuff
 

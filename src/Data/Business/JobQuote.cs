@@ -325,7 +325,7 @@ namespace ALTENOR.Data.Business
 
 		/// <summary>
 		/// Locations and the fast-track quote are shared with the source rather than cloned.
-		/// TotalWtLbs is not copied. Unlike JobPrices, read-only state is copied here.
+		/// Unlike JobPrices, read-only state is copied here.
 		/// </summary>
 		private void CopyFrom(GraphCloneContext context, JobQuote from)
 		{
@@ -340,6 +340,7 @@ namespace ALTENOR.Data.Business
 			insulationShippingDistance = from.insulationShippingDistance;
 			insulationTotalSqFt = from.insulationTotalSqFt;
 			estimatedInsulationShipping = from.estimatedInsulationShipping;
+			totalWtLbs = from.totalWtLbs;
 
 			approvalDrawingsDocFile = (FileNode)context.GraphClone(from.approvalDrawingsDocFile);
 			purchaseOrderDocFile = (FileNode) context.GraphClone(from.purchaseOrderDocFile);

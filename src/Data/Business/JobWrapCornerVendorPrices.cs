@@ -6,7 +6,7 @@ namespace ALTENOR.Data.Business
 	/// Wrap corner pricing information that's specific to a job
 	/// </summary>
 	[Serializable]
-	public class JobWrapCornerVendorPrices : ALTENOR.Data.IGraphCloneable, ALTENOR.Data.IRevisionable
+	public class JobWrapCornerVendorPrices : ALTENOR.IGraphCloneable, ALTENOR.IRevisionable
 	{
 		#region Publically accessible stuff
 
@@ -124,7 +124,7 @@ namespace ALTENOR.Data.Business
 		/// <summary>
 		/// isReadOnly is not copied, so the revision starts writable.
 		/// </summary>
-		public ALTENOR.Data.IRevisionable CreateNewRevision()
+		public ALTENOR.IRevisionable CreateNewRevision()
 		{
 			JobWrapCornerVendorPrices result = (JobWrapCornerVendorPrices)this.GraphClone(new GraphCloneContext());
 			return result;

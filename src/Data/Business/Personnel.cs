@@ -3,8 +3,6 @@ using System.Linq;
 
 using System.Xml.Serialization;
 using System.Xml.Schema;
-using ALTENOR.System;
-using ALTENOR.System.DB;
 
 namespace ALTENOR.Data.Business
 {

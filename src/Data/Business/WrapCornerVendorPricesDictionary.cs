@@ -8,7 +8,7 @@ namespace ALTENOR.Data.Business
     /// A collection of wrap corner pricing information that's specific to a job
     /// </summary>
     [Serializable]
-	public class WrapCornerVendorPricesDictionary : Dictionary<string, JobWrapCornerVendorPrices>, ALTENOR.Data.IGraphCloneable
+	public class WrapCornerVendorPricesDictionary : Dictionary<string, JobWrapCornerVendorPrices>, ALTENOR.IGraphCloneable
 	{
 		/// <summary>
 		/// Corner ids are matched ignoring case, so "A1" and "a1" are the same key.

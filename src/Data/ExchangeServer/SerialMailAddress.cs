@@ -37,9 +37,11 @@ namespace ALTENOR.Data.ExchangeServer
             get { return address; }
             set
             {
-                var tmp = value.Split(addressSeparators, StringSplitOptions.RemoveEmptyEntries);
+                var tmp = (value ?? string.Empty).Split(addressSeparators, StringSplitOptions.RemoveEmptyEntries);
 
-                address = tmp[0];
+                // The first part holding an '@' is taken, so a display name as in "John Doe <a@b.c>"
+                // is skipped; with none the address is empty.
+                address = Array.Find(tmp, s => s.Contains("@"))?.Trim('<', '>') ?? string.Empty;
             }
         }
 

@@ -8,7 +8,7 @@ using WW.Cad.Resources;
 using ALTENOR.Data.Business;
 using WW.Math;
 using WW.Cad.Model.Objects;
-using ALTENOR.Dxf.Approval.DxfApprovalDrawingCreator;
+using static ALTENOR.Dxf.Approval.DxfApprovalDrawingCreator;
 
 namespace ALTENOR.Dxf.Approval
 {

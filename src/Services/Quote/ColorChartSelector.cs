@@ -31,8 +31,8 @@ namespace ALTENOR.Services.Quote
             if (isDomestic)
             {
                 return IsTexasJob(job) ?
-                    CommonTags.ColorChartTexasDomestic :
-                    CommonTags.ColorChartStandardOther;
+                    CommonTags.ColorChartDomesticTexas :
+                    CommonTags.ColorChartDomesticNonTexas;
             }
 
             return CommonTags.ColorChartImport;

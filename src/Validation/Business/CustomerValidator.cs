@@ -15,7 +15,7 @@ namespace ALTENOR.Validation.Business
         /// </summary>
         public static void Validate(ValidationTarget parent, string parentChildProperty, Customer customer, List<ValidationError> errors)
         {
-            var target = new ValidationTarget(parent, parentChildProperty, ValidationTargetType.CustomerAddress);
+            var target = new ValidationTarget(parent, parentChildProperty, ValidationTargetType.Customer);
 
             // ReferenceEquals only matches the Empty instance itself, not another object holding
             // equal values.
