@@ -40,6 +40,7 @@ namespace ALTENOR.Example
             job.Customer.Address.State = "TX";
             job.Customer.Address.ZipCode = "78701";
             job.Customer.Address.Country = "United States";
+            job.Customer.Lead.LeadSource = new LeadSource("Web") { LeadSourceType = LeadSourceType.Web };
             job.SitePerson.Address.AddressLine1 = "200 Ranch Road";
             job.SitePerson.Address.City = "Austin";
             job.SitePerson.Address.State = "TX";
@@ -49,6 +50,13 @@ namespace ALTENOR.Example
             BuildingManagerService buildingManager = new BuildingManagerService();
             JobBuilding main = buildingManager.CreateBuilding(job, null, BuildingRelationshipType.Main);
             JobBuilding leanTo = buildingManager.CreateLeanTo(job, main, Side.Front);
+
+            // The vendor the job is quoted against: its quote and each building's vendor prices.
+            Vendor vendor = new Vendor { LogicalId = Guid.NewGuid(), Name = "Example Steel" };
+            job.JobQuote = new JobQuote();
+            job.VendorJobQuoteDictionary.Add(vendor, job.JobQuote);
+            foreach (JobBuilding jobBuilding in job.Buildings)
+                jobBuilding.VendorBuildingPricesDictionary.Add(vendor, new JobBuildingVendorPrices());
 
             // 2. Validation.
             List<ValidationError> errors = new List<ValidationError>();

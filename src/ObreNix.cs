@@ -271,7 +271,7 @@ namespace ALTENOR
                     }
 
                     if (IsEnumProperty(property.PropertyType)) {
-                        property.SetValue(mappedObject, ConvertEnumValue(unmappedProperty.GetValue(enumerator.Current, null)), null);
+                        property.SetValue(mappedObject, ConvertEnumValue(unmappedProperty.GetValue(enumerator.Current, null), property.PropertyType), null);
                     } else {
                         // Reference-typed values are assigned, not cloned, so the mapped object
                         // and the source item share those objects.
@@ -300,11 +300,11 @@ namespace ALTENOR
                 && (Enum.GetUnderlyingType(targetType) == Enum.GetUnderlyingType(sourceType));
         }
 
-        // Convert any enumerate value
-        private static object ConvertEnumValue(object value) {
+        // Convert any enumerate value to the target's enum type
+        private static object ConvertEnumValue(object value, Type targetType) {
             if (value != null) {
                 if (value.GetType().IsEnum) {
-                    return Enum.ToObject(value.GetType(), value);
+                    return Enum.ToObject(targetType, value);
                 }
             }
 

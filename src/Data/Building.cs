@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
+using ALTENOR.ComponentModel;
 using WW.Collections.Generic;
 using WW.Math;
 using WW.Math.Geometry;
@@ -171,6 +172,7 @@ namespace ALTENOR.Data
 		/// The width, from the back wall to the front wall. While active, a change lays out the end
 		/// wall bays anew.
 		/// </summary>
+		[PropertyQuantity(Quantity.Length)]
 		public double Width
 		{
 			get { return width; }
@@ -193,6 +195,7 @@ namespace ALTENOR.Data
 		/// The length, from the left end to the right end. While active, a change lays out the roof
 		/// bays anew; otherwise the last roof bay takes up the difference.
 		/// </summary>
+		[PropertyQuantity(Quantity.Length)]
 		public double Length
 		{
 			get { return length; }
@@ -373,6 +376,7 @@ namespace ALTENOR.Data
 		/// <summary>
 		/// The plan area.
 		/// </summary>
+		[PropertyQuantity(Quantity.Area)]
 		public double FloorArea
 		{
 			get { return width * length; }
@@ -381,6 +385,7 @@ namespace ALTENOR.Data
 		/// <summary>
 		/// Rotation about the vertical axis in radians, about <see cref="Position"/>.
 		/// </summary>
+		[PropertyQuantity(Quantity.Angle)]
 		public double OrientationAngle
 		{
 			get { return orientationAngle; }

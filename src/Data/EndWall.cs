@@ -331,7 +331,7 @@ namespace ALTENOR.Data {
 					Point2D position = profile[ i ];
 					// The points are mirrored about the centre and taken in reverse order. This
 					// keeps the profile running left to right after the flip.
-					flippedProfile.Add( new Point2D( halfBuildingWidth - position.X, position.Y ));
+					flippedProfile.Add( new Point2D( -position.X, position.Y ));
 				}
 				profile = flippedProfile;
 			}

@@ -519,11 +519,12 @@ namespace ALTENOR.Services
 			// Adjust eave heights if needed
 			double parentMinEaveHeight = Math.Min(parentBuilding.FrontWall.EaveHeight, parentBuilding.BackWall.EaveHeight);
 			// A lean-to must sit at least 1 unit below the parent's lower eave. With eaves of 20
-			// and 18, the lean-to eave becomes 17 on both front and back.
+			// and 18, the lean-to's front eave becomes 17. The front is set last: on an active
+			// single slope building setting one eave moves the other along the slope.
 			if (leanToBuilding.FrontWall.EaveHeight > parentMinEaveHeight - 1)
 			{
-				leanToBuilding.FrontWall.EaveHeight = parentMinEaveHeight - 1;
 				leanToBuilding.BackWall.EaveHeight = parentMinEaveHeight - 1;
+				leanToBuilding.FrontWall.EaveHeight = parentMinEaveHeight - 1;
 			}
 		}
 

@@ -152,13 +152,13 @@ namespace ALTENOR.Data.Business
         /// <summary>
         /// Great-circle distance on a sphere of radius 6371 km by the spherical law of cosines. For
         /// example, points one degree of latitude apart give about 111.2 km. Rounding can push the
-        /// Acos argument just past 1 for nearly identical points, and the result is then NaN.
+        /// Acos argument just past 1 for identical points, so it is held at 1 and gives 0.
         /// </summary>
         public static double GetDistanceInKm(float latitude1, float longitude1, float latitude2, float longitude2) {
-            double result = 6371.0 * System.Math.Acos(
+            double result = 6371.0 * System.Math.Acos(System.Math.Min(1.0,
                 System.Math.Sin((double)latitude1 * DegreesToRadiansFactor) * System.Math.Sin((double)latitude2 * DegreesToRadiansFactor) +
                 System.Math.Cos((double)latitude1 * DegreesToRadiansFactor) * System.Math.Cos((double)latitude2 * DegreesToRadiansFactor) *
-                System.Math.Cos((double)(longitude2 - longitude1) * DegreesToRadiansFactor));
+                System.Math.Cos((double)(longitude2 - longitude1) * DegreesToRadiansFactor)));
             return result;
         }
 
