@@ -168,17 +168,6 @@ namespace ALTENOR.Tests
         }
 
         [Fact]
-        public void MissingLeadSourceIsReportedForCustomer()
-        {
-            var errors = new List<ValidationError>();
-
-            CustomerValidator.Validate(new ValidationTarget(ValidationTargetType.Job), "Customer", new Customer(), errors);
-
-            Assert.Equal(ValidationTargetType.Customer, errors.Single().Target.Type);
-            Assert.Equal("Lead source must be filled in for customer.", errors.Single().GetDescription(null));
-        }
-
-        [Fact]
         public void AccessoriesMarkupFactorLeavesNoListenerOnJob()
         {
             var job = new Job();

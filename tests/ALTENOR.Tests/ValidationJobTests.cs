@@ -271,6 +271,7 @@ namespace ALTENOR.Tests
 
             CustomerValidator.Validate(new ValidationTarget(ValidationTargetType.Job), "Customer", new Customer(), errors);
             Assert.Equal(new[] { ValidationErrorCode.MissingLeadSource }, Codes(errors));
+            Assert.Equal(ValidationTargetType.Customer, errors[0].Target.Type);
             Assert.Equal("Lead source must be filled in for customer.", errors[0].GetDescription(null));
         }
 
