@@ -432,7 +432,7 @@ namespace ALTENOR.Tests
             FileNode form = new FileNode("form.pdf", FormPdf());
             Dictionary<string, string> values = new Dictionary<string, string>
             {
-                { "_customer", "Pat Builder" }, { "_size", "1" }, { "_notAField", "ignored" }
+                { "_customer", "Pat Builder" }, { "_size", "1" }, { "_insulated", "yes" }, { "_notAField", "ignored" }
             };
 
             MemoryStream filled = new PdfTextReplacer().ReplaceAll(values, form);
@@ -442,6 +442,8 @@ namespace ALTENOR.Tests
             Assert.Equal("Pat Builder", ((TextField)document.Fields["_customer"]).Value);
             RadioButtonField size = (RadioButtonField)document.Fields["_size"];
             Assert.Same(size.Options[1], size.RadioButtonValue);
+            // A ticked check box is set to the default state (unticked), whatever the value.
+            Assert.Equal(CheckState.Off, ((CheckBoxField)document.Fields["_insulated"]).CheckBoxValue);
         }
 
         // ---- J44: rendering and printing ----
@@ -677,14 +679,15 @@ namespace ALTENOR.Tests
         {
             string[] objects =
             {
-                "<< /Type /Catalog /Pages 2 0 R /AcroForm << /Fields [4 0 R 5 0 R] >> >>",
+                "<< /Type /Catalog /Pages 2 0 R /AcroForm << /Fields [4 0 R 5 0 R 9 0 R] >> >>",
                 "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
-                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 200] /Annots [4 0 R 6 0 R 7 0 R] >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 200] /Annots [4 0 R 6 0 R 7 0 R 9 0 R] >>",
                 "<< /FT /Tx /T (_customer) /Type /Annot /Subtype /Widget /Rect [10 150 190 170] /P 3 0 R >>",
                 "<< /FT /Btn /Ff 49152 /T (_size) /V /Off /Kids [6 0 R 7 0 R] >>",
                 "<< /Type /Annot /Subtype /Widget /Parent 5 0 R /Rect [10 100 30 120] /P 3 0 R /AS /Off /AP << /N << /Small 8 0 R /Off 8 0 R >> >> >>",
                 "<< /Type /Annot /Subtype /Widget /Parent 5 0 R /Rect [40 100 60 120] /P 3 0 R /AS /Off /AP << /N << /Large 8 0 R /Off 8 0 R >> >> >>",
-                "<< /Length 0 >>\nstream\n\nendstream"
+                "<< /Length 0 >>\nstream\n\nendstream",
+                "<< /FT /Btn /T (_insulated) /V /Yes /AS /Yes /Type /Annot /Subtype /Widget /Rect [10 50 30 70] /P 3 0 R /AP << /N << /Yes 8 0 R /Off 8 0 R >> >> >>"
             };
             StringBuilder pdf = new StringBuilder("%PDF-1.4\n");
             List<int> offsets = new List<int>();
