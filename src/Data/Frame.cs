@@ -399,8 +399,15 @@ namespace ALTENOR.Data
             columnSpacings.Removed += columnDistances_Removed;
             columnSpacings.Set += columnDistances_Set;
 
-            // Each wind column is hooked separately. If the field is replaced with a new instance,
-            // the new one must be subscribed again.
+            SubscribeToWindColumns();
+        }
+
+        /// <summary>
+        /// Each wind column is hooked separately. If the field is replaced with a new instance,
+        /// the new one must be subscribed again.
+        /// </summary>
+        private void SubscribeToWindColumns()
+        {
             frontLeftWindColumn.Modified += OnWindColumnModified;
             frontRightWindColumn.Modified += OnWindColumnModified;
             backLeftWindColumn.Modified += OnWindColumnModified;
@@ -479,10 +486,7 @@ namespace ALTENOR.Data
             frontRightWindColumn = (WindColumn)from.frontRightWindColumn.Clone();
             backLeftWindColumn = (WindColumn)from.backLeftWindColumn.Clone();
             backRightWindColumn = (WindColumn)from.backRightWindColumn.Clone();
-            frontLeftWindColumn.Modified += OnWindColumnModified;
-            frontRightWindColumn.Modified += OnWindColumnModified;
-            backLeftWindColumn.Modified += OnWindColumnModified;
-            backRightWindColumn.Modified += OnWindColumnModified;
+            SubscribeToWindColumns();
             
             nrOfInteriorColumns = from.nrOfInteriorColumns;
             columnSpacings.AddRange(from.columnSpacings);
