@@ -1355,7 +1355,7 @@ namespace ALTENOR.Data
 			double columnDepth = columnWidths.SubSegments[0].StartWidth;
 			double rafterDepth = rafterWidths.SubSegments[0].StartWidth;
 
-			Polyline2D rafterTop = GetOffsetContour(GetRoofContour(false, 0), purlinHeight);
+			Polyline2D rafterTop = GetRoofContour(false, purlinHeight);
 			double xBack = -0.5 * width + girtWidth;
 			double xFront = 0.5 * width - girtWidth;
 
@@ -1566,19 +1566,8 @@ namespace ALTENOR.Data
 			result.Add(GetEndPoint(contour[0], origins[0], directions[0]));
 			for (int i = 1; i < segmentCount; i++)
 			{
-				Vector2D d1 = directions[i - 1];
-				Vector2D d2 = directions[i];
-				double cross = d1.X * d2.Y - d1.Y * d2.X;
-				if (Math.Abs(cross) < 1e-12)
-				{
-					result.Add(origins[i]);
-				}
-				else
-				{
-					Vector2D delta = origins[i] - origins[i - 1];
-					double t = (delta.X * d2.Y - delta.Y * d2.X) / cross;
-					result.Add(origins[i - 1] + d1 * t);
-				}
+				Point2D? corner = Line2D.GetIntersection(new Line2D(origins[i - 1], directions[i - 1]), new Line2D(origins[i], directions[i]));
+				result.Add(corner ?? origins[i]);
 			}
 			result.Add(GetEndPoint(contour[contour.Count - 1], origins[segmentCount - 1], directions[segmentCount - 1]));
 			return result;

@@ -14,10 +14,6 @@ namespace ALTENOR.Data
 		private double thickness;
 		private List<SegmentWidths> segmentWidthsList = new List<SegmentWidths>();
 
-		public FrameShape()
-		{
-		}
-
 		public FrameShape(double columnWidth, double thickness)
 		{
 			this.columnWidth = columnWidth;
@@ -30,7 +26,6 @@ namespace ALTENOR.Data
 		public double ColumnWidth
 		{
 			get { return columnWidth; }
-			set { columnWidth = value; }
 		}
 
 		/// <summary>
@@ -39,7 +34,6 @@ namespace ALTENOR.Data
 		public double Thickness
 		{
 			get { return thickness; }
-			set { thickness = value; }
 		}
 
 		/// <summary>

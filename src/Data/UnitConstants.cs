@@ -6,9 +6,9 @@ namespace ALTENOR.Data
 	/// </summary>
 	public static class UnitConstants
 	{
-		public const double Feet = 0.3048;
+		public const double Feet = UnitConverter.FeetToMeter;
 
-		public const double Inches = 0.0254;
+		public const double Inches = UnitConverter.InchToMm;
 
 		/// <summary>
 		/// A pound per square foot in kg/m² (about 4.892687).

@@ -30,7 +30,7 @@ namespace ALTENOR.Data
 		/// <summary>
 		/// Door weight per area of opening, about 5 psf.
 		/// </summary>
-		private const double WeightPerArea = 5 / (2.2 * 0.3048 * 0.3048);
+		private const double WeightPerArea = 5 * UnitConstants.Psf;
 
 		/// <summary>
 		/// The wedge of a sliding or stacking door is its header: 1 ft. A bi-fold door folds up
