@@ -226,12 +226,15 @@ namespace ALTENOR.Query
                 return 0;
             }
 
-            double totalAverageMarkup = 0;
+            double totalMarkup = 0;
             foreach (PersonnelT salesPerson in Keys)
             {
-                totalAverageMarkup += SalesPersonPrimaryAverageMarkupFraction(salesPerson) * SalesPersonPrimaryTotalNumberSold(salesPerson);
+                foreach (JobAccounting jobAccounting in primaryJobsForSalesPerson(salesPerson))
+                {
+                    totalMarkup += jobAccounting.MarkupFraction;
+                }
             }
-            return totalAverageMarkup / (double)totalNumberSold;
+            return totalMarkup / (double)totalNumberSold;
         }
 
         /// <summary>

@@ -58,20 +58,6 @@ namespace ALTENOR.Data.Business
 			return a.Id == b.Id;
 		}
 
-		/// <summary>
-		/// Id is not compared.
-		/// </summary>
-		public static bool AreValuesEqual(AccessoryType a, AccessoryType b)
-		{
-			if (a == null && b == null) return true;
-			if (a == null || b == null) return false;
-			return
-				a.Code == b.Code &&
-				a.Name == b.Name &&
-				a.Description == b.Description &&
-				Comparer.ArePricesEqual(a.Cost, b.Cost);
-		}
-
 		public override bool Equals(object obj)
 		{
 			return AreReferencesEqual(this, obj as AccessoryType);
