@@ -9,6 +9,5 @@ namespace WW.Cad.Visualization { internal static class NamespaceMarker { } }
 namespace WW.Drawing.SVG { internal static class NamespaceMarker { } }
 namespace WW.Gdi { internal static class NamespaceMarker { } }
 namespace WW.GL { internal static class NamespaceMarker { } }
-namespace WW.Collections { internal static class NamespaceMarker { } }
 namespace WW.Math.Collections { internal static class NamespaceMarker { } }
 namespace WW.Xml.Serialization { internal static class NamespaceMarker { } }

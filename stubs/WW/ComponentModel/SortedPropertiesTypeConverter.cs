@@ -12,11 +12,6 @@ namespace WW.ComponentModel
     /// </summary>
     public class SortedPropertiesTypeConverter : ExpandableObjectConverter
     {
-        public override bool GetPropertiesSupported(ITypeDescriptorContext context)
-        {
-            return true;
-        }
-
         public override PropertyDescriptorCollection GetProperties(ITypeDescriptorContext context, object value, Attribute[] attributes)
         {
             PropertyDescriptorCollection properties = TypeDescriptor.GetProperties(value, attributes);

@@ -53,15 +53,6 @@ namespace WW.Math
             }
         }
 
-        public void Update(Bounds3D bounds)
-        {
-            if (bounds.initialized)
-            {
-                Update(bounds.corner1);
-                Update(bounds.corner2);
-            }
-        }
-
         public void Reset()
         {
             initialized = false;

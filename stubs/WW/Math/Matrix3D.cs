@@ -10,11 +10,6 @@ namespace WW.Math
     [Serializable]
     public struct Matrix3D
     {
-        public static readonly Matrix3D Identity = new Matrix3D(
-            1, 0, 0,
-            0, 1, 0,
-            0, 0, 1);
-
         public double M00, M01, M02;
         public double M10, M11, M12;
         public double M20, M21, M22;
@@ -47,11 +42,6 @@ namespace WW.Math
                 a.M20 * b.M00 + a.M21 * b.M10 + a.M22 * b.M20,
                 a.M20 * b.M01 + a.M21 * b.M11 + a.M22 * b.M21,
                 a.M20 * b.M02 + a.M21 * b.M12 + a.M22 * b.M22);
-        }
-
-        public override string ToString()
-        {
-            return string.Format("[{0} {1} {2}; {3} {4} {5}; {6} {7} {8}]", M00, M01, M02, M10, M11, M12, M20, M21, M22);
         }
     }
 }

@@ -153,11 +153,5 @@ namespace WW.Math
             }
             return m;
         }
-
-        public override string ToString()
-        {
-            return string.Format("[{0} {1} {2} {3}; {4} {5} {6} {7}; {8} {9} {10} {11}; {12} {13} {14} {15}]",
-                M00, M01, M02, M03, M10, M11, M12, M13, M20, M21, M22, M23, M30, M31, M32, M33);
-        }
     }
 }

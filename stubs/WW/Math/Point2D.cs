@@ -35,6 +35,5 @@ namespace WW.Math
         public bool Equals(Point2D other) { return this == other; }
         public override bool Equals(object obj) { return obj is Point2D && this == (Point2D)obj; }
         public override int GetHashCode() { return X.GetHashCode() ^ (Y.GetHashCode() * 397); }
-        public override string ToString() { return "(" + X + ", " + Y + ")"; }
     }
 }

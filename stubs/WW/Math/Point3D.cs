@@ -50,6 +50,5 @@ namespace WW.Math
         public bool Equals(Point3D other) { return this == other; }
         public override bool Equals(object obj) { return obj is Point3D && this == (Point3D)obj; }
         public override int GetHashCode() { return X.GetHashCode() ^ (Y.GetHashCode() * 397) ^ (Z.GetHashCode() * 7919); }
-        public override string ToString() { return "(" + X + ", " + Y + ", " + Z + ")"; }
     }
 }

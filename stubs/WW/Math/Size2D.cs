@@ -15,7 +15,5 @@ namespace WW.Math
             X = x;
             Y = y;
         }
-
-        public override string ToString() { return X + " x " + Y; }
     }
 }

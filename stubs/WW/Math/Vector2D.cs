@@ -5,7 +5,7 @@ namespace WW.Math
 {
     /// <summary>A 2D direction or displacement.</summary>
     [Serializable]
-    public struct Vector2D : IEquatable<Vector2D>
+    public struct Vector2D
     {
         public static readonly Vector2D XAxis = new Vector2D(1, 0);
         public static readonly Vector2D YAxis = new Vector2D(0, 1);
@@ -53,20 +53,10 @@ namespace WW.Math
         }
 
         public static Vector2D operator +(Vector2D a, Vector2D b) { return new Vector2D(a.X + b.X, a.Y + b.Y); }
-        public static Vector2D operator -(Vector2D a, Vector2D b) { return new Vector2D(a.X - b.X, a.Y - b.Y); }
-        public static Vector2D operator -(Vector2D v) { return new Vector2D(-v.X, -v.Y); }
         public static Vector2D operator *(Vector2D v, double s) { return new Vector2D(v.X * s, v.Y * s); }
         public static Vector2D operator *(double s, Vector2D v) { return new Vector2D(v.X * s, v.Y * s); }
-        public static Vector2D operator /(Vector2D v, double s) { return new Vector2D(v.X / s, v.Y / s); }
-        public static bool operator ==(Vector2D a, Vector2D b) { return a.X == b.X && a.Y == b.Y; }
-        public static bool operator !=(Vector2D a, Vector2D b) { return !(a == b); }
 
         public static explicit operator Point2D(Vector2D v) { return new Point2D(v.X, v.Y); }
         public static explicit operator Vector3D(Vector2D v) { return new Vector3D(v.X, v.Y, 0); }
-
-        public bool Equals(Vector2D other) { return this == other; }
-        public override bool Equals(object obj) { return obj is Vector2D && this == (Vector2D)obj; }
-        public override int GetHashCode() { return X.GetHashCode() ^ (Y.GetHashCode() * 397); }
-        public override string ToString() { return "(" + X + ", " + Y + ")"; }
     }
 }

@@ -5,7 +5,7 @@ namespace WW.Math
 {
     /// <summary>A 3D direction or displacement.</summary>
     [Serializable]
-    public struct Vector3D : IEquatable<Vector3D>
+    public struct Vector3D
     {
         public static readonly Vector3D XAxis = new Vector3D(1, 0, 0);
         public static readonly Vector3D YAxis = new Vector3D(0, 1, 0);
@@ -27,11 +27,6 @@ namespace WW.Math
             return System.Math.Sqrt(X * X + Y * Y + Z * Z);
         }
 
-        public double GetLengthSquared()
-        {
-            return X * X + Y * Y + Z * Z;
-        }
-
         /// <summary>This vector scaled to length 1; a zero vector gives NaN components.</summary>
         public Vector3D GetUnit()
         {
@@ -50,20 +45,11 @@ namespace WW.Math
         }
 
         public static Vector3D operator +(Vector3D a, Vector3D b) { return new Vector3D(a.X + b.X, a.Y + b.Y, a.Z + b.Z); }
-        public static Vector3D operator -(Vector3D a, Vector3D b) { return new Vector3D(a.X - b.X, a.Y - b.Y, a.Z - b.Z); }
         public static Vector3D operator -(Vector3D v) { return new Vector3D(-v.X, -v.Y, -v.Z); }
         public static Vector3D operator *(Vector3D v, double s) { return new Vector3D(v.X * s, v.Y * s, v.Z * s); }
         public static Vector3D operator *(double s, Vector3D v) { return new Vector3D(v.X * s, v.Y * s, v.Z * s); }
         public static Vector3D operator /(Vector3D v, double s) { return new Vector3D(v.X / s, v.Y / s, v.Z / s); }
-        public static bool operator ==(Vector3D a, Vector3D b) { return a.X == b.X && a.Y == b.Y && a.Z == b.Z; }
-        public static bool operator !=(Vector3D a, Vector3D b) { return !(a == b); }
 
         public static explicit operator Point3D(Vector3D v) { return new Point3D(v.X, v.Y, v.Z); }
-        public static explicit operator Vector2D(Vector3D v) { return new Vector2D(v.X, v.Y); }
-
-        public bool Equals(Vector3D other) { return this == other; }
-        public override bool Equals(object obj) { return obj is Vector3D && this == (Vector3D)obj; }
-        public override int GetHashCode() { return X.GetHashCode() ^ (Y.GetHashCode() * 397) ^ (Z.GetHashCode() * 7919); }
-        public override string ToString() { return "(" + X + ", " + Y + ", " + Z + ")"; }
     }
 }

@@ -431,7 +431,7 @@ namespace WW.Cad.IO
                         r.Next(42, ref j);
                     }
                 }
-                hatch.BoundaryPaths.Add(new DxfHatch.BoundaryPath { Type = BoundaryPathType.Polyline, PolylineData = new DxfHatch.BoundaryPath.Polyline(closed, points) });
+                hatch.BoundaryPaths.Add(new DxfHatch.BoundaryPath { PolylineData = new DxfHatch.BoundaryPath.Polyline(closed, points) });
             }
             if (!solid)
             {

@@ -309,13 +309,7 @@ namespace WW.Cad.IO
             string owner = Handle("BR:" + name);
             Pair(0, "BLOCK");
             Pair(5, NewHandle());
-            Pair(330, owner);
-            Pair(100, "AcDbEntity");
-            if (paperSpace)
-            {
-                Pair(67, 1);
-            }
-            Pair(8, "0");
+            WriteEntityCommon(null, owner, paperSpace, Color.Empty);
             Pair(100, "AcDbBlockBegin");
             Pair(2, name);
             Pair(70, flags);
@@ -328,13 +322,7 @@ namespace WW.Cad.IO
             }
             Pair(0, "ENDBLK");
             Pair(5, NewHandle());
-            Pair(330, owner);
-            Pair(100, "AcDbEntity");
-            if (paperSpace)
-            {
-                Pair(67, 1);
-            }
-            Pair(8, "0");
+            WriteEntityCommon(null, owner, paperSpace, Color.Empty);
             Pair(100, "AcDbBlockEnd");
         }
 
@@ -683,6 +671,7 @@ namespace WW.Cad.IO
             WriteEntityCommon(parent, Handle(parent), paperSpace, color);
         }
 
+        /// <summary>The owner, space, layer, line type and colour of an entity; a null entity (BLOCK, ENDBLK) is on layer "0".</summary>
         private void WriteEntityCommon(DxfEntity entity, string owner, bool paperSpace, Color color)
         {
             Pair(330, owner);
@@ -691,8 +680,8 @@ namespace WW.Cad.IO
             {
                 Pair(67, 1);
             }
-            Pair(8, entity.Layer != null ? entity.Layer.Name : "0");
-            if (entity.LineType != null)
+            Pair(8, entity != null && entity.Layer != null ? entity.Layer.Name : "0");
+            if (entity != null && entity.LineType != null)
             {
                 Pair(6, entity.LineType.Name);
             }

@@ -13,19 +13,13 @@ namespace WW.Cad.Model
     public class CloneContext
     {
         private readonly DxfModel targetModel;
-        private readonly ReferenceResolutionType resolutionType;
         private readonly List<DxfEntity> clonedEntities = new List<DxfEntity>();
         private readonly Dictionary<object, object> resolved = new Dictionary<object, object>();
 
         public CloneContext(DxfModel targetModel, ReferenceResolutionType resolutionType)
         {
             this.targetModel = targetModel;
-            this.resolutionType = resolutionType;
         }
-
-        public DxfModel TargetModel { get { return targetModel; } }
-
-        public ReferenceResolutionType ResolutionType { get { return resolutionType; } }
 
         /// <summary>Points the references of everything cloned so far into the target model.</summary>
         public void ResolveReferences()
@@ -55,7 +49,7 @@ namespace WW.Cad.Model
 
         internal DxfDimensionStyle Resolve(DxfDimensionStyle style)
         {
-            return Resolve(style, targetModel.DimensionStyles, s => s.Name, s => s.CloneFor(targetModel));
+            return Resolve(style, targetModel.DimensionStyles, s => s.Name, s => s.CloneRecord());
         }
 
         internal DxfBlock Resolve(DxfBlock block)

@@ -47,8 +47,6 @@ namespace WW.Cad.Model
         /// <summary>The layout shown when the drawing opens: "Model" unless a read file says otherwise.</summary>
         public DxfLayout ActiveLayout { get; internal set; }
 
-        internal DxfLayout ModelLayout { get { return modelLayout; } }
-
         internal DxfNamedCollection<DxfDimensionStyle> DimensionStyles { get { return dimensionStyles; } }
     }
 }

@@ -1,5 +1,6 @@
 // Part of the stand-in for WoutWare CadLib, written from the callers in src/.
 using System.Collections.Generic;
+using System.Linq;
 using Clipper2Lib;
 
 namespace WW.Math.Geometry
@@ -55,23 +56,8 @@ namespace WW.Math.Geometry
         /// </summary>
         public static List<Polygon2D> ToPolygons(PathsD paths)
         {
-            List<Polygon2D> polygons = new List<Polygon2D>(paths.Count);
-            foreach (PathD path in paths)
-            {
-                polygons.Add(ToPolygon(path));
-            }
-            // A stable sort keeps Clipper's order among equal areas.
-            List<KeyValuePair<double, Polygon2D>> keyed = new List<KeyValuePair<double, Polygon2D>>();
-            foreach (Polygon2D polygon in polygons)
-            {
-                keyed.Add(new KeyValuePair<double, Polygon2D>(System.Math.Abs(polygon.GetArea()), polygon));
-            }
-            polygons.Clear();
-            foreach (KeyValuePair<double, Polygon2D> pair in System.Linq.Enumerable.OrderByDescending(keyed, k => k.Key))
-            {
-                polygons.Add(pair.Value);
-            }
-            return polygons;
+            // OrderByDescending is a stable sort: it keeps Clipper's order among equal areas.
+            return paths.Select(ToPolygon).OrderByDescending(polygon => System.Math.Abs(polygon.GetArea())).ToList();
         }
     }
 }

@@ -102,15 +102,10 @@ namespace WW.Math.Geometry
             return BooleanOp(ClipType.Difference, a, b, tolerance);
         }
 
+        /// <summary>The area inside both a and b; see GetUnion for the form of the result.</summary>
         public static List<Polygon2D> GetIntersection(IList<Polygon2D> a, IList<Polygon2D> b)
         {
-            return GetIntersection(a, b, ClipperUtil.DefaultTolerance);
-        }
-
-        /// <summary>The area inside both a and b; see GetUnion for the form of the result.</summary>
-        public static List<Polygon2D> GetIntersection(IList<Polygon2D> a, IList<Polygon2D> b, double tolerance)
-        {
-            return BooleanOp(ClipType.Intersection, a, b, tolerance);
+            return BooleanOp(ClipType.Intersection, a, b, ClipperUtil.DefaultTolerance);
         }
 
         private static List<Polygon2D> BooleanOp(ClipType clipType, IList<Polygon2D> a, IList<Polygon2D> b, double tolerance)

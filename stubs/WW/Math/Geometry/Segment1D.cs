@@ -68,10 +68,5 @@ namespace WW.Math.Geometry
             }
             return merged;
         }
-
-        public override string ToString()
-        {
-            return "[" + Start + ", " + End + "]";
-        }
     }
 }

@@ -102,10 +102,5 @@ namespace WW.Math.Geometry
         {
             return System.Math.Max(0, System.Math.Min(1, t));
         }
-
-        public override string ToString()
-        {
-            return start + " - " + end;
-        }
     }
 }

@@ -7,10 +7,6 @@ namespace WW.Cad.Model.Entities
     /// <summary>A flat face of three or four corners (a triangle repeats its last corner).</summary>
     public class Dxf3DFace : DxfEntity
     {
-        public Dxf3DFace()
-        {
-        }
-
         public Dxf3DFace(Point3D point1, Point3D point2, Point3D point3, Point3D point4)
         {
             Point1 = point1;

@@ -48,7 +48,7 @@ namespace WW.Cad.Model.Entities
         /// </summary>
         public static string GetLinearMeasurementText(DxfDimensionStyleOverrides dimensionStyleOverrides, double value)
         {
-            int decimals = System.Math.Max(0, System.Math.Min(8, dimensionStyleOverrides.DecimalPlaces));
+            int decimals = System.Math.Max(0, System.Math.Min(8, dimensionStyleOverrides.DimensionStyle.DecimalPlaces));
             string sign = value < 0 ? "-" : string.Empty;
             double inches = System.Math.Abs(value);
             switch (dimensionStyleOverrides.LinearUnitFormat)
@@ -112,21 +112,26 @@ namespace WW.Cad.Model.Entities
             /// <summary>The length measured (before the linear scale factor).</summary>
             public double GetMeasurement()
             {
-                Vector3D direction = new Vector3D(System.Math.Cos(Rotation), System.Math.Sin(Rotation), 0);
-                return System.Math.Abs(Vector3D.DotProduct(ExtensionLine2StartPoint - ExtensionLine1StartPoint, direction));
+                return System.Math.Abs(Vector3D.DotProduct(ExtensionLine2StartPoint - ExtensionLine1StartPoint, GetDirection()));
             }
 
             /// <summary>The measurement text, with the absolute linear scale factor applied.</summary>
             public string GetMeasurementText()
             {
-                return GetLinearMeasurementText(DimensionStyleOverrides, GetMeasurement() * System.Math.Abs(DimensionStyleOverrides.LinearScaleFactor));
+                return GetLinearMeasurementText(DimensionStyleOverrides, GetMeasurement() * System.Math.Abs(DimensionStyle.LinearScaleFactor));
             }
 
             /// <summary>The point where the dimension line meets extension line 1 or 2.</summary>
             internal Point3D GetDimensionLinePoint(Point3D extensionLinePoint)
             {
-                Vector3D direction = new Vector3D(System.Math.Cos(Rotation), System.Math.Sin(Rotation), 0);
+                Vector3D direction = GetDirection();
                 return DimensionLineLocation + direction * Vector3D.DotProduct(extensionLinePoint - DimensionLineLocation, direction);
+            }
+
+            /// <summary>The unit vector along Rotation.</summary>
+            private Vector3D GetDirection()
+            {
+                return new Vector3D(System.Math.Cos(Rotation), System.Math.Sin(Rotation), 0);
             }
 
             internal override List<DxfEntity> CreateGeometry()
@@ -134,7 +139,7 @@ namespace WW.Cad.Model.Entities
                 List<DxfEntity> geometry = new List<DxfEntity>();
                 DxfDimensionStyle style = DimensionStyle;
                 double scale = style.ScaleFactor == 0.0 ? 1.0 : style.ScaleFactor;
-                double textHeight = DimensionStyleOverrides.GetEffectiveTextHeight();
+                double textHeight = style.GetEffectiveTextHeight();
                 Point3D q1 = GetDimensionLinePoint(ExtensionLine1StartPoint);
                 Point3D q2 = GetDimensionLinePoint(ExtensionLine2StartPoint);
                 AddExtensionLine(geometry, ExtensionLine1StartPoint, q1, style.ExtensionLineOffset * scale, style.ExtensionLineExtension * scale);
@@ -143,7 +148,7 @@ namespace WW.Cad.Model.Entities
 
                 Vector3D along = q2 - q1;
                 double length = along.GetLength();
-                Vector3D direction = length > 1e-12 ? along / length : new Vector3D(System.Math.Cos(Rotation), System.Math.Sin(Rotation), 0);
+                Vector3D direction = length > 1e-12 ? along / length : GetDirection();
                 double arrowSize = System.Math.Min(style.ArrowSize * scale, 0.5 * length);
                 AddArrow(geometry, q1, direction, arrowSize);
                 AddArrow(geometry, q2, -direction, arrowSize);

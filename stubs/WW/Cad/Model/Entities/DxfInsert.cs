@@ -7,10 +7,6 @@ namespace WW.Cad.Model.Entities
     /// <summary>A block reference: the block's entities moved so that its base point lies at InsertionPoint.</summary>
     public class DxfInsert : DxfEntity
     {
-        public DxfInsert()
-        {
-        }
-
         public DxfInsert(DxfBlock block, Point3D insertionPoint)
         {
             Block = block;

@@ -7,10 +7,6 @@ namespace WW.Cad.Model.Entities
     /// <summary>A straight line.</summary>
     public class DxfLine : DxfEntity
     {
-        public DxfLine()
-        {
-        }
-
         public DxfLine(Point3D start, Point3D end)
         {
             Start = start;

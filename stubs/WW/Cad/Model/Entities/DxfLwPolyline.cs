@@ -52,11 +52,6 @@ namespace WW.Cad.Model.Entities
                 Position = position;
             }
 
-            public Vertex(double x, double y)
-                : this(new Point2D(x, y))
-            {
-            }
-
             public Point2D Position { get; set; }
         }
 

@@ -6,18 +6,12 @@ namespace WW.Cad.Model.Entities
     /// <summary>Multi-line text. AttachmentPoint 1..9 is top-left row by row to bottom-right.</summary>
     public class DxfMText : DxfEntity
     {
-        public DxfMText()
-        {
-            Text = string.Empty;
-            AttachmentPoint = 1;
-        }
-
         public DxfMText(string text, Point3D insertionPoint, double height)
-            : this()
         {
             Text = text;
             InsertionPoint = insertionPoint;
             Height = height;
+            AttachmentPoint = 1;
         }
 
         /// <summary>The text with its DXF formatting codes (\P is a new paragraph).</summary>

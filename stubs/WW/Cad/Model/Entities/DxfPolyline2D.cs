@@ -10,11 +10,6 @@ namespace WW.Cad.Model.Entities
     {
         private List<Point2D> vertices;
 
-        public DxfPolyline2D()
-        {
-            vertices = new List<Point2D>();
-        }
-
         public DxfPolyline2D(IEnumerable<Point2D> points)
         {
             vertices = new List<Point2D>(points);

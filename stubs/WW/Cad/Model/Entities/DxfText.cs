@@ -9,11 +9,6 @@ namespace WW.Cad.Model.Entities
     /// </summary>
     public class DxfText : DxfEntity
     {
-        public DxfText()
-        {
-            Text = string.Empty;
-        }
-
         public DxfText(string text, Point3D position, double height)
         {
             Text = text;

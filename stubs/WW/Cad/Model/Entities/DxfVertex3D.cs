@@ -6,10 +6,6 @@ namespace WW.Cad.Model.Entities
     /// <summary>A vertex of a 3D polyline or a polyface mesh.</summary>
     public class DxfVertex3D
     {
-        public DxfVertex3D()
-        {
-        }
-
         public DxfVertex3D(Point3D position)
         {
             Position = position;

@@ -53,7 +53,5 @@ namespace WW.Cad.Model.Objects
             }
             return clone;
         }
-
-        public override string ToString() { return Name; }
     }
 }

@@ -33,7 +33,5 @@ namespace WW.Cad.Model.Tables
             }
             return clone;
         }
-
-        public override string ToString() { return Name; }
     }
 }

@@ -10,7 +10,6 @@ namespace WW.Cad.Model.Tables
     {
         public DxfDimensionStyle(DxfModel model)
         {
-            Model = model;
             Name = "Standard";
             TextHeight = 0.18;
             ArrowSize = 0.18;
@@ -22,8 +21,6 @@ namespace WW.Cad.Model.Tables
             LinearUnitFormat = LinearUnitFormat.Decimal;
             DecimalPlaces = 4;
         }
-
-        public DxfModel Model { get; private set; }
 
         public string Name { get; set; }
 
@@ -63,13 +60,9 @@ namespace WW.Cad.Model.Tables
             return TextHeight * (ScaleFactor == 0.0 ? 1.0 : ScaleFactor);
         }
 
-        internal DxfDimensionStyle CloneFor(DxfModel model)
+        internal DxfDimensionStyle CloneRecord()
         {
-            DxfDimensionStyle clone = (DxfDimensionStyle)MemberwiseClone();
-            clone.Model = model;
-            return clone;
+            return (DxfDimensionStyle)MemberwiseClone();
         }
-
-        public override string ToString() { return Name; }
     }
 }

@@ -16,7 +16,5 @@ namespace WW.Cad.Model.Tables
 
         /// <summary>White stands for the DXF colour 7, shown black on a light background.</summary>
         public Color Color { get; set; }
-
-        public override string ToString() { return Name; }
     }
 }

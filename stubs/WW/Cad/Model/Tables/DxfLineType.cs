@@ -29,7 +29,5 @@ namespace WW.Cad.Model.Tables
         {
             return new DxfLineType(Name, (double[])Pattern.Clone()) { Description = Description };
         }
-
-        public override string ToString() { return Name; }
     }
 }
