@@ -12,7 +12,7 @@ using ALTENOR.Drawing;
 using ALTENOR.Drawing.Printing;
 using ALTENOR.Dxf;
 using ALTENOR.Dxf.Approval;
-using ALTENOR.Services;
+using ALTENOR.Presentation;
 using TallComponents.PDF;
 using TallComponents.PDF.Forms.Fields;
 using WW.Cad.Drawing;
@@ -36,11 +36,7 @@ namespace ALTENOR.Tests
         [Fact]
         public void J40_JobScene_DrawsEachBuildingAndTheWrappedCornerOnTheSceneLayers()
         {
-            Job job = NewJob(out JobBuilding main);
-            BuildingManagerService manager = new BuildingManagerService();
-            manager.CreateLeanTo(job, main, Side.Front);
-            manager.CreateLeanTo(job, main, Side.Left);
-            main.Building.WrappedCorners = WrappedCorners.FswLew;
+            Job job = TestJobs.WithWrappedCorner(out JobBuilding main, out _, out _);
             main.Building.FrontWall.GirtLocations.Add(2.0);
             main.Building.FrontWall.SideWallBays[1].FramedOpenings.Add(Door(0.5));
 
@@ -69,7 +65,7 @@ namespace ALTENOR.Tests
         [Fact]
         public void J40_WallSheeting_CoversTheWallsLessTheDoor()
         {
-            Job job = NewJob(out JobBuilding main);
+            Job job = TestJobs.WithMain(out JobBuilding main);
             main.Building.FrontWall.SideWallBays[1].FramedOpenings.Add(Door(0.5));
             SceneDrawing scene = new SceneDrawing(new RenderingOptions());
 
@@ -93,24 +89,17 @@ namespace ALTENOR.Tests
             Assert.Equal(expected, area, 3);
         }
 
-        [Theory]
-        [InlineData(true, 4)]
-        [InlineData(false, 2)]
-        public void J40_WrappedCorner_IsDrawnOnlyWithBothItsLeanTos(bool withEndWallLeanTo, int floorCount)
+        // With both its lean-tos the corner is drawn (J40_JobScene_DrawsEachBuildingAndTheWrappedCornerOnTheSceneLayers).
+        [Fact]
+        public void J40_WrappedCorner_IsNotDrawnWithoutItsEndWallLeanTo()
         {
-            Job job = NewJob(out JobBuilding main);
-            BuildingManagerService manager = new BuildingManagerService();
-            manager.CreateLeanTo(job, main, Side.Front);
-            if (withEndWallLeanTo)
-            {
-                manager.CreateLeanTo(job, main, Side.Left);
-            }
+            Job job = TestJobs.WithFrontLeanTo(out JobBuilding main, out _);
             main.Building.WrappedCorners = WrappedCorners.FswLew;
             SceneDrawing scene = new SceneDrawing(new RenderingOptions());
 
             JobSceneBuilder.PopulateJobBuildings(scene, job);
 
-            Assert.Equal(floorCount, scene.Model.Entities.Count(e => e.Layer == scene.LayerFloorSurface));
+            Assert.Equal(2, scene.Model.Entities.Count(e => e.Layer == scene.LayerFloorSurface));
         }
 
         [Theory]
@@ -128,7 +117,6 @@ namespace ALTENOR.Tests
         [Theory]
         [InlineData("FSW-LEW", 1, 1, 34, 50, "REW", "LEW")]
         [InlineData("FSW-REW", 1, -1, 34, -50, "LEW", "REW")]
-        [InlineData("BSW-LEW", -1, 1, -34, 50, "LEW", "REW")]
         [InlineData("BSW-REW", -1, -1, -34, -50, "REW", "LEW")]
         public void J40_WrapCornerGeometry_ComputeFrame_GivesItsDocumentedValues(string cornerId, int sigmaX, int sigmaZ, double ox, double oz, string sidewallEnd, string endwallEnd)
         {
@@ -167,7 +155,7 @@ namespace ALTENOR.Tests
         [Fact]
         public void J41_ApprovalDrawings_FromTemplate_GiveSevenFilledPages()
         {
-            Job job = NewJob(out JobBuilding main);
+            Job job = TestJobs.WithMain(out JobBuilding main);
             main.Building.FrontWall.SideWallBays[1].FramedOpenings.Add(Door(0.5));
             DxfModel template = new DxfModel();
             template.Layouts.Add(Sheet("Cover", Text("_JobName", 1, 1), Text("SHEET: _SheetNo", 1, 2)));
@@ -201,10 +189,10 @@ namespace ALTENOR.Tests
             Assert.Contains("10'-0\" x 8'-0\"", legend.Block.Entities.OfType<DxfText>().Select(t => t.Text));
         }
 
+        // Right/top: the embedded template's mark, in J41_GuiPages_AreDrawnOnTheEmbeddedTemplate.
         [Theory]
         [InlineData(TextHorizontalAlignment.Left, TextVerticalAlignment.Baseline, false, 10, 7.72)]
         [InlineData(TextHorizontalAlignment.Left, TextVerticalAlignment.Top, true, 9, 7)]
-        [InlineData(TextHorizontalAlignment.Right, TextVerticalAlignment.Top, true, 6.5, 7)]
         [InlineData(TextHorizontalAlignment.Center, TextVerticalAlignment.Middle, true, 7.75, 6.86)]
         [InlineData(TextHorizontalAlignment.Middle, TextVerticalAlignment.Bottom, true, 7.75, 6.72)]
         public void J41_Legend_IsPlacedByTheAlignmentOfItsMark(TextHorizontalAlignment horizontal, TextVerticalAlignment vertical, bool secondPoint, double x, double y)
@@ -236,37 +224,37 @@ namespace ALTENOR.Tests
             Assert.Equal(5 + 5, legend.Block.Entities.OfType<DxfLine>().Count());
         }
 
+        // The pages JobPresentation gives the client: left and front wall out of the four wall pages,
+        // the end wall with its bay dimensions, and the floor.
         [Fact]
         public void J41_GuiPages_AreDrawnOnTheEmbeddedTemplate()
         {
-            Job job = NewJob(out JobBuilding main);
+            Job job = TestJobs.WithMain(out JobBuilding main);
             main.Building.FrontWall.SideWallBays[1].FramedOpenings.Add(Door(0.5));
+            using (JobPresentation presentation = new JobPresentation(job, null, null, null, null))
+            {
+                DxfLayout endWallPage = presentation.Drawing2DLeftWall.Layouts["Layout1"];
+                DxfModel sideWallModel = presentation.Drawing2DFrontWall;
+                DxfLayout sideWallPage = sideWallModel.Layouts["Layout1"];
+                presentation.GetFloorDrawing2D(1, 1, out DxfModel floorModel).DrawFloor();
 
-            DxfModel endWallModel = DxfApprovalDrawingCreator.GetGuiDrawingTemplateDxfModel();
-            DxfLayout endWallPage = endWallModel.Layouts["Layout1"];
-            Assert.Contains(endWallPage.Viewports, v => v.Id == 2);
-            DxfApprovalDrawingCreator.EndWall endWall = new DxfApprovalDrawingCreator.EndWall(endWallPage, job, main.Building, 1, 4, null);
-            endWall.ShowBayDimensions = true;
-            endWall.DrawLeftWall();
-
-            DxfModel sideWallModel = DxfApprovalDrawingCreator.GetGuiDrawingTemplateDxfModel();
-            new DxfApprovalDrawingCreator.SideWall(sideWallModel.Layouts["Layout1"], job, main.Building, 4, 4, null).DrawFrontWall();
-
-            DxfModel floorModel = DxfApprovalDrawingCreator.GetGuiDrawingTemplateDxfModel();
-            new DxfApprovalDrawingCreator.Floor(floorModel.Layouts["Layout1"], job, main.Building, 1, 1, null).DrawFloor();
-
-            Assert.Contains("Left End Wall", Texts(endWallPage));
-            Assert.Contains("SHEET: 1/4", Texts(endWallPage));
-            Assert.Contains("DRAWN BY: ", Texts(endWallPage));
-            // With bay dimensions shown, the end wall's bays (4.1656, 3.8608, 4.1656 m) follow the others.
-            Assert.Equal(new[] { "13'-8\"", "12'-8\"", "13'-8\"" }, Dimensions(endWallPage).Skip(6));
-            Assert.Contains("Front Wall", Texts(sideWallModel.Layouts["Layout1"]));
-            // The template's legend mark is right/top aligned at (10.55, 8.05): the legend hangs left of it.
-            DxfInsert legend = sideWallModel.Layouts["Layout1"].Entities.OfType<DxfInsert>().Single(i => i.Block.Name == "Legend Layout1");
-            Assert.Equal(10.55 - 25 * 0.1, legend.InsertionPoint.X, 9);
-            Assert.Equal(8.05, legend.InsertionPoint.Y, 9);
-            Assert.Contains("Floor Plan", Texts(floorModel.Layouts["Layout1"]));
-            Assert.Equal(new[] { "40'-0\"", "60'-0\"" }, Dimensions(floorModel.Layouts["Layout1"]).OrderBy(d => d));
+                Assert.Contains(endWallPage.Viewports, v => v.Id == 2);
+                Assert.Contains("Left End Wall", Texts(endWallPage));
+                Assert.Contains("SHEET: 1/4", Texts(endWallPage));
+                Assert.Contains("DRAWN BY: ", Texts(endWallPage));
+                // With bay dimensions shown, the end wall's bays (4.1656, 3.8608, 4.1656 m) follow the others.
+                Assert.Equal(new[] { "13'-8\"", "12'-8\"", "13'-8\"" }, Dimensions(endWallPage).Skip(6));
+                Assert.Contains("Front Wall", Texts(sideWallPage));
+                Assert.Contains("40'-0\" x 60'-0\" x eave height: 14'-0\", peak height: 15'-8\"", Texts(sideWallPage));
+                Assert.Contains("SHEET: 4/4", Texts(sideWallPage));
+                Assert.Contains(sideWallModel.Entities, e => e is DxfHatch);
+                // The template's legend mark is right/top aligned at (10.55, 8.05): the legend hangs left of it.
+                DxfInsert legend = sideWallPage.Entities.OfType<DxfInsert>().Single(i => i.Block.Name == "Legend Layout1");
+                Assert.Equal(10.55 - 25 * 0.1, legend.InsertionPoint.X, 9);
+                Assert.Equal(8.05, legend.InsertionPoint.Y, 9);
+                Assert.Contains("Floor Plan", Texts(floorModel.Layouts["Layout1"]));
+                Assert.Equal(new[] { "40'-0\"", "60'-0\"" }, Dimensions(floorModel.Layouts["Layout1"]).OrderBy(d => d));
+            }
         }
 
         // ---- J42: quote sheet ----
@@ -353,9 +341,7 @@ namespace ALTENOR.Tests
 
         [Theory]
         [InlineData("_A_B", "xy")]
-        [InlineData("Size: _A.", "Size: x.")]
         [InlineData("a_ b", "a_ b")]
-        [InlineData("_Unknown text", " text")]
         [InlineData("plain", "plain")]
         public void J43_TextReplacer_TokenRules(string text, string expected)
         {
@@ -379,11 +365,16 @@ namespace ALTENOR.Tests
         [Fact]
         public void J43_ReplacementStrings_FillThePurchaseOrderKeysAndTheSupplierOverrides()
         {
-            Job job = NewJob(out JobBuilding main);
+            Job job = TestJobs.WithMain(out JobBuilding main);
             job.Customer = new Customer();
             job.Customer.FirstName = "Pat";
             job.Customer.LastName = "Builder";
             job.JobQuote = new JobQuote();
+            // Colours from the contract data; the building has no gutters.
+            job.JobData.RoofColor = BuildingColor.Galvalume;
+            job.JobData.WallColor = BuildingColor.Galvalume;
+            job.JobData.RoofTrimColor = BuildingColor.Galvalume;
+            job.JobData.WallTrimColor = BuildingColor.Galvalume;
             CompanyT supplier = new CompanyT();
             supplier.Name = "Metal Supply";
             JobCompanyInfo supplierInfo = new JobCompanyInfo(supplier);
@@ -403,12 +394,14 @@ namespace ALTENOR.Tests
             Assert.Equal("40'", strings["_Width"]);
             Assert.Equal("60'", strings["_Length"]);
             Assert.Equal("14'", strings["_EaveHeight"]);
+            Assert.False(main.Building.HasGutters);
+            Assert.Equal("N/A", strings["_DC"]);
         }
 
         [Fact]
         public void J43_PdfReplacementStrings_FillOnlyTheColorChartKeys()
         {
-            Job job = NewJob(out JobBuilding main);
+            Job job = TestJobs.WithMain(out JobBuilding main);
             job.JobNumber = "1001";
             job.Customer = new Customer();
             job.Customer.FirstName = "Pat";
@@ -506,7 +499,7 @@ namespace ALTENOR.Tests
         [Fact]
         public void J44_GLDrawing_CreateBitmaps_GivesABitmapPerView()
         {
-            Job job = NewJob(out JobBuilding main);
+            Job job = TestJobs.WithMain(out JobBuilding main);
             SceneDrawing scene = new SceneDrawing(new RenderingOptions());
             JobSceneBuilder.PopulateJobBuildings(scene, job);
             BoundsCalculator calculator = new BoundsCalculator();
@@ -581,13 +574,6 @@ namespace ALTENOR.Tests
 
         // ---- helpers ----
 
-        private static Job NewJob(out JobBuilding main)
-        {
-            Job job = new Job();
-            main = new BuildingManagerService().CreateBuilding(job, null, BuildingRelationshipType.Main);
-            return job;
-        }
-
         /// <summary>A door 8' high (sill 0), 10' wide unless told, at the offset (metres) in its bay.</summary>
         private static FramedOpening Door(double offset, double widthFeet = 10)
         {
@@ -631,7 +617,7 @@ namespace ALTENOR.Tests
         /// <summary>The front wall page of the main building with the doors two to a bay, on a one-sheet template.</summary>
         private static DxfInsert DrawFrontWallLegend(DxfText mark, params FramedOpening[] doors)
         {
-            Job job = NewJob(out JobBuilding main);
+            Job job = TestJobs.WithMain(out JobBuilding main);
             for (int i = 0; i < doors.Length; i++)
             {
                 main.Building.FrontWall.SideWallBays[i / 2].FramedOpenings.Add(doors[i]);

@@ -33,6 +33,11 @@ namespace ALTENOR.Tests
             public void Report(Exception e) { Errors.Add(e); }
         }
 
+        private sealed class NonSeekableStream : MemoryStream
+        {
+            public override bool CanSeek => false;
+        }
+
         private static byte[] Pattern(int length)
         {
             var random = new Random(34);
@@ -162,12 +167,15 @@ namespace ALTENOR.Tests
                 string templates = TemplatesFilename();
                 Assert.Equal(Path.Combine(temp, "DORVERIO", "IQSTRJ.dll"), templates);
                 Directory.CreateDirectory(Path.GetDirectoryName(templates));
-                using (var zip = new ZipOutputStream(File.Create(templates)))
+                // Written to a stream that cannot seek, the entry's size follows its data.
+                var written = new NonSeekableStream();
+                using (var zip = new ZipOutputStream(written))
                 {
                     zip.PutNextEntry(new ZipEntry("Gable/20x30.xml"));
                     byte[] body = Encoding.ASCII.GetBytes("<Building Width=\"20\"/>");
                     zip.Write(body, 0, body.Length);
                 }
+                File.WriteAllBytes(templates, written.ToArray());
                 FileUtil.Init();
                 Assert.True(FileUtil.FileExists("Gable/20x30.xml"));
                 Assert.Equal("<Building Width=\"20\"/>", new StreamReader(FileUtil.GetStream("Gable/20x30.xml")).ReadToEnd());

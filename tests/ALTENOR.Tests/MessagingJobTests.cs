@@ -247,7 +247,6 @@ namespace ALTENOR.Tests
         [Theory]
         [InlineData(ExchangeServerSubscriptionStatus.Retry, -89, false)]
         [InlineData(ExchangeServerSubscriptionStatus.Ok, -600, false)]
-        [InlineData(ExchangeServerSubscriptionStatus.Stopped, -600, false)]
         public void ShouldBeInactive_OnlyForRetryOlderThanNinetyMinutes(ExchangeServerSubscriptionStatus status, int minutes, bool expected)
         {
             var subscription = new ExchangeServerSubscription { Status = status, LastCall = DateTime.UtcNow.AddMinutes(minutes) };

@@ -153,8 +153,10 @@ namespace ALTENOR.Tests
             orphan.RelationshipType = BuildingRelationshipType.LeanTo;
             job.Buildings.Add(orphan);
 
+            var result = service.ValidateBuildingConfiguration(job);
             Assert.Equal(new[] { ValidationErrorCode.NoMainBuildingDefined, ValidationErrorCode.InvalidParentBuilding },
-                Codes(service.ValidateBuildingConfiguration(job)));
+                Codes(result));
+            Assert.Equal(new object[] { "LTLEW" }, result.Errors[1].Values.ToArray()); // the lean-to's name
         }
 
         // J3: BuildingValidationService rules as the manager applies them.

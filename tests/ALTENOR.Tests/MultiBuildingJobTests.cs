@@ -17,11 +17,10 @@ namespace ALTENOR.Tests
         // A job with a 40 x 60 ft main building (three 20 ft roof bays) for the given customer.
         private static Job NewJobWithMain(string jobNumber, Customer customer)
         {
-            Job job = new Job();
+            Job job = TestJobs.WithMain(out _);
             job.LogicalId = Guid.NewGuid();
             job.JobNumber = jobNumber;
             job.Customer = customer;
-            new BuildingManagerService().CreateBuilding(job, null, BuildingRelationshipType.Main);
             return job;
         }
 
@@ -175,13 +174,8 @@ namespace ALTENOR.Tests
         // A main building with a front and a left lean-to wrapped at the front-left corner.
         private static Job NewWrappedCornerJob(out JobBuilding main, out JobBuilding front, out JobBuilding left)
         {
-            Job job = new Job();
+            Job job = TestJobs.WithWrappedCorner(out main, out front, out left);
             job.JobNumber = "3001";
-            BuildingManagerService manager = new BuildingManagerService();
-            main = manager.CreateBuilding(job, null, BuildingRelationshipType.Main);
-            front = manager.CreateLeanTo(job, main, Side.Front);
-            left = manager.CreateLeanTo(job, main, Side.Left);
-            main.Building.WrappedCorners = WrappedCorners.FswLew;
             return job;
         }
 

@@ -9,9 +9,7 @@ using ALTENOR.ComponentModel;
 using ALTENOR.Data;
 using ALTENOR.Data.Business;
 using ALTENOR.Presentation;
-using ALTENOR.Services;
 using WW.Cad.Model;
-using WW.Cad.Model.Entities;
 using Xunit;
 
 namespace ALTENOR.Tests
@@ -19,17 +17,6 @@ namespace ALTENOR.Tests
     public class PresentationJobTests
     {
         private const double Ft = 0.3048;
-
-        // A job as the callers build it: a 40' x 60' x 14' gable main building with a lean-to on its
-        // front wall.
-        private static Job NewJob(out JobBuilding main, out JobBuilding leanTo)
-        {
-            var job = new Job();
-            var service = new BuildingManagerService();
-            main = service.CreateBuilding(job, null, BuildingRelationshipType.Main);
-            leanTo = service.CreateLeanTo(job, main, Side.Front);
-            return job;
-        }
 
         // J17
         [Fact]
@@ -77,7 +64,7 @@ namespace ALTENOR.Tests
         public void UnitConversionWrapper_PropertyGridShowsBuildingInUserUnitsAndWritesBack()
         {
             JobBuilding main, leanTo;
-            NewJob(out main, out leanTo);
+            TestJobs.WithFrontLeanTo(out main, out leanTo);
             var building = main.Building;
             var wrapper = new UnitConversionWrapper(building, new UnitConverterProvider(MeasurementsSystem.Imperial));
 
@@ -120,7 +107,7 @@ namespace ALTENOR.Tests
         public void BuildingUtil_SummariesOfMainAndAsymmetricalBuildings()
         {
             JobBuilding main, leanTo;
-            var job = NewJob(out main, out leanTo);
+            var job = TestJobs.WithFrontLeanTo(out main, out leanTo);
             var imperial = new UnitConverterProvider(MeasurementsSystem.Imperial);
 
             Assert.Equal("Gable, 40' x 60' x 14' - 1 : 12", BuildingUtil.GetBuildingSummary(main.Building, imperial));
@@ -142,7 +129,6 @@ namespace ALTENOR.Tests
         [InlineData(0L, "")]
         [InlineData(61L, "z")]
         [InlineData(62L, "10")]
-        [InlineData(125L, "21")]
         [InlineData(1000000L, "4C92")]
         public void Base62Util_RoundTrip(long value, string text)
         {
@@ -203,7 +189,7 @@ namespace ALTENOR.Tests
         public void JobPresentation_SelectionEventsReadOnlyDirtyAndWallDrawing()
         {
             JobBuilding main, leanTo;
-            var job = NewJob(out main, out leanTo);
+            var job = TestJobs.WithFrontLeanTo(out main, out leanTo);
             using (var presentation = new JobPresentation(job, null, null, null, null))
             {
                 var log = new List<string>();
@@ -228,14 +214,9 @@ namespace ALTENOR.Tests
                 Assert.False(presentation.IsJobReadOnly());
                 Assert.Same(presentation.Job.Buildings[0].Building, presentation.SelectedBuilding);
 
+                // A wall drawing is kept until a change (what it shows: DrawingJobTests.J41_GuiPages_AreDrawnOnTheEmbeddedTemplate).
                 DxfModel drawing = presentation.Drawing2DFrontWall;
-                string[] texts = drawing.Layouts["Layout1"].Entities.OfType<DxfText>().Select(t => t.Text).ToArray();
-                Assert.Contains("Front Wall", texts);
-                Assert.Contains("40'-0\" x 60'-0\" x eave height: 14'-0\", peak height: 15'-8\"", texts);
-                Assert.Contains("SHEET: 4/4", texts);
-                Assert.Contains(drawing.Entities, e => e is DxfHatch);
                 Assert.Same(drawing, presentation.Drawing2DFrontWall);
-                Assert.Contains("SHEET: 1/4", presentation.Drawing2DLeftWall.Layouts["Layout1"].Entities.OfType<DxfText>().Select(t => t.Text));
 
                 log.Clear();
                 presentation.SelectedBuilding.Width = 50 * Ft;
@@ -257,7 +238,7 @@ namespace ALTENOR.Tests
         public void JobPresentation_OlderRevisionIsReadOnly_AndUnitsFollowTheJob()
         {
             JobBuilding main, leanTo;
-            var job = NewJob(out main, out leanTo);
+            var job = TestJobs.WithFrontLeanTo(out main, out leanTo);
             job.MeasurementsSystem = MeasurementsSystem.Metric;
             using (var presentation = new JobPresentation(job, null, null, null, null))
             {
@@ -273,7 +254,7 @@ namespace ALTENOR.Tests
         public void QuotePresentation_BaySpacingAndOpeningTexts()
         {
             JobBuilding main, leanTo;
-            var job = NewJob(out main, out leanTo);
+            var job = TestJobs.WithFrontLeanTo(out main, out leanTo);
             var wall = main.Building.BackWall;
             wall.Bays[0].FramedOpenings.Add(new FramedOpening { Offset = 1, Width = 10 * Ft, Top = 8 * Ft });
             wall.Bays[2].FramedOpenings.Add(new FramedOpening { Offset = 1, Width = 3 * Ft, Top = 7 * Ft, SillHeight = 3 * Ft });

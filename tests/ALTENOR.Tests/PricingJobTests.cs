@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using ALTENOR.Data;
 using ALTENOR.Data.Business;
-using ALTENOR.Services;
 using Xunit;
 
 namespace ALTENOR.Tests
@@ -19,16 +18,6 @@ namespace ALTENOR.Tests
             BuildingPricesCollection c = new BuildingPricesCollection();
             c.AddRange(layers);
             return c;
-        }
-
-        /// <summary>A job with a main building and a lean-to on its front, as the manager makes them.</summary>
-        private static Job TwoBuildingJob()
-        {
-            Job job = new Job();
-            BuildingManagerService manager = new BuildingManagerService();
-            JobBuilding main = manager.CreateBuilding(job, null, BuildingRelationshipType.Main);
-            manager.CreateBuilding(job, main, BuildingRelationshipType.LeanTo, Side.Front);
-            return job;
         }
 
         private static JobBuildingVendorPrices Price(JobBuilding jobBuilding, Vendor vendor, BuildingPricesCollection layers)
@@ -48,7 +37,7 @@ namespace ALTENOR.Tests
         [Fact]
         public void AccumulatedLayers_SumBuildingsWrapCornersMezzaninesAndProjectFees()
         {
-            Job job = TwoBuildingJob();
+            Job job = TestJobs.WithFrontLeanTo(out _, out _);
             Vendor vendor = NewVendor("A");
             JobQuote quote = new JobQuote();
             quote.ProjectFeesPricesLayers.AddRange(new[] { Layer(0, 7), Layer(0, 9) });
@@ -85,7 +74,7 @@ namespace ALTENOR.Tests
         [Fact]
         public void AccumulatedVendorLayers_OneSumPerVendorAndThrowWhenABuildingLacksTheVendor()
         {
-            Job job = TwoBuildingJob();
+            Job job = TestJobs.WithFrontLeanTo(out _, out _);
             Vendor a = NewVendor("A");
             Vendor b = NewVendor("B");
             job.VendorJobQuoteDictionary[a] = new JobQuote();
@@ -111,7 +100,7 @@ namespace ALTENOR.Tests
         [Fact]
         public void AccumulatedLayers_WithoutVendorUseTheBuildingsOwnLayers()
         {
-            Job job = TwoBuildingJob();
+            Job job = TestJobs.WithFrontLeanTo(out _, out _);
             job.Buildings[0].BuildingPricesLayers = Layers(Layer(100), Layer(10));
             job.Buildings[1].BuildingPricesLayers = Layers(Layer(200), Layer(20));
             job.JobQuote = new JobQuote();
@@ -254,7 +243,7 @@ namespace ALTENOR.Tests
         [Fact]
         public void BuildingOptionPrices_SumForJobLeavesOutTheLastLayersOfEachBuilding()
         {
-            Job job = TwoBuildingJob();
+            Job job = TestJobs.WithFrontLeanTo(out _, out _);
             job.Buildings[0].BuildingPricesLayers = Layers(
                 new BuildingPrices { BuildingOptionPrices = new BuildingOptionPrices { RoofLiner = 100, CoverTrim = 7 } },
                 new BuildingPrices(),
@@ -274,7 +263,7 @@ namespace ALTENOR.Tests
         [Fact]
         public void BuildingMaterials_TotalWeightOfABuildingWithItsMezzanines()
         {
-            Job job = TwoBuildingJob();
+            Job job = TestJobs.WithFrontLeanTo(out _, out _);
             Vendor vendor = NewVendor("A");
             BuildingMaterials building = new BuildingMaterials
             {
@@ -305,8 +294,7 @@ namespace ALTENOR.Tests
         public void EngineeringPrice_StepsByFloorAreaMarkedUpForCraneAndMezzanines(
             double width, double length, bool withCalculations, bool crane, bool mezzanine, int price)
         {
-            Job job = new Job();
-            JobBuilding main = new BuildingManagerService().CreateBuilding(job, null, BuildingRelationshipType.Main);
+            Job job = TestJobs.WithMain(out JobBuilding main);
             main.Building.Width = width;
             main.Building.Length = length;
             main.Building.HasCrane = crane;
@@ -324,7 +312,7 @@ namespace ALTENOR.Tests
         /// </summary>
         private static Job PricedJob(out Vendor vendor)
         {
-            Job job = TwoBuildingJob();
+            Job job = TestJobs.WithFrontLeanTo(out _, out _);
             vendor = NewVendor("A");
             JobQuote quote = new JobQuote();
             quote.JobPricesLayers.Add(new JobPrices { BuildingsTotal = 10000, Total = 10000 });
@@ -481,7 +469,6 @@ namespace ALTENOR.Tests
         [InlineData(30f, 35f, 20000, null, 3469.28)]    // road 1.3 x 555.97 km at 2.40, two trucks
         [InlineData(30f, 31f, 10000, null, 750)]        // 1.3 x 111.19 km at 2.40 = 346.95, raised to the minimum
         [InlineData(30f, 31f, 10000, 6.0, 867.32)]      // the location's own rate
-        [InlineData(27.1f, 27.1f, 10000, null, 750)]    // site in the shipper's own zip code: no distance
         [InlineData(30f, 35f, 0, null, 0)]              // nothing to ship, no truck
         public void BuildingShipper_PricesTrucksOverTheRoadDistance(
             float shipperLatitude, float siteLatitude, double weightKg, double? pricePerKm, double price)

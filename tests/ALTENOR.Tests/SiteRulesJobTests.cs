@@ -11,16 +11,6 @@ namespace ALTENOR.Tests
 {
     public class SiteRulesJobTests
     {
-        /// <summary>A job with a main building and a lean-to on its front, as the manager makes them.</summary>
-        private static Job TwoBuildingJob()
-        {
-            Job job = new Job();
-            BuildingManagerService manager = new BuildingManagerService();
-            JobBuilding main = manager.CreateBuilding(job, null, BuildingRelationshipType.Main);
-            manager.CreateBuilding(job, main, BuildingRelationshipType.LeanTo, Side.Front);
-            return job;
-        }
-
         private static ZipCode AustinZip()
         {
             Country us = new Country { Name = "United States" };
@@ -33,7 +23,7 @@ namespace ALTENOR.Tests
         [Fact]
         public void SetSiteZipCodeData_FillsTheSiteAddressAndTheJobCodes()
         {
-            Job job = TwoBuildingJob();
+            Job job = TestJobs.WithFrontLeanTo(out _, out _);
             job.Activate();
             ZipCode zip = AustinZip();
 
@@ -59,7 +49,7 @@ namespace ALTENOR.Tests
         [Fact]
         public void SetLocationLoadData_PutsFetchedLoadsOnTheJobAndEveryBuilding()
         {
-            Job job = TwoBuildingJob();
+            Job job = TestJobs.WithFrontLeanTo(out _, out _);
             LocationLoad fetched = new LocationLoad { WindSpeed = 185.0, GroundSnow = 1436.4, SeismicSa02 = 0.42, Elevation = "150" };
             LocationLoadRequest request = LocationLoadRequest.ForAddress(job.SitePerson.Address, SeismicSiteClass.C);
             LocationLoad load = LocationLoad.FromRequest(request, 30.25f, -97.75f, fetched, fetched, fetched);
@@ -93,7 +83,7 @@ namespace ALTENOR.Tests
         [Fact]
         public void SyncGroundSnow_CopiesTheEditedLoadToTheOtherBuildings()
         {
-            Job job = TwoBuildingJob();
+            Job job = TestJobs.WithFrontLeanTo(out _, out _);
             Building edited = job.Buildings[1].Building;
             edited.GroundSnowLoad = 1200;
             edited.SnowLoadIsCaseStudyEstimate = true;
@@ -113,7 +103,7 @@ namespace ALTENOR.Tests
             CompanyT otherDealer = new CompanyT { LogicalId = Guid.NewGuid(), Parent = root };
             CompanyT branch = new CompanyT { LogicalId = Guid.NewGuid(), Parent = dealer };
             Customer owner = new Customer { LogicalId = Guid.NewGuid() };
-            Job job = TwoBuildingJob();
+            Job job = TestJobs.WithFrontLeanTo(out _, out _);
             job.SalesPerson = new PersonnelT { Employer = dealer };
             job.Customer = owner;
 
@@ -144,7 +134,7 @@ namespace ALTENOR.Tests
         public void ColdFormQualifier_SmallLowSteepGablesAndLeanTosInLightLoads(
             FrameProfile profile, double backSlope, double frontSlope, double width, double snow, double wind, bool qualifies)
         {
-            Job job = TwoBuildingJob();
+            Job job = TestJobs.WithFrontLeanTo(out _, out _);
             job.WindSpeed = wind;
             Building building = job.Buildings[0].Building;
             building.FrameProfile = profile;

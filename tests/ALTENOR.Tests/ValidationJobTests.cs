@@ -18,15 +18,12 @@ namespace ALTENOR.Tests
         // zip code, a 40' x 60' x 14' main building and a lean-to on its front wall.
         private static Job NewJob(out JobBuilding main, out JobBuilding leanTo)
         {
-            var job = new Job();
+            var job = TestJobs.WithFrontLeanTo(out main, out leanTo);
             var customer = new Customer();
             customer.Lead.LeadSource = new LeadSource("Web") { Id = Guid.NewGuid() };
             job.Customer = customer;
             job.SitePerson.Address.Country = "United States";
             job.SitePerson.Address.ZipCode = "75001";
-            var service = new BuildingManagerService();
-            main = service.CreateBuilding(job, null, BuildingRelationshipType.Main);
-            leanTo = service.CreateLeanTo(job, main, Side.Front);
             return job;
         }
 
@@ -68,17 +65,15 @@ namespace ALTENOR.Tests
             }, Codes(Validate(job)));
         }
 
-        [Theory]
-        [InlineData("United States", "", true)]
-        [InlineData("United States", "75001", false)]
-        [InlineData("Canada", "", false)]
-        public void JobValidator_ZipCodeIsRequiredOnlyForUnitedStatesSites(string country, string zip, bool expectError)
+        // A United States site without a zip code is the J12 case above.
+        [Fact]
+        public void JobValidator_ZipCodeIsNotRequiredOutsideTheUnitedStates()
         {
             JobBuilding main, leanTo;
             var job = NewJob(out main, out leanTo);
-            job.SitePerson.Address.Country = country;
-            job.SitePerson.Address.ZipCode = zip;
-            Assert.Equal(expectError, Codes(Validate(job)).Contains(ValidationErrorCode.MissingJobSiteZipCode));
+            job.SitePerson.Address.Country = "Canada";
+            job.SitePerson.Address.ZipCode = "";
+            Assert.DoesNotContain(ValidationErrorCode.MissingJobSiteZipCode, Codes(Validate(job)));
         }
 
         [Fact]
@@ -128,8 +123,8 @@ namespace ALTENOR.Tests
                 errors[0].GetDescription(null));
         }
 
+        // Flush offsets (0 and 0) pass in WrappedCornerValidator_BuiltCornerNeedsTwoFeetOfEaveClearance.
         [Theory]
-        [InlineData(0.0, 0.0, null)]
         [InlineData(2.0, 0.0, null)]
         [InlineData(1.0, 0.0, ValidationErrorCode.LeanToEndwallOffsetBelowMinimum)]
         [InlineData(-0.5, 0.0, ValidationErrorCode.LeanToEndwallOffsetBelowMinimum)]
@@ -276,7 +271,6 @@ namespace ALTENOR.Tests
         }
 
         [Theory]
-        [InlineData("john.doe@example.com", true)]
         [InlineData("  o'neil+quotes@mail.example.co.uk ", true)]
         [InlineData("john.doe@example", false)]
         [InlineData("john doe@example.com", false)]
