@@ -12,7 +12,7 @@ namespace ALTENOR.Data
 	/// </summary>
 	[Serializable]
 	[TypeConverter(typeof(ExpandableObjectConverter))]
-	public class FramedOpening : IGraphCloneable, IRevisionable, IIdentifiable, IDeserializationCallback
+	public class FramedOpening : IGraphCloneable, IIdentifiable, IDeserializationCallback
 	{
 		#region Events
 
@@ -358,14 +358,6 @@ namespace ALTENOR.Data
 					canopy.SetIsReadOnly(isReadOnly, applyToChildren);
 			}
 			return oldIsReadOnly;
-		}
-
-		public IRevisionable CreateNewRevision()
-		{
-			FramedOpening newRevision = new FramedOpening();
-			newRevision.CopyFrom(this, new GraphCloneContext());
-			newRevision.SetIsReadOnly(false, true);
-			return newRevision;
 		}
 
 		#endregion

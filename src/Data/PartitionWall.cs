@@ -13,7 +13,7 @@ namespace ALTENOR.Data
 	/// </summary>
 	[Serializable]
 	[TypeConverter(typeof(ExpandableObjectConverter))]
-	public class PartitionWall : IGraphCloneable, IRevisionable, IIdentifiable, IDeserializationCallback
+	public class PartitionWall : IGraphCloneable, IIdentifiable, IDeserializationCallback
 	{
 		#region Events
 
@@ -313,14 +313,6 @@ namespace ALTENOR.Data
 			if (applyToChildren)
 				framedOpenings.SetIsReadOnly(isReadOnly, applyToChildren);
 			return oldIsReadOnly;
-		}
-
-		public IRevisionable CreateNewRevision()
-		{
-			PartitionWall newRevision = new PartitionWall();
-			newRevision.CopyFrom(this, new GraphCloneContext());
-			newRevision.SetIsReadOnly(false, true);
-			return newRevision;
 		}
 
 		#endregion

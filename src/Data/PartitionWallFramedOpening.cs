@@ -10,7 +10,7 @@ namespace ALTENOR.Data
 	/// </summary>
 	[Serializable]
 	[TypeConverter(typeof(ExpandableObjectConverter))]
-	public class PartitionWallFramedOpening : IGraphCloneable, IRevisionable, IIdentifiable
+	public class PartitionWallFramedOpening : IGraphCloneable, IIdentifiable
 	{
 		#region Events
 
@@ -155,14 +155,6 @@ namespace ALTENOR.Data
 			bool oldIsReadOnly = this.isReadOnly;
 			this.isReadOnly = isReadOnly;
 			return oldIsReadOnly;
-		}
-
-		public IRevisionable CreateNewRevision()
-		{
-			PartitionWallFramedOpening newRevision = new PartitionWallFramedOpening();
-			newRevision.CopyFrom(this);
-			newRevision.SetIsReadOnly(false, false);
-			return newRevision;
 		}
 
 		#endregion

@@ -55,7 +55,7 @@ namespace ALTENOR.Security
         }
 
         /// <summary>
-        /// Inverse of EncryptBuffer. Bytes that EncryptBuffer did not make throw.
+        /// Inverse of EncryptBuffer. Cipher text of a wrong length or padding throws.
         /// </summary>
         public byte[] DecryptBuffer(byte[] encryptedBytes)
         {

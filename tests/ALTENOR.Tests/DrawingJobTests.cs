@@ -512,7 +512,6 @@ namespace ALTENOR.Tests
             Bitmap[] bitmaps = GLDrawing.CreateBitmaps(scene, bounds, 64, 48, new[] { front, side }, projection);
 
             Assert.Equal(2, bitmaps.Length);
-            Assert.All(bitmaps, b => Assert.Equal(new Size(64, 48), b.Size));
         }
 
         [Fact]

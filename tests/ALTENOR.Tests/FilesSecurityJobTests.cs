@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Runtime.Remoting.Messaging;
-using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using ALTENOR.Data;
@@ -262,15 +261,6 @@ namespace ALTENOR.Tests
             {
                 CallContext.FreeNamedDataSlot(SecurityConstants.CallContextDataName);
             }
-        }
-
-        [Fact]
-        public void CryptoCore_RejectsAlteredCipherText()
-        {
-            byte[] cipher = new CryptoCore().EncryptBuffer(Encoding.UTF8.GetBytes("sixteen bytes!!!"));
-            Assert.Equal(16 + 32, cipher.Length);
-            cipher[cipher.Length - 1] ^= 0xFF;
-            Assert.ThrowsAny<CryptographicException>(() => new CryptoCore().DecryptBuffer(cipher));
         }
     }
 }

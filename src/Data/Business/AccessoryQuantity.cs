@@ -6,7 +6,7 @@ namespace ALTENOR.Data.Business
 	/// An accessory type paired with a count; a count of zero is allowed.
 	/// </summary>
 	[Serializable]
-	public class AccessoryQuantity : IAccessoryQuantity, IGraphCloneable, IRevisionable, IIdentifiable
+	public class AccessoryQuantity : IAccessoryQuantity, IGraphCloneable, IIdentifiable
 	{
 		private Guid id;
 		private AccessoryType accessoryType;
@@ -108,14 +108,6 @@ namespace ALTENOR.Data.Business
 			bool wasReadOnly = this.isReadOnly;
 			this.isReadOnly = isReadOnly;
 			return wasReadOnly;
-		}
-
-		public IRevisionable CreateNewRevision()
-		{
-			AccessoryQuantity clone = new AccessoryQuantity();
-			clone.CopyFrom(new GraphCloneContext(), this);
-			clone.SetIsReadOnly(false, true);
-			return clone;
 		}
 
 		#endregion

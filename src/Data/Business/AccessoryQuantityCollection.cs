@@ -8,7 +8,7 @@ namespace ALTENOR.Data.Business
 	/// accessory type can appear only once.
 	/// </summary>
 	[Serializable]
-	public class AccessoryQuantityCollection : ActiveKeyedCollection<AccessoryType, AccessoryQuantity>, IGraphCloneable, IRevisionable, IIdentifiable
+	public class AccessoryQuantityCollection : ActiveKeyedCollection<AccessoryType, AccessoryQuantity>, IGraphCloneable, IIdentifiable
 	{
 		private Guid id;
 		private bool isReadOnly;
@@ -89,14 +89,6 @@ namespace ALTENOR.Data.Business
 				}
 			}
 			return wasReadOnly;
-		}
-
-		public IRevisionable CreateNewRevision()
-		{
-			AccessoryQuantityCollection clone = new AccessoryQuantityCollection();
-			clone.CopyFrom(new GraphCloneContext(), this);
-			clone.SetIsReadOnly(false, true);
-			return clone;
 		}
 
 		#endregion

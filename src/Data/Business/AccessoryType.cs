@@ -7,7 +7,7 @@ namespace ALTENOR.Data.Business
 	/// AccessoryQuantityCollection. Setters throw NotSupportedException once it is read-only.
 	/// </summary>
 	[Serializable]
-	public class AccessoryType : IAccessory, IIdentifiable, IGraphCloneable, IRevisionable
+	public class AccessoryType : IAccessory, IIdentifiable, IGraphCloneable
 	{
 		private Guid id;
 		private string code = string.Empty;
@@ -119,14 +119,6 @@ namespace ALTENOR.Data.Business
 			bool wasReadOnly = this.isReadOnly;
 			this.isReadOnly = isReadOnly;
 			return wasReadOnly;
-		}
-
-		public IRevisionable CreateNewRevision()
-		{
-			AccessoryType clone = new AccessoryType();
-			clone.CopyFrom(this);
-			clone.SetIsReadOnly(false, true);
-			return clone;
 		}
 
 		#endregion

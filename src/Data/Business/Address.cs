@@ -7,7 +7,7 @@ namespace ALTENOR.Data.Business
 	/// plain text. Setters throw NotSupportedException once the address is read-only.
 	/// </summary>
 	[Serializable]
-	public class Address : IGraphCloneable, IIdentifiable, IRevisionable
+	public class Address : IGraphCloneable, IIdentifiable
 	{
 		/// <summary>
 		/// Raised when ZipCode takes a different value. Not serialized, so subscribers must attach
@@ -193,14 +193,6 @@ namespace ALTENOR.Data.Business
 			bool wasReadOnly = this.isReadOnly;
 			this.isReadOnly = isReadOnly;
 			return wasReadOnly;
-		}
-
-		public IRevisionable CreateNewRevision()
-		{
-			Address clone = new Address();
-			clone.CopyFrom(this);
-			clone.SetIsReadOnly(false, true);
-			return clone;
 		}
 
 		#endregion

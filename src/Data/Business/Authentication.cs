@@ -6,7 +6,7 @@ namespace ALTENOR.Data.Business
 	/// A user's login. Setters throw NotSupportedException once it is read-only.
 	/// </summary>
 	[Serializable]
-	public class Authentication : IGraphCloneable, IIdentifiable, IRevisionable
+	public class Authentication : IGraphCloneable, IIdentifiable
 	{
 		private Guid id = Guid.Empty;
 		private bool isReadOnly;
@@ -73,14 +73,6 @@ namespace ALTENOR.Data.Business
 			bool wasReadOnly = this.isReadOnly;
 			this.isReadOnly = isReadOnly;
 			return wasReadOnly;
-		}
-
-		public IRevisionable CreateNewRevision()
-		{
-			Authentication clone = new Authentication();
-			clone.CopyFrom(this);
-			clone.SetIsReadOnly(false, true);
-			return clone;
 		}
 
 		#endregion

@@ -10,31 +10,23 @@ namespace ALTENOR.Data.Business
 	/// methods or by summing layers.
 	/// </summary>
 	[Serializable]
-	public class BuildingPrices : IGraphCloneable, IIdentifiable, IRevisionable
+	public class BuildingPrices : IGraphCloneable, IIdentifiable
 	{
 		private Guid id = Guid.Empty;
 		private decimal frames;
-		private decimal jambsAndHeaders;
-		private decimal purlinsGirtsAndEaveStruts;
-		private decimal roofAndWallSheeting;
-		private decimal connectionPlates;
 		private decimal angles;
 		private decimal trim;
 		private decimal hardware;
 		private decimal fasteners;
 		private decimal wallInsulation;
 		private decimal roofInsulation;
-		private decimal wallLiner;
 		private decimal roofLiner;
 		private decimal primaryFramesGalvanized;
 		private decimal secondaryFramesGalvanized;
-		private decimal guttersAndDownSpouts;
 		private decimal doors;
-		private decimal adminFees;
 		private decimal detailingFees;
 		private decimal engineeringFees;
 		private decimal foundationPlansFees;
-		private decimal complexDesignFees;
 		private decimal buildingMaterialsTotal;
 		private decimal total;
 		private BuildingOptionPrices buildingOptionPrices;
@@ -59,46 +51,6 @@ namespace ALTENOR.Data.Business
 			{
 				AssertWritable();
 				frames = BusinessUtil.RoundPrice(value);
-			}
-		}
-
-		public decimal JambsAndHeaders
-		{
-			get { return jambsAndHeaders; }
-			set
-			{
-				AssertWritable();
-				jambsAndHeaders = BusinessUtil.RoundPrice(value);
-			}
-		}
-
-		public decimal PurlinsGirtsAndEaveStruts
-		{
-			get { return purlinsGirtsAndEaveStruts; }
-			set
-			{
-				AssertWritable();
-				purlinsGirtsAndEaveStruts = BusinessUtil.RoundPrice(value);
-			}
-		}
-
-		public decimal RoofAndWallSheeting
-		{
-			get { return roofAndWallSheeting; }
-			set
-			{
-				AssertWritable();
-				roofAndWallSheeting = BusinessUtil.RoundPrice(value);
-			}
-		}
-
-		public decimal ConnectionPlates
-		{
-			get { return connectionPlates; }
-			set
-			{
-				AssertWritable();
-				connectionPlates = BusinessUtil.RoundPrice(value);
 			}
 		}
 
@@ -162,16 +114,6 @@ namespace ALTENOR.Data.Business
 			}
 		}
 
-		public decimal WallLiner
-		{
-			get { return wallLiner; }
-			set
-			{
-				AssertWritable();
-				wallLiner = BusinessUtil.RoundPrice(value);
-			}
-		}
-
 		public decimal RoofLiner
 		{
 			get { return roofLiner; }
@@ -202,16 +144,6 @@ namespace ALTENOR.Data.Business
 			}
 		}
 
-		public decimal GuttersAndDownSpouts
-		{
-			get { return guttersAndDownSpouts; }
-			set
-			{
-				AssertWritable();
-				guttersAndDownSpouts = BusinessUtil.RoundPrice(value);
-			}
-		}
-
 		public decimal Doors
 		{
 			get { return doors; }
@@ -219,16 +151,6 @@ namespace ALTENOR.Data.Business
 			{
 				AssertWritable();
 				doors = BusinessUtil.RoundPrice(value);
-			}
-		}
-
-		public decimal AdminFees
-		{
-			get { return adminFees; }
-			set
-			{
-				AssertWritable();
-				adminFees = BusinessUtil.RoundPrice(value);
 			}
 		}
 
@@ -262,18 +184,8 @@ namespace ALTENOR.Data.Business
 			}
 		}
 
-		public decimal ComplexDesignFees
-		{
-			get { return complexDesignFees; }
-			set
-			{
-				AssertWritable();
-				complexDesignFees = BusinessUtil.RoundPrice(value);
-			}
-		}
-
 		/// <summary>
-		/// Sum of the material categories, frames through gutters and downspouts; doors and fees
+		/// Sum of the material categories, frames through secondary frames galvanized; doors and fees
 		/// are not materials. Set by RecalculateBuildingMaterialsTotal.
 		/// </summary>
 		public decimal BuildingMaterialsTotal
@@ -320,27 +232,21 @@ namespace ALTENOR.Data.Business
 		/// </summary>
 		public void RecalculateTotal()
 		{
-			total = BusinessUtil.RoundPrice(GetMaterialsSum() + doors + adminFees + detailingFees + engineeringFees + foundationPlansFees + complexDesignFees);
+			total = BusinessUtil.RoundPrice(GetMaterialsSum() + doors + detailingFees + engineeringFees + foundationPlansFees);
 		}
 
 		private decimal GetMaterialsSum()
 		{
 			return frames
-				+ jambsAndHeaders
-				+ purlinsGirtsAndEaveStruts
-				+ roofAndWallSheeting
-				+ connectionPlates
 				+ angles
 				+ trim
 				+ hardware
 				+ fasteners
 				+ wallInsulation
 				+ roofInsulation
-				+ wallLiner
 				+ roofLiner
 				+ primaryFramesGalvanized
-				+ secondaryFramesGalvanized
-				+ guttersAndDownSpouts;
+				+ secondaryFramesGalvanized;
 		}
 
 		/// <summary>
@@ -373,27 +279,19 @@ namespace ALTENOR.Data.Business
 		public void AssignSumOf(BuildingPrices a, BuildingPrices b)
 		{
 			frames = a.frames + b.frames;
-			jambsAndHeaders = a.jambsAndHeaders + b.jambsAndHeaders;
-			purlinsGirtsAndEaveStruts = a.purlinsGirtsAndEaveStruts + b.purlinsGirtsAndEaveStruts;
-			roofAndWallSheeting = a.roofAndWallSheeting + b.roofAndWallSheeting;
-			connectionPlates = a.connectionPlates + b.connectionPlates;
 			angles = a.angles + b.angles;
 			trim = a.trim + b.trim;
 			hardware = a.hardware + b.hardware;
 			fasteners = a.fasteners + b.fasteners;
 			wallInsulation = a.wallInsulation + b.wallInsulation;
 			roofInsulation = a.roofInsulation + b.roofInsulation;
-			wallLiner = a.wallLiner + b.wallLiner;
 			roofLiner = a.roofLiner + b.roofLiner;
 			primaryFramesGalvanized = a.primaryFramesGalvanized + b.primaryFramesGalvanized;
 			secondaryFramesGalvanized = a.secondaryFramesGalvanized + b.secondaryFramesGalvanized;
-			guttersAndDownSpouts = a.guttersAndDownSpouts + b.guttersAndDownSpouts;
 			doors = a.doors + b.doors;
-			adminFees = a.adminFees + b.adminFees;
 			detailingFees = a.detailingFees + b.detailingFees;
 			engineeringFees = a.engineeringFees + b.engineeringFees;
 			foundationPlansFees = a.foundationPlansFees + b.foundationPlansFees;
-			complexDesignFees = a.complexDesignFees + b.complexDesignFees;
 			buildingMaterialsTotal = a.buildingMaterialsTotal + b.buildingMaterialsTotal;
 			total = a.total + b.total;
 			if (a.buildingOptionPrices == null && b.buildingOptionPrices == null)
@@ -422,27 +320,19 @@ namespace ALTENOR.Data.Business
 			if (a == null || b == null) return false;
 			return
 				Comparer.ArePricesEqual(a.Frames, b.Frames) &&
-				Comparer.ArePricesEqual(a.JambsAndHeaders, b.JambsAndHeaders) &&
-				Comparer.ArePricesEqual(a.PurlinsGirtsAndEaveStruts, b.PurlinsGirtsAndEaveStruts) &&
-				Comparer.ArePricesEqual(a.RoofAndWallSheeting, b.RoofAndWallSheeting) &&
-				Comparer.ArePricesEqual(a.ConnectionPlates, b.ConnectionPlates) &&
 				Comparer.ArePricesEqual(a.Angles, b.Angles) &&
 				Comparer.ArePricesEqual(a.Trim, b.Trim) &&
 				Comparer.ArePricesEqual(a.Hardware, b.Hardware) &&
 				Comparer.ArePricesEqual(a.Fasteners, b.Fasteners) &&
 				Comparer.ArePricesEqual(a.WallInsulation, b.WallInsulation) &&
 				Comparer.ArePricesEqual(a.RoofInsulation, b.RoofInsulation) &&
-				Comparer.ArePricesEqual(a.WallLiner, b.WallLiner) &&
 				Comparer.ArePricesEqual(a.RoofLiner, b.RoofLiner) &&
 				Comparer.ArePricesEqual(a.PrimaryFramesGalvanized, b.PrimaryFramesGalvanized) &&
 				Comparer.ArePricesEqual(a.SecondaryFramesGalvanized, b.SecondaryFramesGalvanized) &&
-				Comparer.ArePricesEqual(a.GuttersAndDownSpouts, b.GuttersAndDownSpouts) &&
 				Comparer.ArePricesEqual(a.Doors, b.Doors) &&
-				Comparer.ArePricesEqual(a.AdminFees, b.AdminFees) &&
 				Comparer.ArePricesEqual(a.DetailingFees, b.DetailingFees) &&
 				Comparer.ArePricesEqual(a.EngineeringFees, b.EngineeringFees) &&
 				Comparer.ArePricesEqual(a.FoundationPlansFees, b.FoundationPlansFees) &&
-				Comparer.ArePricesEqual(a.ComplexDesignFees, b.ComplexDesignFees) &&
 				Comparer.ArePricesEqual(a.BuildingMaterialsTotal, b.BuildingMaterialsTotal) &&
 				Comparer.ArePricesEqual(a.Total, b.Total) &&
 				BuildingOptionPrices.AreValuesEqual(a.BuildingOptionPrices, b.BuildingOptionPrices);
@@ -476,27 +366,19 @@ namespace ALTENOR.Data.Business
 		{
 			id = from.id;
 			frames = from.frames;
-			jambsAndHeaders = from.jambsAndHeaders;
-			purlinsGirtsAndEaveStruts = from.purlinsGirtsAndEaveStruts;
-			roofAndWallSheeting = from.roofAndWallSheeting;
-			connectionPlates = from.connectionPlates;
 			angles = from.angles;
 			trim = from.trim;
 			hardware = from.hardware;
 			fasteners = from.fasteners;
 			wallInsulation = from.wallInsulation;
 			roofInsulation = from.roofInsulation;
-			wallLiner = from.wallLiner;
 			roofLiner = from.roofLiner;
 			primaryFramesGalvanized = from.primaryFramesGalvanized;
 			secondaryFramesGalvanized = from.secondaryFramesGalvanized;
-			guttersAndDownSpouts = from.guttersAndDownSpouts;
 			doors = from.doors;
-			adminFees = from.adminFees;
 			detailingFees = from.detailingFees;
 			engineeringFees = from.engineeringFees;
 			foundationPlansFees = from.foundationPlansFees;
-			complexDesignFees = from.complexDesignFees;
 			buildingMaterialsTotal = from.buildingMaterialsTotal;
 			total = from.total;
 			buildingOptionPrices = (BuildingOptionPrices)context.GraphClone(from.buildingOptionPrices);
@@ -522,14 +404,6 @@ namespace ALTENOR.Data.Business
 			}
 
 			return wasReadOnly;
-		}
-
-		public IRevisionable CreateNewRevision()
-		{
-			BuildingPrices result = new BuildingPrices();
-			result.CopyFrom(new GraphCloneContext(), this);
-			result.SetIsReadOnly(false, true);
-			return result;
 		}
 
 		#endregion

@@ -7,18 +7,9 @@ namespace ALTENOR.Data.Business
 	/// Holds building price layers in order. Layers of different collections are matched by index.
 	/// </summary>
 	[Serializable]
-	public class BuildingPricesCollection : List<BuildingPrices>, IGraphCloneable, IRevisionable, IIdentifiable
+	public class BuildingPricesCollection : List<BuildingPrices>, IGraphCloneable
 	{
 		private bool isReadOnly;
-
-		/// <summary>
-		/// A collection has no identity of its own. Setting the Id always throws.
-		/// </summary>
-		public Guid Id
-		{
-			get { return Guid.Empty; }
-			set { throw new NotSupportedException(); }
-		}
 
 		/// <summary>
 		/// Equal counts, then the layers compared by value and in order.
@@ -85,17 +76,6 @@ namespace ALTENOR.Data.Business
 			}
 
 			return wasReadOnly;
-		}
-
-		/// <summary>
-		/// A new revision is fully writable, including every layer it contains.
-		/// </summary>
-		public IRevisionable CreateNewRevision()
-		{
-			BuildingPricesCollection result = new BuildingPricesCollection();
-			result.CopyFrom(new GraphCloneContext(), this);
-			result.SetIsReadOnly(false, true);
-			return result;
 		}
 
 		#endregion
