@@ -325,15 +325,60 @@ namespace ALTENOR.Data
 			}
 		}
 
-		public double CraneBeamHeight { get { return craneBeamHeight; } }
+		public double CraneBeamHeight
+		{
+			get { return craneBeamHeight; }
+			set
+			{
+				AssertWritable();
+				craneBeamHeight = value;
+				OnModified();
+			}
+		}
 
-		public double CraneCapacity { get { return craneCapacity; } }
+		public double CraneCapacity
+		{
+			get { return craneCapacity; }
+			set
+			{
+				AssertWritable();
+				craneCapacity = value;
+				OnModified();
+			}
+		}
 
-		public double CraneRailHeight { get { return craneRailHeight; } }
+		public double CraneRailHeight
+		{
+			get { return craneRailHeight; }
+			set
+			{
+				AssertWritable();
+				craneRailHeight = value;
+				OnModified();
+			}
+		}
 
-		public double CraneRunwayHeight { get { return craneRunwayHeight; } }
+		public double CraneRunwayHeight
+		{
+			get { return craneRunwayHeight; }
+			set
+			{
+				AssertWritable();
+				craneRunwayHeight = value;
+				OnModified();
+			}
+		}
 
-		public double CraneTopToWheelBottom { get { return craneTopToWheelBottom; } }
+		public double CraneTopToWheelBottom
+		{
+			get { return craneTopToWheelBottom; }
+			set
+			{
+				AssertWritable();
+				craneTopToWheelBottom = value;
+				OnModified();
+			}
+		}
 
 		/// <summary>
 		/// Height of the top of the crane: the runway, the rail on it and the crane above the wheels.
@@ -343,35 +388,170 @@ namespace ALTENOR.Data
 			get { return craneRunwayHeight + craneRailHeight + craneTopToWheelBottom; }
 		}
 
-		public double CrossBracingSeparationDistance { get { return crossBracingSeparationDistance; } }
+		public double CrossBracingSeparationDistance
+		{
+			get { return crossBracingSeparationDistance; }
+			set
+			{
+				AssertWritable();
+				crossBracingSeparationDistance = value;
+				OnModified();
+			}
+		}
 
-		public double DoorHorizontalLineSpacing { get { return doorHorizontalLineSpacing; } }
+		public double DoorHorizontalLineSpacing
+		{
+			get { return doorHorizontalLineSpacing; }
+			set
+			{
+				AssertWritable();
+				doorHorizontalLineSpacing = value;
+				OnModified();
+			}
+		}
 
-		public double EaveStrutWidth { get { return eaveStrutWidth; } }
+		public double EaveStrutWidth
+		{
+			get { return eaveStrutWidth; }
+			set
+			{
+				AssertWritable();
+				eaveStrutWidth = value;
+				OnModified();
+			}
+		}
 
-		public double FloorThickness { get { return floorThickness; } }
+		public double FloorThickness
+		{
+			get { return floorThickness; }
+			set
+			{
+				AssertWritable();
+				floorThickness = value;
+				OnModified();
+			}
+		}
 
-		public double GirtWidth { get { return girtWidth; } }
+		public double GirtWidth
+		{
+			get { return girtWidth; }
+			set
+			{
+				AssertWritable();
+				girtWidth = value;
+				OnModified();
+			}
+		}
 
-		public double PurlinHeight { get { return purlinHeight; } }
+		public double PurlinHeight
+		{
+			get { return purlinHeight; }
+			set
+			{
+				AssertWritable();
+				purlinHeight = value;
+				OnModified();
+			}
+		}
 
-		public double PurlinSpacing { get { return purlinSpacing; } }
+		public double PurlinSpacing
+		{
+			get { return purlinSpacing; }
+			set
+			{
+				AssertWritable();
+				purlinSpacing = value;
+				OnModified();
+			}
+		}
 
-		public double PurlinStartSpace { get { return purlinStartSpace; } }
+		public double PurlinStartSpace
+		{
+			get { return purlinStartSpace; }
+			set
+			{
+				AssertWritable();
+				purlinStartSpace = value;
+				OnModified();
+			}
+		}
 
-		public double PurlinWidth { get { return purlinWidth; } }
+		public double PurlinWidth
+		{
+			get { return purlinWidth; }
+			set
+			{
+				AssertWritable();
+				purlinWidth = value;
+				OnModified();
+			}
+		}
 
-		public double SkirtElevation { get { return skirtElevation; } }
+		public double SkirtElevation
+		{
+			get { return skirtElevation; }
+			set
+			{
+				AssertWritable();
+				skirtElevation = value;
+				OnModified();
+			}
+		}
 
-		public double WainscotHeight { get { return wainscotHeight; } }
+		public double WainscotHeight
+		{
+			get { return wainscotHeight; }
+			set
+			{
+				AssertWritable();
+				wainscotHeight = value;
+				OnModified();
+			}
+		}
 
-		public double ParapetColumnThickess { get { return parapetColumnThickess; } }
+		public double ParapetColumnThickess
+		{
+			get { return parapetColumnThickess; }
+			set
+			{
+				AssertWritable();
+				parapetColumnThickess = value;
+				OnModified();
+			}
+		}
 
-		public double ParapetEndWallCeeColumnWidth { get { return parapetEndWallCeeColumnWidth; } }
+		public double ParapetEndWallCeeColumnWidth
+		{
+			get { return parapetEndWallCeeColumnWidth; }
+			set
+			{
+				AssertWritable();
+				parapetEndWallCeeColumnWidth = value;
+				OnModified();
+			}
+		}
 
-		public double RoofInsulationThickness { get { return roofInsulationThickness; } }
+		public double RoofInsulationThickness
+		{
+			get { return roofInsulationThickness; }
+			set
+			{
+				AssertWritable();
+				roofInsulationThickness = value;
+				OnModified();
+			}
+		}
 
-		public double WallInsulationThickness { get { return wallInsulationThickness; } }
+		public double WallInsulationThickness
+		{
+			get { return wallInsulationThickness; }
+			set
+			{
+				AssertWritable();
+				wallInsulationThickness = value;
+				OnModified();
+			}
+		}
 
 		/// <summary>
 		/// The plan area.
@@ -569,23 +749,104 @@ namespace ALTENOR.Data
 			}
 		}
 
-		public BaseCondition BaseCondition { get { return baseCondition; } }
+		public BaseCondition BaseCondition
+		{
+			get { return baseCondition; }
+			set
+			{
+				AssertWritable();
+				baseCondition = value;
+				OnModified();
+			}
+		}
 
-		public BeamType RoofRafterType { get { return roofRafterType; } }
+		public BeamType RoofRafterType
+		{
+			get { return roofRafterType; }
+			set
+			{
+				AssertWritable();
+				roofRafterType = value;
+				OnModified();
+			}
+		}
 
-		public BeamType RoofColumnType { get { return roofColumnType; } }
+		public BeamType RoofColumnType
+		{
+			get { return roofColumnType; }
+			set
+			{
+				AssertWritable();
+				roofColumnType = value;
+				OnModified();
+			}
+		}
 
-		public RoofLinerType RoofLinerType { get { return roofLinerType; } }
+		public RoofLinerType RoofLinerType
+		{
+			get { return roofLinerType; }
+			set
+			{
+				AssertWritable();
+				roofLinerType = value;
+				OnModified();
+			}
+		}
 
-		public WallLinerType WallLinerType { get { return wallLinerType; } }
+		public WallLinerType WallLinerType
+		{
+			get { return wallLinerType; }
+			set
+			{
+				AssertWritable();
+				wallLinerType = value;
+				OnModified();
+			}
+		}
 
-		public RoofPanelType RoofPanelType { get { return roofPanelType; } }
+		public RoofPanelType RoofPanelType
+		{
+			get { return roofPanelType; }
+			set
+			{
+				AssertWritable();
+				roofPanelType = value;
+				OnModified();
+			}
+		}
 
-		public PanelGauge RoofPanelGauge { get { return roofPanelGauge; } }
+		public PanelGauge RoofPanelGauge
+		{
+			get { return roofPanelGauge; }
+			set
+			{
+				AssertWritable();
+				roofPanelGauge = value;
+				OnModified();
+			}
+		}
 
-		public PanelGauge WallPanelGauge { get { return wallPanelGauge; } }
+		public PanelGauge WallPanelGauge
+		{
+			get { return wallPanelGauge; }
+			set
+			{
+				AssertWritable();
+				wallPanelGauge = value;
+				OnModified();
+			}
+		}
 
-		public RoofBracingDistanceSource RoofBracingDistanceSource { get { return roofBracingDistanceSource; } }
+		public RoofBracingDistanceSource RoofBracingDistanceSource
+		{
+			get { return roofBracingDistanceSource; }
+			set
+			{
+				AssertWritable();
+				roofBracingDistanceSource = value;
+				OnModified();
+			}
+		}
 
 		/// <summary>
 		/// The corners wrapped by a pair of lean-tos.
@@ -699,9 +960,27 @@ namespace ALTENOR.Data
 
 		#region Flags
 
-		public bool HasGutters { get { return hasGutters; } }
+		public bool HasGutters
+		{
+			get { return hasGutters; }
+			set
+			{
+				AssertWritable();
+				hasGutters = value;
+				OnModified();
+			}
+		}
 
-		public bool HasSheetNotch { get { return hasSheetNotch; } }
+		public bool HasSheetNotch
+		{
+			get { return hasSheetNotch; }
+			set
+			{
+				AssertWritable();
+				hasSheetNotch = value;
+				OnModified();
+			}
+		}
 
 		/// <summary>
 		/// A skirt is present when the skirt has an elevation.
@@ -711,9 +990,27 @@ namespace ALTENOR.Data
 			get { return skirtElevation > 0; }
 		}
 
-		public bool HasSoffit { get { return hasSoffit; } }
+		public bool HasSoffit
+		{
+			get { return hasSoffit; }
+			set
+			{
+				AssertWritable();
+				hasSoffit = value;
+				OnModified();
+			}
+		}
 
-		public bool InteriorColumnsEnabled { get { return interiorColumnsEnabled; } }
+		public bool InteriorColumnsEnabled
+		{
+			get { return interiorColumnsEnabled; }
+			set
+			{
+				AssertWritable();
+				interiorColumnsEnabled = value;
+				OnModified();
+			}
+		}
 
 		/// <summary>
 		/// Whether the frame profile is a lean-to.
@@ -759,11 +1056,38 @@ namespace ALTENOR.Data
 			}
 		}
 
-		public bool RemoveRoofSheeting { get { return removeRoofSheeting; } }
+		public bool RemoveRoofSheeting
+		{
+			get { return removeRoofSheeting; }
+			set
+			{
+				AssertWritable();
+				removeRoofSheeting = value;
+				OnModified();
+			}
+		}
 
-		public bool SideWallGirtFlush { get { return sideWallGirtFlush; } }
+		public bool SideWallGirtFlush
+		{
+			get { return sideWallGirtFlush; }
+			set
+			{
+				AssertWritable();
+				sideWallGirtFlush = value;
+				OnModified();
+			}
+		}
 
-		public bool TrimEnabled { get { return trimEnabled; } }
+		public bool TrimEnabled
+		{
+			get { return trimEnabled; }
+			set
+			{
+				AssertWritable();
+				trimEnabled = value;
+				OnModified();
+			}
+		}
 
 		/// <summary>
 		/// Whether cascading updates run. See <see cref="Activate"/>.
@@ -780,9 +1104,27 @@ namespace ALTENOR.Data
 		/// <summary>
 		/// Fastrack counts; <see langword="null"/> when the building has none.
 		/// </summary>
-		public BuildingFastrack BuildingFastrack { get { return buildingFastrack; } }
+		public BuildingFastrack BuildingFastrack
+		{
+			get { return buildingFastrack; }
+			set
+			{
+				AssertWritable();
+				buildingFastrack = value;
+				OnModified();
+			}
+		}
 
-		public string MezzanineNotes { get { return mezzanineNotes; } }
+		public string MezzanineNotes
+		{
+			get { return mezzanineNotes; }
+			set
+			{
+				AssertWritable();
+				mezzanineNotes = value;
+				OnModified();
+			}
+		}
 
 		#endregion
 
@@ -1017,8 +1359,19 @@ namespace ALTENOR.Data
 				Comparer.AreApproxEqual(a.craneRailHeight, b.craneRailHeight) &&
 				Comparer.AreApproxEqual(a.craneRunwayHeight, b.craneRunwayHeight) &&
 				Comparer.AreApproxEqual(a.craneTopToWheelBottom, b.craneTopToWheelBottom) &&
+				Comparer.AreApproxEqual(a.crossBracingSeparationDistance, b.crossBracingSeparationDistance) &&
+				Comparer.AreApproxEqual(a.doorHorizontalLineSpacing, b.doorHorizontalLineSpacing) &&
+				Comparer.AreApproxEqual(a.eaveStrutWidth, b.eaveStrutWidth) &&
+				Comparer.AreApproxEqual(a.floorThickness, b.floorThickness) &&
+				Comparer.AreApproxEqual(a.girtWidth, b.girtWidth) &&
+				Comparer.AreApproxEqual(a.purlinHeight, b.purlinHeight) &&
+				Comparer.AreApproxEqual(a.purlinSpacing, b.purlinSpacing) &&
+				Comparer.AreApproxEqual(a.purlinStartSpace, b.purlinStartSpace) &&
+				Comparer.AreApproxEqual(a.purlinWidth, b.purlinWidth) &&
 				Comparer.AreApproxEqual(a.skirtElevation, b.skirtElevation) &&
 				Comparer.AreApproxEqual(a.wainscotHeight, b.wainscotHeight) &&
+				Comparer.AreApproxEqual(a.parapetColumnThickess, b.parapetColumnThickess) &&
+				Comparer.AreApproxEqual(a.parapetEndWallCeeColumnWidth, b.parapetEndWallCeeColumnWidth) &&
 				Comparer.AreApproxEqual(a.roofInsulationThickness, b.roofInsulationThickness) &&
 				Comparer.AreApproxEqual(a.wallInsulationThickness, b.wallInsulationThickness) &&
 				a.nrOfLeftInsetBays == b.nrOfLeftInsetBays &&
@@ -1052,6 +1405,7 @@ namespace ALTENOR.Data
 				a.sideWallGirtFlush == b.sideWallGirtFlush &&
 				a.trimEnabled == b.trimEnabled &&
 				a.mezzanineNotes == b.mezzanineNotes &&
+				BuildingFastrack.AreValuesEqual(a.buildingFastrack, b.buildingFastrack) &&
 				AreTrimValuesEqual(a.roofTrim, b.roofTrim) &&
 				AreTrimValuesEqual(a.cornerTrim, b.cornerTrim) &&
 				AreTrimValuesEqual(a.coverTrim, b.coverTrim) &&

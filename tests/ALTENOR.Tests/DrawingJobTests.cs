@@ -370,11 +370,14 @@ namespace ALTENOR.Tests
             job.Customer.FirstName = "Pat";
             job.Customer.LastName = "Builder";
             job.JobQuote = new JobQuote();
-            // Colours from the contract data; the building has no gutters.
+            // Colours from the contract data; the building has gutters and a 3' wainscot.
             job.JobData.RoofColor = BuildingColor.Galvalume;
             job.JobData.WallColor = BuildingColor.Galvalume;
             job.JobData.RoofTrimColor = BuildingColor.Galvalume;
             job.JobData.WallTrimColor = BuildingColor.Galvalume;
+            job.JobData.DownspoutsColor = BuildingColor.Galvalume;
+            main.Building.HasGutters = true;
+            main.Building.WainscotHeight = 0.9144;
             CompanyT supplier = new CompanyT();
             supplier.Name = "Metal Supply";
             JobCompanyInfo supplierInfo = new JobCompanyInfo(supplier);
@@ -394,8 +397,8 @@ namespace ALTENOR.Tests
             Assert.Equal("40'", strings["_Width"]);
             Assert.Equal("60'", strings["_Length"]);
             Assert.Equal("14'", strings["_EaveHeight"]);
-            Assert.False(main.Building.HasGutters);
-            Assert.Equal("N/A", strings["_DC"]);
+            Assert.Equal("GV", strings["_DC"]);
+            Assert.Equal("3'", strings["_WainscotHeight"]);
         }
 
         [Fact]

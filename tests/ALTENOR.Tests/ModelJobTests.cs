@@ -329,9 +329,11 @@ namespace ALTENOR.Tests
             b.FrontWall.Bays[1].FramedOpenings.Add(new FramedOpening { Offset = 1, Width = 1.2, Top = 2.1, Door = new Door { Name = "Walk" } });
             b.FrontWall.Bays[2].Canopy = new Canopy();
             b.RoofBays[0].FrontBay.EaveExtension = 0.6;
+            b.RoofInsulationThickness = 0.1;
 
             var clone = (Job)job.Clone();
             Assert.True(Job.AreValuesEqual(job, clone));
+            Assert.True(clone.HasInsulation());
             Building cb = clone.Buildings[0].Building;
             Assert.NotSame(b, cb);
             Assert.Same(clone.Buildings[0], clone.Buildings[1].ParentBuilding);
@@ -344,12 +346,15 @@ namespace ALTENOR.Tests
 
             job.SetIsReadOnly(true, true);
             Assert.Throws<NotSupportedException>(() => b.Length = 20);
+            Assert.Throws<NotSupportedException>(() => b.PurlinSpacing = 1.5);
             Assert.Throws<NotSupportedException>(() => b.FrontWall.Bays[1].FramedOpenings[0].Width = 2);
             Assert.Throws<NotSupportedException>(() => job.Buildings[1].DisplayName = "x");
 
             var revision = (Job)job.CreateNewRevision();
             Assert.True(Job.AreValuesEqual(job, revision));
             Assert.False(revision.Buildings[0].Building.IsReadOnly);
+            revision.Buildings[0].Building.PurlinSpacing = 1.5;
+            Assert.False(Job.AreValuesEqual(job, revision));
             revision.Buildings[0].Building.FrontWall.Bays[1].FramedOpenings[0].Width = 2;
             Assert.Equal(1.2, b.FrontWall.Bays[1].FramedOpenings[0].Width);
         }

@@ -160,7 +160,8 @@ namespace ALTENOR.Tests
             Assert.Equal(chart, new ColorChartSelector().SelectColorChartTag(job));
         }
 
-        // J29: the customer's address counts as much as the site's, and a tapered rafter means import.
+        // J29: the customer's address counts as much as the site's, and a tapered rafter means import
+        // where a hot-rolled one does not.
         [Fact]
         public void ColorChartSelector_CustomerAddressAndTaperedBuildings()
         {
@@ -169,7 +170,9 @@ namespace ALTENOR.Tests
             Assert.Equal(CommonTags.ColorChartDomesticTexas, new ColorChartSelector().SelectColorChartTag(job));
 
             new BuildingManagerService().CreateBuilding(job, null, BuildingRelationshipType.Main);
-            Assert.Equal(BeamType.Tapered, job.Buildings[0].Building.RoofRafterType);
+            job.Buildings[0].Building.RoofRafterType = BeamType.HotRolled;
+            Assert.Equal(CommonTags.ColorChartDomesticTexas, new ColorChartSelector().SelectColorChartTag(job));
+            job.Buildings[0].Building.RoofRafterType = BeamType.Tapered;
             Assert.Equal(CommonTags.ColorChartImport, new ColorChartSelector().SelectColorChartTag(job));
         }
 

@@ -49,6 +49,9 @@ namespace ALTENOR.Tests
 
             job.SitePerson.Address.ZipCode = "";
             main.Building.Width = 170 * Ft;
+            main.Building.RoofRafterType = BeamType.HotRolled;
+            main.Building.HasCrane = true;
+            main.Building.CraneRunwayHeight = 14 * Ft;
             var bay = main.Building.BackWall.Bays[1];
             bay.FramedOpenings.Add(new FramedOpening { Offset = 0.5, Width = 10 * Ft, Top = 8 * Ft });
             bay.FramedOpenings.Add(new FramedOpening { Offset = 2.0, Width = 10 * Ft, Top = 8 * Ft });
@@ -57,6 +60,10 @@ namespace ALTENOR.Tests
             {
                 ValidationErrorCode.MissingJobSiteZipCode,
                 ValidationErrorCode.ClearSpanWidthExceedsMaximum,
+                ValidationErrorCode.HotRolledWidthExceedsMaximum,
+                ValidationErrorCode.HotRolledRafterColumnMismatch,
+                ValidationErrorCode.CraneTooHigh,
+                ValidationErrorCode.CraneTooWide,
                 // Overlapping openings also break each other's offset and width limits.
                 ValidationErrorCode.InvalidFramedOpeningOffset,
                 ValidationErrorCode.InvalidFramedOpeningWidth,
