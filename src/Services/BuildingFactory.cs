@@ -55,8 +55,9 @@ namespace ALTENOR.Services
 		/// <summary>
 		/// A lean-to for the given side of the parent. Its high front eave stands against the
 		/// parent, below the parent's lower eave, and its roof falls away from the parent. Along a
-		/// side wall it runs the parent's length with the parent's roof bays, so the frame lines
-		/// meet; along an end wall it runs the parent's width. It takes the parent's design loads.
+		/// side wall it runs the parent's length with the parent's roof bays, in reverse on the front
+		/// where it is turned by π, so the frame lines meet; along an end wall it runs the parent's
+		/// width. It takes the parent's design loads.
 		/// </summary>
 		public static Building CreateDefaultLeanToBuilding(Building parent, Side attachmentSide)
 		{
@@ -76,7 +77,7 @@ namespace ALTENOR.Services
 				building.Length = parent.Length;
 				foreach (RoofBay parentRoofBay in parent.RoofBays)
 				{
-					building.RoofBays.Add(new RoofBay(parentRoofBay.Width));
+					building.RoofBays.Insert(attachmentSide == Side.Front ? 0 : building.RoofBays.Count, new RoofBay(parentRoofBay.EffectiveWidth));
 				}
 			}
 			else

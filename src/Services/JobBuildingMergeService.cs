@@ -333,7 +333,7 @@ namespace ALTENOR.Services
       /// </summary>
       private static bool HasFileWithoutContents( FileNode fileNode )
       {
-         if( !fileNode.IsDirectory && fileNode.Bytes == null )
+         if( !fileNode.IsDirectory && ( !fileNode.ContentsLoaded || fileNode.Bytes == null ) )
             return true;
 
          foreach( FileNode child in fileNode.Children )

@@ -91,12 +91,11 @@ namespace ALTENOR.Validation
             if (building.RelationshipType == BuildingRelationshipType.Main && 
                 newRelationshipType != BuildingRelationshipType.Main)
             {
-                // Compared by Id rather than by reference, so the building being changed is left
-                // out of the count. Example: mains with Ids 4 and 7, changing 4 gives a count of
-                // 1.
+                // Compared by reference, not by Id, since unsaved buildings all have an empty Id;
+                // the building being changed is left out of the count.
                 var otherMainBuildings = job.Buildings.Count(b => 
                     b.RelationshipType == BuildingRelationshipType.Main && 
-                    b.Id != building.Id);
+                    !ReferenceEquals(b, building));
                 
                 // Zero means this is the only main building, and changing it would leave the job
                 // with none. With two mains the change is allowed, because one remains.

@@ -5,6 +5,7 @@ using ALTENOR.Data;
 using ALTENOR.Data.Business;
 using ALTENOR.Services;
 using ALTENOR.Validation;
+using ALTENOR.Validation.Business;
 using WW.Math;
 using Xunit;
 
@@ -37,6 +38,7 @@ namespace ALTENOR.Tests
         {
             var job = new Job();
             var main = service.CreateBuilding(job, null, BuildingRelationshipType.Main);
+            main.Building.RoofBays[0].Width = 4.572; // bays of 15, 20 and 25 ft
             var leanTo = service.CreateBuilding(job, main, BuildingRelationshipType.LeanTo, Side.Front);
             var attached = service.CreateBuilding(job, main, BuildingRelationshipType.Attached, Side.Right);
 
@@ -55,7 +57,15 @@ namespace ALTENOR.Tests
             Assert.Equal(3, leanTo.EndFramelineIndex);
             Building lt = leanTo.Building;
             Assert.Equal(FrameProfile.LeanTo, lt.FrameProfile);
-            Assert.Equal(new[] { 6.096, 6.096, 6.096 }, lt.RoofBays.Select(r => Math.Round(r.Width, 6)).ToArray());
+            // Turned by π, the front lean-to takes the parent's bays in reverse, so in site
+            // coordinates its frame lines stand on the parent's and clear a door in the middle bay.
+            Assert.Equal(new[] { 7.62, 6.096, 4.572 }, lt.RoofBays.Select(r => Math.Round(r.EffectiveWidth, 6)).ToArray());
+            Assert.Equal(Enumerable.Range(0, 4).Select(i => Math.Round(main.Building.GetFrameY(i), 6)),
+                Enumerable.Range(0, 4).Select(i => Math.Round(lt.Position.Y + Math.Cos(lt.OrientationAngle) * lt.GetFrameY(3 - i), 6)));
+            main.Building.FrontWall.Bays[1].FramedOpenings.Add(new FramedOpening { Offset = 0.6096, Width = 3.048, Top = 2.4384 });
+            var errors = new List<ValidationError>();
+            LeanToValidator.Validate(leanTo, errors);
+            Assert.Empty(errors);
             Assert.Equal(3.2672, lt.FrontWall.EaveHeight, 6);
             Assert.Equal(2.7592, lt.BackWall.EffectiveEaveHeight, 6);
 
@@ -177,6 +187,9 @@ namespace ALTENOR.Tests
             Assert.Equal(new[] { ValidationErrorCode.CannotChangeLastMainBuilding },
                 Codes(rules.ValidateMainBuildingTypeChange(main, BuildingRelationshipType.LeanTo, job)));
             Assert.True(rules.ValidateMainBuildingTypeChange(leanTo, BuildingRelationshipType.Main, job).IsValid);
+            // Two unsaved mains, both with an empty Id: either may change.
+            leanTo.RelationshipType = BuildingRelationshipType.Main;
+            Assert.True(rules.ValidateMainBuildingTypeChange(main, BuildingRelationshipType.LeanTo, job).IsValid);
         }
 
         // J3

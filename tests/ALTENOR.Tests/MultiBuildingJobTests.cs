@@ -109,6 +109,12 @@ namespace ALTENOR.Tests
             Assert.Null(merged.DesignDirectory);
             Assert.NotNull(source.Buildings[0].DesignDirectory);
             Assert.Equal(new[] { "The design files of source job 2002 could not be loaded, so they were not copied; the inactive source job keeps the originals and the next MBS run regenerates the target's design files." }, result.Warnings);
+
+            // A file whose contents were unloaded is dropped the same way.
+            source.Buildings[0].DesignDirectory.Children[0].UnloadContents();
+            JobBuildingMergeSourceResult unloaded = new JobBuildingMergeSourceResult();
+            Assert.Null(new JobBuildingMergeService().MergeSourceBuilding(NewJobWithMain("2003", customer), source, Side.Back, 0, unloaded).DesignDirectory);
+            Assert.Equal(result.Warnings, unloaded.Warnings);
         }
 
         [Theory]
