@@ -694,7 +694,12 @@ namespace ALTENOR.Data
         {
             bool result = (Bay.AreValuesEqual(a, b) &&
                            Comparer.AreApproxEqual(a.Width, b.Width) &&
-                           ALTENOR.Data.WideOpening.AreValuesEqual(a.WideOpening, b.WideOpening));
+                           ALTENOR.Data.WideOpening.AreValuesEqual(a.WideOpening, b.WideOpening) &&
+                           a.columnDistances.Count == b.columnDistances.Count);
+            for (int i = 0; result && i < a.columnDistances.Count; i++)
+            {
+                result = Comparer.AreApproxEqual(a.columnDistances[i], b.columnDistances[i]);
+            }
 
             return result;
         }

@@ -423,6 +423,7 @@ namespace ALTENOR.Data
          // ones. The target must still be writable.
          FrontBay = (SideWallBay)from.FrontBay.GraphClone( context );
          BackBay = (SideWallBay)from.BackBay.GraphClone( context );
+         isReadOnly = from.isReadOnly;
       }
 
       #endregion

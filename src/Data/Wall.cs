@@ -1250,6 +1250,9 @@ namespace ALTENOR.Data
 			    a.RemoveTrim == b.RemoveTrim &&
 			    a.parapetStartBayIndex == b.parapetStartBayIndex &&
 			    a.parapetEndBayIndex == b.parapetEndBayIndex &&
+			    a.isParapet == b.isParapet &&
+			    a.roofTrimEnabled == b.roofTrimEnabled &&
+			    Comparer.AreApproxEqual(a.parapetColumnBottomDrop, b.parapetColumnBottomDrop) &&
 			    a.GirtLocationType == b.GirtLocationType)
 			{
 				if (a.girtLocations.Count == b.girtLocations.Count)

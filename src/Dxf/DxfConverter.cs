@@ -27,9 +27,9 @@ namespace ALTENOR.Dxf
             BoundsCalculator boundsCalculator = new BoundsCalculator();
             boundsCalculator.GetBounds(layout);
             Bounds3D bounds = boundsCalculator.Bounds;
-            // Fits the layout bounds onto the paper. The Y range is flipped from paperSize.X to 0
-            // and X maps to paperSize.Y, with the centres lined up.
-            Matrix4D transform = DxfUtil.GetScaleTransform(bounds.Corner1, bounds.Corner2, bounds.Center, new Point3D(0.0, paperSize.X, 0.0), new Point3D(paperSize.Y, 0.0, 0.0), new Point3D(0.5 * paperSize.X, 0.5 * paperSize.Y, 0.0));
+            // Fits the layout bounds onto the paper, Y flipped from paperSize.Y to 0, with the
+            // centres lined up.
+            Matrix4D transform = DxfUtil.GetScaleTransform(bounds.Corner1, bounds.Corner2, bounds.Center, new Point3D(0.0, paperSize.Y, 0.0), new Point3D(paperSize.X, 0.0, 0.0), new Point3D(0.5 * paperSize.X, 0.5 * paperSize.Y, 0.0));
             Metafile metafile = null;
             // The metafile is returned after ms is closed, so it must not need ms later; this
             // rests on MetafileExporter's behaviour.

@@ -222,6 +222,7 @@ namespace ALTENOR.Dxf
 			}
 			else
 			{
+				RecreateDrawingIfNeeded();
 				printingGraphics3D = gdiGraphics3D;
 			}
 

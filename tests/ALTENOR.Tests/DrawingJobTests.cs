@@ -442,7 +442,7 @@ namespace ALTENOR.Tests
         // ---- J44: rendering and printing ----
 
         [Fact]
-        public void J44_DxfGdiDrawing_PaintsTheLayoutOntoABitmap()
+        public void J44_DxfGdiDrawing_PrintsAndPaintsTheLayoutOntoABitmap()
         {
             DxfModel model = new DxfModel();
             DxfLayout page = Sheet("Page", new DxfLine(Color.Red, new Point3D(0, 0, 0), new Point3D(10, 5, 0)));
@@ -454,6 +454,13 @@ namespace ALTENOR.Tests
             using (Bitmap bitmap = new Bitmap(100, 100))
             using (Graphics graphics = Graphics.FromImage(bitmap))
             {
+                // Printed with thin lines before anything was painted, onto the same 100 x 100.
+                graphics.Clear(Color.White);
+                Rectangle margins = new Rectangle(0, 0, 100, 100);
+                drawing.PrintPage(new PrintDocument { PrintController = new PreviewPrintController() }, new PrintPageEventArgs(graphics, margins, margins, null), false);
+                Color printed = bitmap.GetPixel(50, 50);
+                Assert.True(printed.R > 200 && printed.G < 100 && printed.B < 100, printed.ToString());
+
                 graphics.Clear(Color.White);
                 Bounds3D bounds = drawing.Bounds;
                 // Scale 10 (the 10 x 5 line into 100 x 100), Y flipped: (0,0) -> (0,75), (10,5) -> (100,25).
@@ -490,10 +497,15 @@ namespace ALTENOR.Tests
             DxfLayout page = Sheet("Page", new DxfLine(new Point3D(0, 0, 0), new Point3D(10, 5, 0)));
             model.Layouts.Add(page);
 
-            using (Metafile metafile = DxfConverter.GetMetafile(page, new Size2D(200, 200)))
+            using (Metafile metafile = DxfConverter.GetMetafile(page, new Size2D(1100, 850)))
             {
                 Assert.Equal(MetafileType.Emf, metafile.GetMetafileHeader().Type);
             }
+            // Mono records nothing into the metafile, so where the layout went is read from the
+            // transform it was drawn with: scale 110 (10 x 5 onto 1100 x 850), Y flipped, centred.
+            Matrix4D transform = WW.Cad.Drawing.GDI.GDIGraphics3D.LastDrawTransform;
+            Assert.Equal(new Point3D(0, 700, 0), transform.Transform(new Point3D(0, 0, 0)));
+            Assert.Equal(new Point3D(1100, 150, 0), transform.Transform(new Point3D(10, 5, 0)));
         }
 
         [Fact]

@@ -329,6 +329,8 @@ namespace ALTENOR.Tests
             b.FrontWall.Bays[1].FramedOpenings.Add(new FramedOpening { Offset = 1, Width = 1.2, Top = 2.1, Door = new Door { Name = "Walk" } });
             b.FrontWall.Bays[2].Canopy = new Canopy();
             b.RoofBays[0].FrontBay.EaveExtension = 0.6;
+            b.FrontWall.IsParapet = true;
+            b.LeftWall.EndWallBays[0].ColumnDistances.Add(1.5);
 
             var clone = (Job)job.Clone();
             Assert.True(Job.AreValuesEqual(job, clone));
@@ -346,10 +348,21 @@ namespace ALTENOR.Tests
             Assert.Throws<NotSupportedException>(() => b.Length = 20);
             Assert.Throws<NotSupportedException>(() => b.FrontWall.Bays[1].FramedOpenings[0].Width = 2);
             Assert.Throws<NotSupportedException>(() => job.Buildings[1].DisplayName = "x");
+            Assert.Throws<NotSupportedException>(() => ((Job)job.Clone()).Buildings[0].Building.RoofBays[0].Width = 5);
 
             var revision = (Job)job.CreateNewRevision();
             Assert.True(Job.AreValuesEqual(job, revision));
             Assert.False(revision.Buildings[0].Building.IsReadOnly);
+            // A revision whose parapet, roof trim or end-wall column distances changed differs (IsJobDirty).
+            foreach (Action<Building> change in new Action<Building>[] {
+                x => x.FrontWall.IsParapet = false, x => x.FrontWall.RoofTrimEnabled = false,
+                x => x.FrontWall.ParapetColumnBottomDrop = 1, x => x.LeftWall.EndWallBays[0].ColumnDistances.Clear(),
+                x => x.LeftWall.EndWallBays[0].ColumnDistances[0] = 2 })
+            {
+                var changed = (Job)job.CreateNewRevision();
+                change(changed.Buildings[0].Building);
+                Assert.False(Job.AreValuesEqual(job, changed));
+            }
             revision.Buildings[0].Building.FrontWall.Bays[1].FramedOpenings[0].Width = 2;
             Assert.Equal(1.2, b.FrontWall.Bays[1].FramedOpenings[0].Width);
         }

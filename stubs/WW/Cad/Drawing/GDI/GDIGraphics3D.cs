@@ -52,9 +52,13 @@ namespace WW.Cad.Drawing.GDI
             Draw(graphics, drawingBounds, To2DTransform, config.BackColor);
         }
 
+        /// <summary>The transform of the last Draw, for a target that keeps nothing to look at (a metafile under Mono).</summary>
+        public static Matrix4D LastDrawTransform { get; private set; }
+
         /// <summary>Draws with the given transform; colours are corrected against backColor.</summary>
         public void Draw(Graphics graphics, Rectangle drawingBounds, Matrix4D transform, Color backColor)
         {
+            LastDrawTransform = transform;
             float penWidth = NonTextPenWidth <= 0 ? 1f : NonTextPenWidth;
             foreach (DrawingPrimitive primitive in drawables)
             {
