@@ -338,7 +338,7 @@ namespace ALTENOR.Data
 
 		#endregion
 
-		#region IRevisionable Members
+		#region Read-only state
 
 		public bool IsReadOnly
 		{

@@ -143,7 +143,7 @@ namespace ALTENOR.Data
 
 		#endregion
 
-		#region IRevisionable Members
+		#region Read-only state
 
 		public bool IsReadOnly
 		{

@@ -58,7 +58,7 @@ namespace ALTENOR.Data.Business
 
 		#endregion
 
-		#region IRevisionable Members
+		#region Read-only state
 
 		public bool IsReadOnly
 		{

@@ -386,7 +386,7 @@ namespace ALTENOR.Data.Business
 
 		#endregion
 
-		#region IRevisionable
+		#region Read-only state
 
 		public bool IsReadOnly
 		{

@@ -55,7 +55,7 @@ namespace ALTENOR.Data.Business
 
 		#endregion
 
-		#region IRevisionable
+		#region Read-only state
 
 		public bool IsReadOnly
 		{
