@@ -325,6 +325,7 @@ namespace ALTENOR.Data
 			}
 		}
 
+		[PropertyQuantity(Quantity.Length)]
 		public double CraneBeamHeight
 		{
 			get { return craneBeamHeight; }
@@ -336,6 +337,7 @@ namespace ALTENOR.Data
 			}
 		}
 
+		[PropertyQuantity(Quantity.Mass)]
 		public double CraneCapacity
 		{
 			get { return craneCapacity; }
@@ -347,6 +349,7 @@ namespace ALTENOR.Data
 			}
 		}
 
+		[PropertyQuantity(Quantity.Length)]
 		public double CraneRailHeight
 		{
 			get { return craneRailHeight; }
@@ -358,6 +361,7 @@ namespace ALTENOR.Data
 			}
 		}
 
+		[PropertyQuantity(Quantity.Length)]
 		public double CraneRunwayHeight
 		{
 			get { return craneRunwayHeight; }
@@ -369,6 +373,7 @@ namespace ALTENOR.Data
 			}
 		}
 
+		[PropertyQuantity(Quantity.Length)]
 		public double CraneTopToWheelBottom
 		{
 			get { return craneTopToWheelBottom; }
@@ -383,11 +388,13 @@ namespace ALTENOR.Data
 		/// <summary>
 		/// Height of the top of the crane: the runway, the rail on it and the crane above the wheels.
 		/// </summary>
+		[PropertyQuantity(Quantity.Length)]
 		public double CraneTotalHeight
 		{
 			get { return craneRunwayHeight + craneRailHeight + craneTopToWheelBottom; }
 		}
 
+		[PropertyQuantity(Quantity.Length)]
 		public double CrossBracingSeparationDistance
 		{
 			get { return crossBracingSeparationDistance; }
@@ -399,6 +406,7 @@ namespace ALTENOR.Data
 			}
 		}
 
+		[PropertyQuantity(Quantity.Length)]
 		public double DoorHorizontalLineSpacing
 		{
 			get { return doorHorizontalLineSpacing; }
@@ -410,6 +418,7 @@ namespace ALTENOR.Data
 			}
 		}
 
+		[PropertyQuantity(Quantity.Length)]
 		public double EaveStrutWidth
 		{
 			get { return eaveStrutWidth; }
@@ -421,6 +430,7 @@ namespace ALTENOR.Data
 			}
 		}
 
+		[PropertyQuantity(Quantity.Length)]
 		public double FloorThickness
 		{
 			get { return floorThickness; }
@@ -432,6 +442,7 @@ namespace ALTENOR.Data
 			}
 		}
 
+		[PropertyQuantity(Quantity.Length)]
 		public double GirtWidth
 		{
 			get { return girtWidth; }
@@ -443,6 +454,7 @@ namespace ALTENOR.Data
 			}
 		}
 
+		[PropertyQuantity(Quantity.Length)]
 		public double PurlinHeight
 		{
 			get { return purlinHeight; }
@@ -454,6 +466,7 @@ namespace ALTENOR.Data
 			}
 		}
 
+		[PropertyQuantity(Quantity.Length)]
 		public double PurlinSpacing
 		{
 			get { return purlinSpacing; }
@@ -465,6 +478,7 @@ namespace ALTENOR.Data
 			}
 		}
 
+		[PropertyQuantity(Quantity.Length)]
 		public double PurlinStartSpace
 		{
 			get { return purlinStartSpace; }
@@ -476,6 +490,7 @@ namespace ALTENOR.Data
 			}
 		}
 
+		[PropertyQuantity(Quantity.Length)]
 		public double PurlinWidth
 		{
 			get { return purlinWidth; }
@@ -487,6 +502,7 @@ namespace ALTENOR.Data
 			}
 		}
 
+		[PropertyQuantity(Quantity.Length)]
 		public double SkirtElevation
 		{
 			get { return skirtElevation; }
@@ -498,6 +514,7 @@ namespace ALTENOR.Data
 			}
 		}
 
+		[PropertyQuantity(Quantity.Length)]
 		public double WainscotHeight
 		{
 			get { return wainscotHeight; }
@@ -509,6 +526,7 @@ namespace ALTENOR.Data
 			}
 		}
 
+		[PropertyQuantity(Quantity.Length)]
 		public double ParapetColumnThickess
 		{
 			get { return parapetColumnThickess; }
@@ -520,6 +538,7 @@ namespace ALTENOR.Data
 			}
 		}
 
+		[PropertyQuantity(Quantity.Length)]
 		public double ParapetEndWallCeeColumnWidth
 		{
 			get { return parapetEndWallCeeColumnWidth; }
@@ -531,6 +550,7 @@ namespace ALTENOR.Data
 			}
 		}
 
+		[PropertyQuantity(Quantity.Length)]
 		public double RoofInsulationThickness
 		{
 			get { return roofInsulationThickness; }
@@ -542,6 +562,7 @@ namespace ALTENOR.Data
 			}
 		}
 
+		[PropertyQuantity(Quantity.Length)]
 		public double WallInsulationThickness
 		{
 			get { return wallInsulationThickness; }

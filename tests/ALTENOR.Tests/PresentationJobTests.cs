@@ -66,6 +66,7 @@ namespace ALTENOR.Tests
             JobBuilding main, leanTo;
             TestJobs.WithFrontLeanTo(out main, out leanTo);
             var building = main.Building;
+            building.PurlinSpacing = 5 * Ft;
             var wrapper = new UnitConversionWrapper(building, new UnitConverterProvider(MeasurementsSystem.Imperial));
 
             using (var grid = new PropertyGrid())
@@ -78,6 +79,7 @@ namespace ALTENOR.Tests
                 Assert.Equal(40.0, items["Width"].Value);
                 Assert.Equal(60.0, items["Length"].Value);
                 Assert.Equal(2400.0, items["FloorArea"].Value);
+                Assert.Equal(5.0, (double)items["PurlinSpacing"].Value, 9);
 
                 PropertyDescriptor length = items["Length"].PropertyDescriptor;
                 length.SetValue(wrapper.GetPropertyOwner(length), 80.0);
