@@ -18,25 +18,26 @@ namespace ALTENOR.Data.Business {
 		/// <param name="fraction">Mark-up fraction for all building
 		/// materials.</param>
 		public void SetBuildingMaterialsMarkupFraction( double fraction ) {
-			// The fields are written directly, not through the properties, so this never checks
-			// read-only and raises no change events. The fee and door fractions and the reductions
+			// The values are set through the properties, so read-only is checked and change
+			// events are raised. The fee and door fractions and the reductions
 			// are left unchanged.
-			this.framesFraction = fraction;
-			this.jambsAndHeadersFraction = fraction;
-			this.purlinsGirtsAndEaveStrutsFraction = fraction;
-			this.roofAndWallSheetingFraction = fraction;
-			this.connectionPlatesFraction = fraction;
-			this.anglesFraction = fraction;
-			this.trimFraction = fraction;
-			this.hardwareFraction = fraction;
-			this.fastenersFraction = fraction;
-			this.wallInsulationFraction = fraction;
-			this.roofInsulationFraction = fraction;
-			this.wallLinerFraction = fraction;
-			this.roofLinerFraction = fraction;
-			this.primaryFramesGalvanizedFraction = fraction;
-			this.secondaryFramesGalvanizedFraction = fraction;
-			this.guttersAndDownSpoutsFraction = fraction;
+			AssertWritable();
+			this.FramesFraction = fraction;
+			this.JambsAndHeadersFraction = fraction;
+			this.PurlinsGirtsAndEaveStrutsFraction = fraction;
+			this.RoofAndWallSheetingFraction = fraction;
+			this.ConnectionPlatesFraction = fraction;
+			this.AnglesFraction = fraction;
+			this.TrimFraction = fraction;
+			this.HardwareFraction = fraction;
+			this.FastenersFraction = fraction;
+			this.WallInsulationFraction = fraction;
+			this.RoofInsulationFraction = fraction;
+			this.WallLinerFraction = fraction;
+			this.RoofLinerFraction = fraction;
+			this.PrimaryFramesGalvanizedFraction = fraction;
+			this.SecondaryFramesGalvanizedFraction = fraction;
+			this.GuttersAndDownSpoutsFraction = fraction;
 		}
 
 		/// <summary>
