@@ -245,9 +245,16 @@ namespace ALTENOR.Data.Business {
                     using (ZipInputStream zipInputStream = new ZipInputStream(new MemoryStream(compressedBytes))) {
                         ZipEntry zipEntry = zipInputStream.GetNextEntry();
                         Byte[] uncompressedBytes = new Byte[zipEntry.Size];
-                        // A single Read call is assumed to fill the buffer; the stream may return
+                        // Reads are repeated until the buffer is full, because the stream may return
                         // fewer bytes than requested.
-                        zipInputStream.Read(uncompressedBytes, 0, (int)zipEntry.Size);
+                        int offset = 0;
+                        while (offset < uncompressedBytes.Length) {
+                            int amountRead = zipInputStream.Read(uncompressedBytes, offset, uncompressedBytes.Length - offset);
+                            if (amountRead <= 0) {
+                                throw new EndOfStreamException(String.Format("End of stream reached with {0} bytes left to read.", uncompressedBytes.Length - offset));
+                            }
+                            offset += amountRead;
+                        }
                         zipInputStream.Close();
                         Byte[] resultBytes = uncompressedBytes;
                         // Decryption follows decompression because the setter encrypts before
