@@ -224,7 +224,7 @@ namespace ALTENOR.Data.Business {
         /// </summary>
         public string EffectiveProjectName {
             get {
-                if (string.IsNullOrEmpty(projectName)) {
+                if (string.IsNullOrEmpty(projectName) && customer != null) {
                     return StringUtil.GetFullName(customer.FirstName, customer.LastName);
                 }
 
@@ -1271,7 +1271,7 @@ namespace ALTENOR.Data.Business {
             // Mirror of the customer rule. Only a Customer instance can replace the customer, and
             // the equality check in SetCustomer stops the recursion.
             if (updateCustomerIfMatching && value != null && value.LogicalId != Guid.Empty &&
-                value.LogicalId == Customer.LogicalId && value is Customer) {
+                customer != null && value.LogicalId == Customer.LogicalId && value is Customer) {
                 Customer = (Customer) value;
             }
 
