@@ -717,10 +717,10 @@ namespace ALTENOR.Data.Business
             buildingPricesWithoutDiscounts.RecalculateBuildingMaterialsTotal();
             decimal netSoldPrice = jobPricesWithDiscounts.GetBuildingMaterialsTotal(buildingPricesWithDiscounts);
             markupAmount = finalJobPrices.GetBuildingMaterialsTotal(buildingPricesWithoutDiscounts) - finalJobPrices.Discount;
-            // A zero net sold price makes this decimal division throw DivideByZeroException.
+            // A zero net sold price gives a fraction of 0 instead of dividing by zero.
             // Example: layers before the last sum to 10000 and the last layer gives 1500 with a
             // discount of 300. Then markupAmount = 1200 and markupFraction = 0.12.
-            markupFraction = (double)(markupAmount / netSoldPrice);
+            markupFraction = netSoldPrice != 0 ? (double)(markupAmount / netSoldPrice) : 0;
 
             // set total
             JobPrices totalJobPrices = jobPricesWithDiscounts + finalJobPrices;
@@ -934,7 +934,24 @@ namespace ALTENOR.Data.Business
                         a.DeliveryVia == b.DeliveryVia &&
                         a.BuildingWeight == b.BuildingWeight &&
                         a.AccountingVendorLogicalId == b.AccountingVendorLogicalId &&
-                        a.VendorDetails == b.VendorDetails;
+                        a.VendorDetails == b.VendorDetails &&
+                        a.Fabricated.Cost == b.Fabricated.Cost &&
+                        a.Fabricated.Shipping == b.Fabricated.Shipping &&
+                        a.Fabricated.SOA == b.Fabricated.SOA &&
+                        a.Fabricated.Tax == b.Fabricated.Tax &&
+                        a.Secondary.Cost == b.Secondary.Cost &&
+                        a.Secondary.Shipping == b.Secondary.Shipping &&
+                        a.Secondary.SOA == b.Secondary.SOA &&
+                        a.Secondary.Tax == b.Secondary.Tax &&
+                        a.Fasteners.Cost == b.Fasteners.Cost &&
+                        a.Fasteners.Shipping == b.Fasteners.Shipping &&
+                        a.Fasteners.SOA == b.Fasteners.SOA &&
+                        a.Fasteners.Tax == b.Fasteners.Tax &&
+                        a.DescriptionA == b.DescriptionA &&
+                        a.DescriptionB == b.DescriptionB &&
+                        a.Accessories == b.Accessories &&
+                        a.LineItems == b.LineItems &&
+                        a.GuttersAndDownspouts == b.GuttersAndDownspouts;
         }
 
         #endregion
