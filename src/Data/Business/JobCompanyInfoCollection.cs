@@ -30,14 +30,15 @@ namespace ALTENOR.Data.Business
         public bool TryGetValue(CompanyT key, out JobCompanyInfo value)
         {
             // This is a linear scan by logical id, not a keyed lookup, so it finds an entry even
-            // when the key object is a different instance. A null key throws while entries exist;
+            // when the key object is a different instance. Entries with a null company are skipped.
+            // A null key throws while an entry with a company exists;
             // an empty collection returns false.
             value = null;
 
             // Find the job company info instance with a matching logical id.
             foreach (JobCompanyInfo jci in this)
             {
-                if (GetKeyForItem(jci).LogicalId == key.LogicalId)
+                if (GetKeyForItem(jci) != null && GetKeyForItem(jci).LogicalId == key.LogicalId)
                 {
                     value = jci;
                     break;
