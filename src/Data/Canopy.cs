@@ -47,6 +47,7 @@ namespace ALTENOR.Data
 		/// <summary>
 		/// This event will be raised when one of the properties of this object is changed.
 		/// </summary>
+		[field: NonSerialized]
 		public event PropertyChangedEventHandler PropertyChanged;
 
 		#endregion

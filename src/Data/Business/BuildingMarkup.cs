@@ -573,6 +573,7 @@ namespace ALTENOR.Data.Business {
 		/// This event is raised whenever one of the properties of this object
 		/// changes.
 		/// </summary>
+		[field: NonSerialized]
 		public event PropertyChangedEventHandler PropertyChanged;
 
 		/// <summary>

@@ -506,6 +506,7 @@ namespace ALTENOR.Data.Business
 
 		#region INotifyPropertyChanged
 
+		[field: NonSerialized]
 		public event PropertyChangedEventHandler PropertyChanged;
 		
 		/// <summary>
