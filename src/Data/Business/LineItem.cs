@@ -219,9 +219,9 @@ namespace ALTENOR.Data.Business
 		}
 		public static bool AreValuesEqual( LineItem a, LineItem b )
 		{
-			// AreValuesEqualIgnoreMarkup has already handled nulls, so Markup is only read when
+			// AreValuesEqualIgnoreMarkup returns true for two nulls, so Markup is only read when
 			// both items exist.
-			bool equal = AreValuesEqualIgnoreMarkup( a, b ) && LineItemMarkup.AreValuesEqual( a.Markup, b.Markup );
+			bool equal = AreValuesEqualIgnoreMarkup( a, b ) && ( a == null || LineItemMarkup.AreValuesEqual( a.Markup, b.Markup ) );
 			return equal;
 		}
 		public override string ToString()
