@@ -263,7 +263,7 @@ namespace ALTENOR.Data.Business
 		public static bool AreValuesEqual( LineItemMarkup a, LineItemMarkup b )
 		{
 			bool equal = AreValuesEqualIgnoreChildren( a, b );
-			if( equal )
+			if( equal && a != null )
 			{
 				equal = AreChildrenValuesEqual( a, b );
 			}
