@@ -68,12 +68,12 @@ namespace ALTENOR.Data.Business {
         }
 
         /// <summary>
-        /// values.Remove is case-sensitive, so a tag that differs only in case is recorded as
-        /// removed but stays in values.
+        /// Removes the stored value that matches the cleansed tag, ignoring case, and records the
+        /// tag as removed.
         /// </summary>
         public void Remove(string tag) {
             if (Contains(tag)) {
-                this.values.Remove(Cleanse(tag));
+                this.values.Remove(this.values.First(x => string.Equals(x, Cleanse(tag), StringComparison.OrdinalIgnoreCase)));
                 this.removals.Add(tag);
                 this.additions.Remove(tag);
             }
