@@ -193,9 +193,19 @@ namespace ALTENOR.Data
             set
             {
                 AssertWritable();
-                // The new list is not hooked to the change handlers, so later edits made through
-                // it do not raise Modified. The previous list keeps its handlers.
+                // The previous list is unhooked from the change handlers and the new list is
+                // hooked, so later edits made through the new list raise Modified.
+                if (columnDistances != null)
+                {
+                    columnDistances.Added -= columnDistances_Added;
+                    columnDistances.Removed -= columnDistances_Removed;
+                    columnDistances.Set -= columnDistances_Set;
+                }
                 columnDistances = value;
+                if (columnDistances != null)
+                {
+                    SubscribeToEvents();
+                }
                 OnModified();
             }
         }
