@@ -27,7 +27,7 @@ namespace ALTENOR.Data
 		#region Private Fields
 
 		/// <summary>
-		/// The Width setter raises Changed but not PropertyChanged.
+		/// The Width setter raises Changed and PropertyChanged.
 		/// </summary>
 		private Guid id;
 		private double width;
@@ -47,6 +47,7 @@ namespace ALTENOR.Data
 				width = value;
 
 				OnChanged();
+				OnPropertyChanged(new PropertyChangedEventArgs("Width"));
 			}
 		}
 
