@@ -988,8 +988,8 @@ namespace ALTENOR.Data
 		{
 			Polyline2D polyline = new Polyline2D();
 			Polygon2D polygon = GetWallContour();
-			// This skips the first point and the last two points of the wall contour.
-			for ( int i = 1; i < polygon.Count - 2; i++ )
+			// This skips the first point and the last point of the wall contour.
+			for ( int i = 1; i < polygon.Count - 1; i++ )
 			{
 				polyline.Add( polygon[ i ] );
 			}
