@@ -752,9 +752,9 @@ namespace ALTENOR.Data
 		/// <returns>Right.</returns>
 		public double GetBayRight(Bay bay)
 		{
-			// The left edge is the sum of effective widths, while this adds the nominal Width. The
-			// two can differ for bays whose effective width is not their width.
-			return GetBayLeft(bay) + bay.Width;
+			// The left edge is the sum of effective widths, and the right edge adds this bay's
+			// effective width, so it matches the next bay's left edge.
+			return GetBayLeft(bay) + bay.EffectiveWidth;
 		}
 
 		/// <summary>
