@@ -1612,7 +1612,7 @@ namespace ALTENOR.Dxf.Approval
 				model.LineTypes.Add(lineTypeDotted);
 			}
 
-			textReplacer = new TextReplacer(ALTENOR.Data.MeasurementsSystem.Imperial, dimStyle, meterToAutocadScaling);
+			textReplacer = new TextReplacer(job.MeasurementsSystem, dimStyle, meterToAutocadScaling);
 			if (replacementStrings != null)
 			{
 				foreach (string key in replacementStrings.Keys)
