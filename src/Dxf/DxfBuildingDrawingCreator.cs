@@ -1406,7 +1406,7 @@ namespace ALTENOR.Dxf
                 {
                     bool added = false;
                     // A girt that spans the whole opening is split in two. A piece that lies
-                    // entirely inside the opening matches neither test and is kept whole.
+                    // entirely inside the opening matches neither test and is dropped.
                     if (cutoutLeft > girtSegment.Start.X && cutoutLeft < girtSegment.End.X)
                     {
                         newGirtSegments.Add(new Segment2D(girtSegment.Start, new Point2D(cutoutLeft, girthHeight)));
@@ -1417,7 +1417,7 @@ namespace ALTENOR.Dxf
                         newGirtSegments.Add(new Segment2D(new Point2D(cutoutRight, girthHeight), girtSegment.End));
                         added = true;
                     }
-                    if (!added)
+                    if (!added && (girtSegment.End.X <= cutoutLeft || girtSegment.Start.X >= cutoutRight))
                     {
                         newGirtSegments.Add(girtSegment);
                     }
@@ -1483,7 +1483,7 @@ namespace ALTENOR.Dxf
                     Point2D roofPointBottom, roofPointTop;
                     // Purlins run from the lower point up the slope, whichever direction the
                     // contour segment goes.
-                    if (lastRoofPoint.Y >= roofPoint.Y)
+                    if (lastRoofPoint.Y <= roofPoint.Y)
                     {
                         roofPointBottom = lastRoofPoint;
                         roofPointTop = roofPoint;
