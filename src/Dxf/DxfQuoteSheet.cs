@@ -106,7 +106,7 @@ namespace ALTENOR.Dxf
 
 						//Draw the page using the transform we calculated.
 						pdfExporter.DrawPage(page.Model,
-						                     GraphicsConfig.BlackBackground,
+						                     GraphicsConfig.WhiteBackground,
 						                     modelTransform,
 						                     page.DxfLayout,
 						                     null,

@@ -12,10 +12,10 @@ namespace WW.Cad.Drawing
             DisplayLineWeight = true;
         }
 
-        /// <summary>A black background with colour correction.</summary>
-        public static GraphicsConfig BlackBackground
+        /// <summary>A white background without colour correction.</summary>
+        public static GraphicsConfig WhiteBackground
         {
-            get { return new GraphicsConfig(Color.Black) { CorrectColorForBackgroundColor = true }; }
+            get { return new GraphicsConfig(Color.White); }
         }
 
         /// <summary>A white background with colour correction.</summary>
