@@ -157,17 +157,20 @@ namespace ALTENOR.Dxf
             // present.
             if (poInfo.SupplierCompany.DefaultSalesPerson != null)
             {
-                replacementStrings.Add("_DealerAddress",
-                                       poInfo.SupplierCompany.DefaultSalesPerson.Address.AddressLine1);
-                replacementStrings.Add("_DealerAddressLine1",
-                                       poInfo.SupplierCompany.DefaultSalesPerson.Address.AddressLine1);
-                replacementStrings.Add("_DealerAddressLine2",
-                                       poInfo.SupplierCompany.DefaultSalesPerson.Address.AddressLine2);
-                replacementStrings.Add("_DealerCityZip",
-                                       GetCityStateZip(poInfo.SupplierCompany.DefaultSalesPerson.Address, String.Empty));
-                replacementStrings.Add("_DealerCity", poInfo.SupplierCompany.DefaultSalesPerson.Address.City);
-                replacementStrings.Add("_DealerZipCode", poInfo.SupplierCompany.DefaultSalesPerson.Address.ZipCode);
-                replacementStrings.Add("_DealerState", poInfo.SupplierCompany.DefaultSalesPerson.Address.State);
+                if (poInfo.SupplierCompany.DefaultSalesPerson.Address != null)
+                {
+                    replacementStrings.Add("_DealerAddress",
+                                           poInfo.SupplierCompany.DefaultSalesPerson.Address.AddressLine1);
+                    replacementStrings.Add("_DealerAddressLine1",
+                                           poInfo.SupplierCompany.DefaultSalesPerson.Address.AddressLine1);
+                    replacementStrings.Add("_DealerAddressLine2",
+                                           poInfo.SupplierCompany.DefaultSalesPerson.Address.AddressLine2);
+                    replacementStrings.Add("_DealerCityZip",
+                                           GetCityStateZip(poInfo.SupplierCompany.DefaultSalesPerson.Address, String.Empty));
+                    replacementStrings.Add("_DealerCity", poInfo.SupplierCompany.DefaultSalesPerson.Address.City);
+                    replacementStrings.Add("_DealerZipCode", poInfo.SupplierCompany.DefaultSalesPerson.Address.ZipCode);
+                    replacementStrings.Add("_DealerState", poInfo.SupplierCompany.DefaultSalesPerson.Address.State);
+                }
                 replacementStrings.Add("_DealerMainPhone", poInfo.SupplierCompany.DefaultSalesPerson.Phone);
                 replacementStrings.Add("_DealerFax", poInfo.SupplierCompany.DefaultSalesPerson.Fax);
                 replacementStrings.Add("_DealerEMail", poInfo.SupplierCompany.DefaultSalesPerson.Email);
@@ -1641,6 +1644,14 @@ namespace ALTENOR.Dxf
                                 startBayIndexLast = bayIndex;
                                 endBayIndex = bayIndex;
                             }
+                        }
+                        else
+                        {
+                            AddElevatedBayRangeString(openLast, elevationLast, startBayIndexLast, endBayIndex, ranges, unitConverterProvider);
+                            openLast = false;
+                            elevationLast = 0;
+                            startBayIndexLast = -1;
+                            endBayIndex = -1;
                         }
                     }
                 }
