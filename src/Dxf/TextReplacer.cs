@@ -281,18 +281,10 @@ namespace ALTENOR.Dxf
 
                     int end = rightIndex;
                     // A token goes up to the next separator, punctuation or whitespace, or to the
-                    // previous '_' found; line breaks are skipped over.
+                    // previous '_' found; line breaks are whitespace and end a token too.
                     for (int j = i + 1; j < rightIndex; ++j)
                     {
                         char c = sb[j];
-                        if (c == '\n')
-                        {
-                            continue;
-                        }
-                        if (c == '\r')
-                        {
-                            continue;
-                        }
                         if (char.IsSeparator(c) || char.IsPunctuation(c) ||
                              char.IsWhiteSpace(c))
                         {
