@@ -49,12 +49,12 @@ namespace ALTENOR.Logic
 
         /// <summary>
         /// Both results start at the left bay's own minimum and only grow. The right bay result
-        /// never uses rightBay.GetMinWidth.
+        /// also starts no lower than rightBay.GetMinWidth.
         /// </summary>
         private static void GetMinBayWidthsHelper(Bay leftBay, Bay rightBay, out double leftBayMinWidth, out double rightBayMinWidth)
         {           
             leftBayMinWidth = leftBay.GetMinWidth();
-            rightBayMinWidth = leftBayMinWidth;
+            rightBayMinWidth = Math.Max(leftBayMinWidth, rightBay.GetMinWidth());
 
             Wall wall = leftBay.Wall;
             double? rightMostOpeningRight = leftBay.GetRightMostOpeningRight(true);
