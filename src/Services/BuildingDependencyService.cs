@@ -93,13 +93,35 @@ namespace ALTENOR.Services
 
 			if (includeNestedChildren)
 			{
+				var expanded = new HashSet<JobBuilding> { parent };
 				foreach (var child in directChildren)
 				{
-					children.AddRange(GetChildBuildings(child, allBuildings, true));
+					if (expanded.Add(child))
+					{
+						AddNestedChildren(child, allBuildings, children, expanded);
+					}
 				}
 			}
 
 			return children;
+		}
+
+		/// <summary>
+		/// Adds the children of a building and their descendants, expanding each building once
+		/// </summary>
+		private static void AddNestedChildren(JobBuilding parent, IList<JobBuilding> allBuildings,
+			List<JobBuilding> children, HashSet<JobBuilding> expanded)
+		{
+			var directChildren = allBuildings.Where(b => ReferenceEquals(b.ParentBuilding, parent)).ToList();
+			children.AddRange(directChildren);
+
+			foreach (var child in directChildren)
+			{
+				if (expanded.Add(child))
+				{
+					AddNestedChildren(child, allBuildings, children, expanded);
+				}
+			}
 		}
 
 		/// <summary>
