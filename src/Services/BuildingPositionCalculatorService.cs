@@ -48,9 +48,9 @@ namespace ALTENOR.Services
             var unsolvedBuildings = attachedBuildings.ToList();
             int previousCount = unsolvedBuildings.Count;
             
-            // Each pass solves every building that has a parent, regardless of whether that parent
-            // has been placed yet. A building is positioned from its parent's current Position, so
-            // a child processed before its own attached parent uses that parent's old position.
+            // Each pass solves every building whose parent is no longer waiting to be placed. A
+            // building is positioned from its parent's current Position, so a child waits for a
+            // later pass while its own attached parent is still unsolved.
             while (unsolvedBuildings.Count > 0)
             {
                 // Process buildings that have a parent building
@@ -59,7 +59,7 @@ namespace ALTENOR.Services
                     var currentBuilding = unsolvedBuildings[i];
                     
                     // Check if we have attachment data
-                    if (currentBuilding.ParentBuilding != null)
+                    if (currentBuilding.ParentBuilding != null && !unsolvedBuildings.Contains(currentBuilding.ParentBuilding))
                     {
                         // Calculate position directly from the parent reference
                         CalculateAttachedBuildingPosition(currentBuilding, currentBuilding.ParentBuilding, currentBuilding.AttachmentSide);
