@@ -460,9 +460,17 @@ namespace ALTENOR.Services
 					}
 
 					// Generate MBS.IN file for the mezzanine
-					FileNode mezzanineMbsInFile = GenerateBuildingMbsInFile(job, jobBuilding);
-					mezzanineMbsInFile.Name = "MBS.IN";
-					mezzanineDirNode.Children.Add(mezzanineMbsInFile);
+					try
+					{
+						FileNode mezzanineMbsInFile = GenerateBuildingMbsInFile(job, jobBuilding);
+						mezzanineMbsInFile.Name = "MBS.IN";
+						mezzanineDirNode.Children.Add(mezzanineMbsInFile);
+					}
+					catch (Exception)
+					{
+						mezzanineDirNode.Children.Add(new FileNode($"{mezzanineFolderName}_MBSIN_ERROR.txt",
+							Encoding.UTF8.GetBytes($"Mezzanine MBS.IN generation failed for {mezzanineFolderName}. Please contact support with job number {job.JobNumber}.")));
+					}
 
 					// Add file list to mezzanine folder
 					FileNode fileListNode = GenerateMezzanineReadme(job, jobBuilding, mezzanineIndex + 1, safeBuildingName);
