@@ -89,6 +89,23 @@ namespace ALTENOR.Tests
             Assert.Equal(expected, area, 3);
         }
 
+        // J40: no girt crosses a door as wide as its bay.
+        [Fact]
+        public void J40_Girts_StopAtADoorAsWideAsItsBay()
+        {
+            Job job = TestJobs.WithMain(out JobBuilding main);
+            main.Building.FrontWall.GirtLocations.Add(1.2);
+            SceneDrawing withoutDoor = new SceneDrawing(new RenderingOptions());
+            JobSceneBuilder.PopulateJobBuildings(withoutDoor, job);
+            main.Building.FrontWall.SideWallBays[1].FramedOpenings.Add(Door(0, 20));
+            SceneDrawing withDoor = new SceneDrawing(new RenderingOptions());
+
+            JobSceneBuilder.PopulateJobBuildings(withDoor, job);
+
+            int girts = withoutDoor.Model.Entities.Count(e => e.Layer == withoutDoor.LayerWallGirts);
+            Assert.Equal(girts - 1, withDoor.Model.Entities.Count(e => e.Layer == withDoor.LayerWallGirts));
+        }
+
         // With both its lean-tos the corner is drawn (J40_JobScene_DrawsEachBuildingAndTheWrappedCornerOnTheSceneLayers).
         [Fact]
         public void J40_WrappedCorner_IsNotDrawnWithoutItsEndWallLeanTo()
@@ -342,6 +359,7 @@ namespace ALTENOR.Tests
         [Theory]
         [InlineData("_A_B", "xy")]
         [InlineData("a_ b", "a_ b")]
+        [InlineData("_A\nB", "x\nB")]
         [InlineData("plain", "plain")]
         public void J43_TextReplacer_TokenRules(string text, string expected)
         {
@@ -378,8 +396,11 @@ namespace ALTENOR.Tests
             job.JobData.DownspoutsColor = BuildingColor.Galvalume;
             main.Building.HasGutters = true;
             main.Building.WainscotHeight = 0.9144;
+            main.Building.FrontWall.Bays[0].IsOpen = true;
+            main.Building.FrontWall.Bays[2].IsOpen = true;
             CompanyT supplier = new CompanyT();
             supplier.Name = "Metal Supply";
+            supplier.DefaultSalesPerson = new PersonnelT { Address = null, Phone = "555-0100" };
             JobCompanyInfo supplierInfo = new JobCompanyInfo(supplier);
             supplierInfo.JobCompanyVarOverrides[JobVariableId.DealerWebSite] = "www.example.com";
             job.JobCompanyInfoCollection.Add(supplierInfo);
@@ -391,6 +412,8 @@ namespace ALTENOR.Tests
 
             Assert.Equal("Metal Supply", strings["_DealerName"]);
             Assert.Equal("www.example.com", strings["_DealerWebSite"]);
+            Assert.Equal("555-0100", strings["_DealerMainPhone"]);
+            Assert.Equal("Bay 1: open, Bay 3: open", strings["_FswPartialHeight"]);
             Assert.Equal("Pat Builder", strings["_CustomerFullName"]);
             Assert.Equal("N.A.", strings["_SalesMan"]);
             Assert.Equal("1", strings["_JobRevision"]);

@@ -74,6 +74,20 @@ namespace ALTENOR.Tests
             Assert.Equal(1.5, right, 6);
         }
 
+        // J7: a right end wall bay with a wide opening keeps its own minimum of 20 ft.
+        [Fact]
+        public void BayWidthUpdater_RightBayKeepsItsOwnMinimum()
+        {
+            EndWall wall = BuildingFactory.CreateDefaultBuilding().LeftWall;
+            wall.EndWallBays[1].WideOpening = new WideOpening();
+
+            double left, right;
+            BayWidthUpdater.GetMinBayWidths(wall.EndWallBays[0], wall.EndWallBays[1], out left, out right);
+
+            Assert.Equal(0.3048, left, 6);
+            Assert.Equal(6.096, right, 6);
+        }
+
         // J7: side walls also keep room for the openings in the back wall bays under the same
         // roof bays; side wall openings stay 1 ft from the bay edge.
         [Fact]

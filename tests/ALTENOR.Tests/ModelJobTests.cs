@@ -322,6 +322,7 @@ namespace ALTENOR.Tests
             var a = new JobBuilding();
             var b = new JobBuilding { ParentBuilding = a };
             a.ParentBuilding = b;
+            Assert.Equal(new[] { b, a }, BuildingDependencyService.GetChildBuildings(a, new[] { a, b }, true).ToArray());
             var orphan = new JobBuilding { ParentBuilding = new JobBuilding() };
             var result = BuildingDependencyService.ValidateDependencies(new[] { main, leanTo, a, b, orphan });
 

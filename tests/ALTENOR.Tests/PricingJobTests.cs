@@ -344,6 +344,26 @@ namespace ALTENOR.Tests
             Assert.Equal(vendor.LogicalId, accounting.AccountingVendorLogicalId);
         }
 
+        // J26: a quote of one layer has no markup layer before it; the fraction is 0.
+        [Fact]
+        public void JobAccounting_ChangeSoldJob_OneLayerGivesNoMarkupFraction()
+        {
+            Job job = TestJobs.WithMain(out JobBuilding main);
+            Vendor vendor = NewVendor("A");
+            JobQuote quote = new JobQuote();
+            quote.JobPricesLayers.Add(new JobPrices { BuildingsTotal = 5000, Total = 5000 });
+            job.VendorJobQuoteDictionary[vendor] = quote;
+            job.JobQuote = quote;
+            Price(main, vendor, Layers(Layer(5000))).SynchToJobBuilding(main);
+            job.SalesPerson = new PersonnelT { Employer = new CompanyT() };
+            JobAccounting accounting = new JobAccounting();
+
+            accounting.ChangeSoldJob(job);
+
+            Assert.Equal(5000m, accounting.TotalAmount);
+            Assert.Equal(0, accounting.MarkupFraction);
+        }
+
         // J26: a record that already has a total keeps its entered costs.
         [Fact]
         public void JobAccounting_ChangeSoldJob_RepricingKeepsEnteredCosts()
