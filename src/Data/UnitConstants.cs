@@ -8,7 +8,7 @@ namespace ALTENOR.Data
 	{
 		public const double Feet = UnitConverter.FeetToMeter;
 
-		public const double Inches = UnitConverter.InchToMm;
+		public const double Inches = UnitConverter.InchToMeter;
 
 		/// <summary>
 		/// A pound per square foot in kg/m² (about 4.892687).

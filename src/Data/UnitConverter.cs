@@ -11,9 +11,9 @@ namespace ALTENOR.Data
         public const double FeetToMeter = 0.3048;
 
         /// <summary>
-        /// Metres in an inch: despite the name, the factor turns inches into metres, not millimetres.
+        /// Metres in an inch.
         /// </summary>
-        public const double InchToMm = 0.0254;
+        public const double InchToMeter = 0.0254;
 
         #region Private fields
         

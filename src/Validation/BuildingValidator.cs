@@ -154,9 +154,8 @@ namespace ALTENOR.Validation
             // Crane
             if (building.HasCrane)
             {
-                // Three inches of head room over the crane; UnitConverter.InchToMm here and
-                // FeetToMeter elsewhere are compared with the same building lengths.
-                const double OverheadClearance = 3 * UnitConverter.InchToMm;
+                // Three inches of head room over the crane, in metres like the building lengths.
+                const double OverheadClearance = 3 * UnitConverter.InchToMeter;
 
                 double clearHeight = building.CraneTotalHeight + OverheadClearance;
                 const double ApproximationUncertainty = 0.00001;
@@ -239,7 +238,7 @@ namespace ALTENOR.Validation
                 {
                     bool correct = true;
                     const double DefaultLowGirt = 3.6667 * ALTENOR.Data.UnitConverter.FeetToMeter,
-                        spacingForGirt = 24 * ALTENOR.Data.UnitConverter.InchToMm;
+                        spacingForGirt = 24 * ALTENOR.Data.UnitConverter.InchToMeter;
                     // The low girt is near 44 in (3.6667 ft); any girt within 24 in either side
                     // counts.
                     if (!wall.GirtLocations.Any(x => x >= DefaultLowGirt - spacingForGirt && x <= DefaultLowGirt + spacingForGirt))
@@ -254,12 +253,12 @@ namespace ALTENOR.Validation
                     }
                     // Eave height is taken from the front wall for every wall checked, including
                     // the end walls.
-                    if (building.FrontWall.EaveHeight >= DefaultHighGirt + 60 * ALTENOR.Data.UnitConverter.InchToMm)
+                    if (building.FrontWall.EaveHeight >= DefaultHighGirt + 60 * ALTENOR.Data.UnitConverter.InchToMeter)
                     {
                         // Example: with an eave 208 in high, (208 - 88) / 60 - 1 = 1 girt is
                         // needed above 88 in. The value is fractional and is compared without
                         // rounding.
-                        double numberOfGirtsAbove88 = (building.FrontWall.EaveHeight - DefaultHighGirt) / (60 * ALTENOR.Data.UnitConverter.InchToMm) - 1;
+                        double numberOfGirtsAbove88 = (building.FrontWall.EaveHeight - DefaultHighGirt) / (60 * ALTENOR.Data.UnitConverter.InchToMeter) - 1;
                         if (wall.GirtLocations.Count(x => x > DefaultHighGirt) < numberOfGirtsAbove88)
                         {
                             correct = false;
