@@ -14,11 +14,7 @@ using Xunit;
 namespace ALTENOR.Tests
 {
     /// <summary>
-    /// One test per mended runtime slip (gaps/slips.md section b); each fails without its mend.
-    /// Slips whose job test already fails without the mend are tested there: 1 in ModelJobTests
-    /// (RecalculatePositionsForBuildingAndDependents), 8 in DrawingJobTests (ReplacementStrings),
-    /// 10 in MessagingJobTests (EmailQueue), 14 in ValidationJobTests (CustomerValidator), 18 in
-    /// FilesSecurityJobTests (Templates) and 19 in ModelJobTests (ValidateBuildingConfiguration).
+    /// One test per mended runtime slip that no job test covers; each fails without its mend.
     /// </summary>
     public class SlipTests
     {
