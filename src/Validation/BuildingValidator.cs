@@ -64,7 +64,6 @@ namespace ALTENOR.Validation
             }
 
             // Validation - Building Type must match open walls and bays
-            // See issue job-71
             if ((building.LeftWall.IsOpen && building.RightWall.IsOpen && building.FrontWall.IsOpen && building.BackWall.IsOpen))
             {
                 // Only when all four walls are open is a roof-only type required; otherwise the
@@ -118,7 +117,6 @@ namespace ALTENOR.Validation
             }
 
             // If the building is not enclosed and site wind speed >= 120 MPH (193.1 km/h), all endwalls must be rigid.
-            // See issue job-68
             if (building.IsNotEnclosed() && job.WindSpeed >= 193.12128007376307)
             {
                 if (!building.LeftWall.HasRigidFrame())
@@ -132,7 +130,6 @@ namespace ALTENOR.Validation
             }
 
             // Validation - Hot Rolled Profile width limitation
-            // see requirement job-202
             bool hotRolledInvolved = building.RoofRafterType == BeamType.HotRolled || building.RoofColumnType == BeamType.HotRolled;
             // 50 ft is 15.24 m; the tolerance lets a width of exactly 50 ft pass.
             if (hotRolledInvolved && building.Width > 50 * UnitConverter.FeetToMeter + 0.00001)
