@@ -6,7 +6,7 @@ using ALTENOR.Data.Business;
 namespace ALTENOR.Services.Quote
 {
     /// <summary>
-    /// Служба подбора цветовой таблицы
+    /// Service that chooses the color chart
     /// </summary>
     public class ColorChartSelector : IColorChartSelector
     {
@@ -39,11 +39,11 @@ namespace ALTENOR.Services.Quote
         }
 
         /// <summary>
-        /// Определяет, является ли работа иностранной
+        /// Determines whether the job is outside the US
         /// </summary>
         private bool IsNonUSJob(Job job)
         {
-            // Проверяем адрес объекта и заказчика
+            // Checks the site address and the customer address
             if (job.SitePerson?.Address != null)
             {
                 // A missing or empty country counts as US. Only "United States" or "US"
@@ -73,7 +73,7 @@ namespace ALTENOR.Services.Quote
         }
 
         /// <summary>
-        /// Определяет, является ли работа внутренней
+        /// Determines whether the job is inside the US
         /// </summary>
         private bool IsDomesticJob(Job job)
         {
@@ -83,7 +83,7 @@ namespace ALTENOR.Services.Quote
         }
 
         /// <summary>
-        /// Определяет, находится ли работа в Техасе
+        /// Determines whether the job is in Texas
         /// </summary>
         private bool IsTexasJob(Job job)
         {
