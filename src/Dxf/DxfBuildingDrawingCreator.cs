@@ -625,46 +625,46 @@ namespace ALTENOR.Dxf
 
             Polygon2D wallContour = wall.GetWallContour();
 
-            Polyline2D innerRoofTrimCounter = new Polyline2D();
-            wall.GetRoofIntersection(innerRoofTrimCounter, true);
-            Polyline2D outerRoofTrimCounter = new Polyline2D(innerRoofTrimCounter);
-            Polyline2D.Offset(outerRoofTrimCounter, -building.RoofTrim.Width);
+            Polyline2D innerRoofTrimContour = new Polyline2D();
+            wall.GetRoofIntersection(innerRoofTrimContour, true);
+            Polyline2D outerRoofTrimContour = new Polyline2D(innerRoofTrimContour);
+            Polyline2D.Offset(outerRoofTrimContour, -building.RoofTrim.Width);
 
             // Create the poly line contour for the 'hole' that is the shape of the roof in the end wall.
-            Polygon2D roofSideContour = new Polygon2D(innerRoofTrimCounter.Count * 2);
+            Polygon2D roofSideContour = new Polygon2D(innerRoofTrimContour.Count * 2);
             // The hole is a closed band: the inner roof line forward, then the offset line
             // backward.
-            for (int i = 0; i < innerRoofTrimCounter.Count; i++)
+            for (int i = 0; i < innerRoofTrimContour.Count; i++)
             {
-                roofSideContour.Add(innerRoofTrimCounter[i]);
+                roofSideContour.Add(innerRoofTrimContour[i]);
             }
-            for (int i = outerRoofTrimCounter.Count - 1; i >= 0; i--)
+            for (int i = outerRoofTrimContour.Count - 1; i >= 0; i--)
             {
-                roofSideContour.Add(outerRoofTrimCounter[i]);
+                roofSideContour.Add(outerRoofTrimContour[i]);
             }
 
-            Polyline2D outerCornerTrimCounter = new Polyline2D(wallContour);
-            Polyline2D.Offset(outerCornerTrimCounter, building.CornerTrim.Elevation);
+            Polyline2D outerCornerTrimContour = new Polyline2D(wallContour);
+            Polyline2D.Offset(outerCornerTrimContour, building.CornerTrim.Elevation);
             // The offset wall contour is split by index: the last two points form the left side,
             // points 1..Count-2 form the roof line, and the first two form the right side. This
             // relies on the contour order GetWallContour returns.
-            Polyline2D leftOuterTrimCounter = outerCornerTrimCounter.GetSubPolyline(outerCornerTrimCounter.Count - 2, 2);
-            Polyline2D roofOuterTrimCounter = outerCornerTrimCounter.GetSubPolyline(1, outerCornerTrimCounter.Count - 2);
-            Polyline2D rightOuterTrimCounter = outerCornerTrimCounter.GetSubPolyline(0, 2);
+            Polyline2D leftOuterTrimContour = outerCornerTrimContour.GetSubPolyline(outerCornerTrimContour.Count - 2, 2);
+            Polyline2D roofOuterTrimContour = outerCornerTrimContour.GetSubPolyline(1, outerCornerTrimContour.Count - 2);
+            Polyline2D rightOuterTrimContour = outerCornerTrimContour.GetSubPolyline(0, 2);
 
-            Polyline2D innerCornerTrimCounter = new Polyline2D(wallContour);
-            Polyline2D.Offset(innerCornerTrimCounter, -building.CornerTrim.Width);
-            Polyline2D leftInnerTrimCounter = innerCornerTrimCounter.GetSubPolyline(innerCornerTrimCounter.Count - 2, 2);
-            Polyline2D roofInnerTrimCounter = innerCornerTrimCounter.GetSubPolyline(1, innerCornerTrimCounter.Count - 2);
-            Polyline2D rightInnerTrimCounter = innerCornerTrimCounter.GetSubPolyline(0, 2);
+            Polyline2D innerCornerTrimContour = new Polyline2D(wallContour);
+            Polyline2D.Offset(innerCornerTrimContour, -building.CornerTrim.Width);
+            Polyline2D leftInnerTrimContour = innerCornerTrimContour.GetSubPolyline(innerCornerTrimContour.Count - 2, 2);
+            Polyline2D roofInnerTrimContour = innerCornerTrimContour.GetSubPolyline(1, innerCornerTrimContour.Count - 2);
+            Polyline2D rightInnerTrimContour = innerCornerTrimContour.GetSubPolyline(0, 2);
 
-            MakeRoofTrimEdgesVertical(leftOuterTrimCounter, roofOuterTrimCounter, rightOuterTrimCounter, roofInnerTrimCounter);
+            MakeRoofTrimEdgesVertical(leftOuterTrimContour, roofOuterTrimContour, rightOuterTrimContour, roofInnerTrimContour);
 
-            AddEndWallTrim(building.CornerTrim.Color.Color, frontFaceTransform, backFaceTransform, leftOuterTrimCounter, leftInnerTrimCounter, roofSideContour);
-            AddEndWallTrim(building.CornerTrim.Color.Color, frontFaceTransform, backFaceTransform, rightOuterTrimCounter, rightInnerTrimCounter, roofSideContour);
+            AddEndWallTrim(building.CornerTrim.Color.Color, frontFaceTransform, backFaceTransform, leftOuterTrimContour, leftInnerTrimContour, roofSideContour);
+            AddEndWallTrim(building.CornerTrim.Color.Color, frontFaceTransform, backFaceTransform, rightOuterTrimContour, rightInnerTrimContour, roofSideContour);
             if (wall.IsParapet)
             {
-                AddEndWallTrim(building.RoofTrim.Color.Color, frontFaceTransform, backFaceTransform, roofOuterTrimCounter, roofInnerTrimCounter, roofSideContour);
+                AddEndWallTrim(building.RoofTrim.Color.Color, frontFaceTransform, backFaceTransform, roofOuterTrimContour, roofInnerTrimContour, roofSideContour);
             }
             AddEndWallTrimSideWallParapet(wall, frontFaceTransform, backFaceTransform);
             AddEndWallExtensionsTrim(wall, frontFaceTransform, backFaceTransform);
@@ -774,43 +774,43 @@ namespace ALTENOR.Dxf
             // Overlap pieces are only needed when the adjoining side wall bay is a parapet.
             if (lastLeftWallBay.IsParapet)
             {
-                Point2D end3DCspt;
-                Point2D end4DCspt;
-                Bay firstEndWallBay = bays[0];
+                Point2D trimBottomOuter;
+                Point2D trimBottomInner;
+                Bay cornerEndWallBay = bays[0];
                 // If the end wall's corner bay is also a parapet, the piece starts at that bay's
                 // parapet height. Otherwise it starts where the roof line crosses each trim edge.
-                if (firstEndWallBay.IsParapet)
+                if (cornerEndWallBay.IsParapet)
                 {
-                    end3DCspt = new Point2D(-building.CornerTrim.Elevation, firstEndWallBay.ParapetHeight);
-                    end4DCspt = new Point2D(building.CornerTrim.Width, firstEndWallBay.ParapetHeight);
+                    trimBottomOuter = new Point2D(-building.CornerTrim.Elevation, cornerEndWallBay.ParapetHeight);
+                    trimBottomInner = new Point2D(building.CornerTrim.Width, cornerEndWallBay.ParapetHeight);
                 }
                 else
                 {
-                    end3DCspt = new Point2D(-building.CornerTrim.Elevation, Building.GetIntersectionHeight(-building.CornerTrim.Elevation, innerRoofTrimContour));
-                    end4DCspt = new Point2D(building.CornerTrim.Width, Building.GetIntersectionHeight(building.CornerTrim.Width, innerRoofTrimContour));
+                    trimBottomOuter = new Point2D(-building.CornerTrim.Elevation, Building.GetIntersectionHeight(-building.CornerTrim.Elevation, innerRoofTrimContour));
+                    trimBottomInner = new Point2D(building.CornerTrim.Width, Building.GetIntersectionHeight(building.CornerTrim.Width, innerRoofTrimContour));
                 }
-                double y5Csv = lastLeftWallBay.ParapetHeight - building.RoofTrim.Width;
+                double trimTopY = lastLeftWallBay.ParapetHeight - building.RoofTrim.Width;
                 // A piece is drawn only when the side wall parapet, less its trim width, still
                 // rises above the start point. Otherwise there is nothing visible to fill.
-                if (y5Csv > end3DCspt.Y)
+                if (trimTopY > trimBottomOuter.Y)
                 {
-                    Point2D end5DCspt = new Point2D(building.CornerTrim.Width, y5Csv);
-                    Point2D v6DCspt = new Point2D(-building.CornerTrim.Elevation, y5Csv);
+                    Point2D trimTopInner = new Point2D(building.CornerTrim.Width, trimTopY);
+                    Point2D trimTopOuter = new Point2D(-building.CornerTrim.Elevation, trimTopY);
                     Dxf3DFace leftParapetTrimFace = new Dxf3DFace(
                         building.CornerTrim.Color.Color,
-                        frontFaceTransform.TransformTo3D(end3DCspt),
-                        frontFaceTransform.TransformTo3D(end4DCspt),
-                        frontFaceTransform.TransformTo3D(end5DCspt),
-                        frontFaceTransform.TransformTo3D(v6DCspt)
+                        frontFaceTransform.TransformTo3D(trimBottomOuter),
+                        frontFaceTransform.TransformTo3D(trimBottomInner),
+                        frontFaceTransform.TransformTo3D(trimTopInner),
+                        frontFaceTransform.TransformTo3D(trimTopOuter)
                         );
                     this.model.Entities.Add(leftParapetTrimFace);
 
                     Dxf3DFace backFace = new Dxf3DFace(
                         building.CornerTrim.Color.Color,
-                        frontFaceTransform.TransformTo3D(end4DCspt),
-                        frontFaceTransform.TransformTo3D(end5DCspt),
-                        backFaceTransform.TransformTo3D(end5DCspt),
-                        backFaceTransform.TransformTo3D(end4DCspt)
+                        frontFaceTransform.TransformTo3D(trimBottomInner),
+                        frontFaceTransform.TransformTo3D(trimTopInner),
+                        backFaceTransform.TransformTo3D(trimTopInner),
+                        backFaceTransform.TransformTo3D(trimBottomInner)
                         );
                     this.model.Entities.Add(backFace);
                 }
@@ -821,41 +821,41 @@ namespace ALTENOR.Dxf
             Bay firstRightWallBay = rightSideWallBays[rightSideWall.NrOfLeftInsetBays];
             if (firstRightWallBay.IsParapet)
             {
-                Point2D end3DCspt;
-                Point2D end4DCspt;
-                // The name says "first", but this is the last end wall bay, at the right corner.
-                Bay firstEndWallBay = bays[bays.Count - 1];
-                if (firstEndWallBay.IsParapet)
+                Point2D trimBottomOuter;
+                Point2D trimBottomInner;
+                // The last end wall bay, at the right corner.
+                Bay cornerEndWallBay = bays[bays.Count - 1];
+                if (cornerEndWallBay.IsParapet)
                 {
-                    end3DCspt = new Point2D(wall.Width + building.CornerTrim.Elevation, firstEndWallBay.ParapetHeight);
-                    end4DCspt = new Point2D(wall.Width - building.CornerTrim.Width, firstEndWallBay.ParapetHeight);
+                    trimBottomOuter = new Point2D(wall.Width + building.CornerTrim.Elevation, cornerEndWallBay.ParapetHeight);
+                    trimBottomInner = new Point2D(wall.Width - building.CornerTrim.Width, cornerEndWallBay.ParapetHeight);
                 }
                 else
                 {
-                    end3DCspt = new Point2D(wall.Width + building.CornerTrim.Elevation, Building.GetIntersectionHeight(wall.Width + building.CornerTrim.Elevation, innerRoofTrimContour));
-                    end4DCspt = new Point2D(wall.Width - building.CornerTrim.Width, Building.GetIntersectionHeight(wall.Width - building.CornerTrim.Width, innerRoofTrimContour));
+                    trimBottomOuter = new Point2D(wall.Width + building.CornerTrim.Elevation, Building.GetIntersectionHeight(wall.Width + building.CornerTrim.Elevation, innerRoofTrimContour));
+                    trimBottomInner = new Point2D(wall.Width - building.CornerTrim.Width, Building.GetIntersectionHeight(wall.Width - building.CornerTrim.Width, innerRoofTrimContour));
                 }
-                double y5Csv = firstRightWallBay.ParapetHeight - building.RoofTrim.Width;
-                if (y5Csv > end3DCspt.Y)
+                double trimTopY = firstRightWallBay.ParapetHeight - building.RoofTrim.Width;
+                if (trimTopY > trimBottomOuter.Y)
                 {
-                    Point2D end5DCspt = new Point2D(wall.Width - building.CornerTrim.Width, y5Csv);
-                    Point2D end6DCspt = new Point2D(wall.Width + building.CornerTrim.Elevation, y5Csv);
+                    Point2D trimTopInner = new Point2D(wall.Width - building.CornerTrim.Width, trimTopY);
+                    Point2D trimTopOuter = new Point2D(wall.Width + building.CornerTrim.Elevation, trimTopY);
 
                     Dxf3DFace rightParapetTrimFace = new Dxf3DFace(
                         building.CornerTrim.Color.Color,
-                        frontFaceTransform.TransformTo3D(end3DCspt),
-                        frontFaceTransform.TransformTo3D(end4DCspt),
-                        frontFaceTransform.TransformTo3D(end5DCspt),
-                        frontFaceTransform.TransformTo3D(end6DCspt)
+                        frontFaceTransform.TransformTo3D(trimBottomOuter),
+                        frontFaceTransform.TransformTo3D(trimBottomInner),
+                        frontFaceTransform.TransformTo3D(trimTopInner),
+                        frontFaceTransform.TransformTo3D(trimTopOuter)
                         );
                     this.model.Entities.Add(rightParapetTrimFace);
 
                     Dxf3DFace backFace = new Dxf3DFace(
                         building.CornerTrim.Color.Color,
-                        frontFaceTransform.TransformTo3D(end4DCspt),
-                        frontFaceTransform.TransformTo3D(end5DCspt),
-                        backFaceTransform.TransformTo3D(end5DCspt),
-                        backFaceTransform.TransformTo3D(end4DCspt)
+                        frontFaceTransform.TransformTo3D(trimBottomInner),
+                        frontFaceTransform.TransformTo3D(trimTopInner),
+                        backFaceTransform.TransformTo3D(trimTopInner),
+                        backFaceTransform.TransformTo3D(trimBottomInner)
                         );
                     this.model.Entities.Add(backFace);
                 }
@@ -931,25 +931,25 @@ namespace ALTENOR.Dxf
         {
             Polygon2D wallContour = wall.GetWallContour();
 
-            Polyline2D outerCornerTrimCounter = new Polyline2D(wallContour);
-            Polyline2D.Offset(outerCornerTrimCounter, building.CornerTrim.Elevation);
-            Polyline2D leftOuterTrimCounter = outerCornerTrimCounter.GetSubPolyline(outerCornerTrimCounter.Count - 2, 2);
-            Polyline2D roofOuterTrimCounter = outerCornerTrimCounter.GetSubPolyline(1, outerCornerTrimCounter.Count - 2);
-            Polyline2D rightOuterTrimCounter = outerCornerTrimCounter.GetSubPolyline(0, 2);
+            Polyline2D outerCornerTrimContour = new Polyline2D(wallContour);
+            Polyline2D.Offset(outerCornerTrimContour, building.CornerTrim.Elevation);
+            Polyline2D leftOuterTrimContour = outerCornerTrimContour.GetSubPolyline(outerCornerTrimContour.Count - 2, 2);
+            Polyline2D roofOuterTrimContour = outerCornerTrimContour.GetSubPolyline(1, outerCornerTrimContour.Count - 2);
+            Polyline2D rightOuterTrimContour = outerCornerTrimContour.GetSubPolyline(0, 2);
 
-            Polyline2D innerCornerTrimCounter = new Polyline2D(wallContour);
-            Polyline2D.Offset(innerCornerTrimCounter, -building.CornerTrim.Width);
-            Polyline2D leftInnerTrimCounter = innerCornerTrimCounter.GetSubPolyline(innerCornerTrimCounter.Count - 2, 2);
-            Polyline2D roofInnerTrimCounter = innerCornerTrimCounter.GetSubPolyline(1, innerCornerTrimCounter.Count - 2);
-            Polyline2D rightInnerTrimCounter = innerCornerTrimCounter.GetSubPolyline(0, 2);
+            Polyline2D innerCornerTrimContour = new Polyline2D(wallContour);
+            Polyline2D.Offset(innerCornerTrimContour, -building.CornerTrim.Width);
+            Polyline2D leftInnerTrimContour = innerCornerTrimContour.GetSubPolyline(innerCornerTrimContour.Count - 2, 2);
+            Polyline2D roofInnerTrimContour = innerCornerTrimContour.GetSubPolyline(1, innerCornerTrimContour.Count - 2);
+            Polyline2D rightInnerTrimContour = innerCornerTrimContour.GetSubPolyline(0, 2);
 
-            MakeRoofTrimEdgesVertical(leftOuterTrimCounter, roofOuterTrimCounter, rightOuterTrimCounter, roofInnerTrimCounter);
+            MakeRoofTrimEdgesVertical(leftOuterTrimContour, roofOuterTrimContour, rightOuterTrimContour, roofInnerTrimContour);
 
-            AddSideWallTrimFront(building.CornerTrim.Color.Color, frontFaceTransform, leftOuterTrimCounter, leftInnerTrimCounter);
-            AddSideWallTrimFront(building.CornerTrim.Color.Color, frontFaceTransform, rightOuterTrimCounter, rightInnerTrimCounter);
+            AddSideWallTrimFront(building.CornerTrim.Color.Color, frontFaceTransform, leftOuterTrimContour, leftInnerTrimContour);
+            AddSideWallTrimFront(building.CornerTrim.Color.Color, frontFaceTransform, rightOuterTrimContour, rightInnerTrimContour);
             if (wall.IsParapet)
             {
-                AddSideWallTrimFront(building.RoofTrim.Color.Color, frontFaceTransform, roofOuterTrimCounter, roofInnerTrimCounter);
+                AddSideWallTrimFront(building.RoofTrim.Color.Color, frontFaceTransform, roofOuterTrimContour, roofInnerTrimContour);
             }
         }
 
@@ -1054,45 +1054,45 @@ namespace ALTENOR.Dxf
         /// ends. The side strips are extended to meet those points, and the matching end points of
         /// the inner roof contour are dropped so the inner and outer roof contours stay in step.
         /// </summary>
-        private static void MakeRoofTrimEdgesVertical(Polyline2D leftOuterTrimCounter, Polyline2D roofOuterTrimCounter, Polyline2D rightOuterTrimCounter, Polyline2D roofInnerTrimCounter)
+        private static void MakeRoofTrimEdgesVertical(Polyline2D leftOuterTrimContour, Polyline2D roofOuterTrimContour, Polyline2D rightOuterTrimContour, Polyline2D roofInnerTrimContour)
         {
             // Cut the corners of the roof trim...
             bool removedRightRoofEndPoints = false;
             bool removedLeftRoofEndPoints = false;
 
             // This is a vertical line (direction 0, 1) at the X of the last outer roof trim point.
-            Line2D rightRoofTrimBoundaryLine = new Line2D(roofOuterTrimCounter[roofOuterTrimCounter.Count - 1].X, 0, 0, 1);
-            Line2D rightEndWallRoofEdgeLine = new Line2D(roofInnerTrimCounter[roofInnerTrimCounter.Count - 1],
-                roofInnerTrimCounter[roofInnerTrimCounter.Count - 1] - roofInnerTrimCounter[roofInnerTrimCounter.Count - 2]);
+            Line2D rightRoofTrimBoundaryLine = new Line2D(roofOuterTrimContour[roofOuterTrimContour.Count - 1].X, 0, 0, 1);
+            Line2D rightEndWallRoofEdgeLine = new Line2D(roofInnerTrimContour[roofInnerTrimContour.Count - 1],
+                roofInnerTrimContour[roofInnerTrimContour.Count - 1] - roofInnerTrimContour[roofInnerTrimContour.Count - 2]);
             Point2D? rightTrimIntersection = Line2D.GetIntersection(rightRoofTrimBoundaryLine, rightEndWallRoofEdgeLine);
             if (rightTrimIntersection.HasValue)
             {
-                roofOuterTrimCounter.Add(rightTrimIntersection.Value);
+                roofOuterTrimContour.Add(rightTrimIntersection.Value);
                 removedRightRoofEndPoints = true;
                 // Index 0 of the left strip is the shared corner with the roof, so it is moved to
                 // the clipped point.
-                leftOuterTrimCounter[0] = rightTrimIntersection.Value;
+                leftOuterTrimContour[0] = rightTrimIntersection.Value;
             }
 
-            Line2D leftRoofTrimBoundaryLine = new Line2D(roofOuterTrimCounter[0].X, 0, 0, 1);
-            Line2D leftEndWallRoofEdgeLine = new Line2D(roofInnerTrimCounter[0], roofInnerTrimCounter[0] - roofInnerTrimCounter[1]);
+            Line2D leftRoofTrimBoundaryLine = new Line2D(roofOuterTrimContour[0].X, 0, 0, 1);
+            Line2D leftEndWallRoofEdgeLine = new Line2D(roofInnerTrimContour[0], roofInnerTrimContour[0] - roofInnerTrimContour[1]);
             Point2D? leftTrimIntersection = Line2D.GetIntersection(leftRoofTrimBoundaryLine, leftEndWallRoofEdgeLine);
             if (leftTrimIntersection.HasValue)
             {
-                roofOuterTrimCounter.Insert(0, leftTrimIntersection.Value);
+                roofOuterTrimContour.Insert(0, leftTrimIntersection.Value);
                 removedLeftRoofEndPoints = true;
-                rightOuterTrimCounter[1] = leftTrimIntersection.Value;
+                rightOuterTrimContour[1] = leftTrimIntersection.Value;
             }
 
             // Removal happens only after both intersections are computed, because the lines above
             // are built from the original inner end points.
             if (removedLeftRoofEndPoints)
             {
-                roofInnerTrimCounter.RemoveAt(0);
+                roofInnerTrimContour.RemoveAt(0);
             }
             if (removedRightRoofEndPoints)
             {
-                roofInnerTrimCounter.RemoveAt(roofInnerTrimCounter.Count - 1);
+                roofInnerTrimContour.RemoveAt(roofInnerTrimContour.Count - 1);
             }
         }
 
@@ -1395,11 +1395,11 @@ namespace ALTENOR.Dxf
             }
         }
 
-        private List<Segment2D> CutoutOpeningFromGirt(List<Segment2D> girtSegments, double girthHeight, double cutoutLeft, double cutoutRight, double cutoutLow, double cutoutHigh)
+        private List<Segment2D> CutoutOpeningFromGirt(List<Segment2D> girtSegments, double girtHeight, double cutoutLeft, double cutoutRight, double cutoutLow, double cutoutHigh)
         {
             // This cuts only when the opening's vertical range overlaps the girt's band of plus or
             // minus half PurlinHeight.
-            if (cutoutLow < girthHeight + building.PurlinHeight / 2 && cutoutHigh > girthHeight - building.PurlinHeight / 2)
+            if (cutoutLow < girtHeight + building.PurlinHeight / 2 && cutoutHigh > girtHeight - building.PurlinHeight / 2)
             {
                 List<Segment2D> newGirtSegments = new List<Segment2D>();
                 foreach (Segment2D girtSegment in girtSegments)
@@ -1409,12 +1409,12 @@ namespace ALTENOR.Dxf
                     // entirely inside the opening matches neither test and is dropped.
                     if (cutoutLeft > girtSegment.Start.X && cutoutLeft < girtSegment.End.X)
                     {
-                        newGirtSegments.Add(new Segment2D(girtSegment.Start, new Point2D(cutoutLeft, girthHeight)));
+                        newGirtSegments.Add(new Segment2D(girtSegment.Start, new Point2D(cutoutLeft, girtHeight)));
                         added = true;
                     }
                     if (cutoutRight > girtSegment.Start.X && cutoutRight < girtSegment.End.X)
                     {
-                        newGirtSegments.Add(new Segment2D(new Point2D(cutoutRight, girthHeight), girtSegment.End));
+                        newGirtSegments.Add(new Segment2D(new Point2D(cutoutRight, girtHeight), girtSegment.End));
                         added = true;
                     }
                     if (!added && (girtSegment.End.X <= cutoutLeft || girtSegment.Start.X >= cutoutRight))
@@ -3074,20 +3074,20 @@ namespace ALTENOR.Dxf
                 bool girtAboveOpeningFound = false;
                 if (door.FrameColumnUntilGirt)
                 {
-                    // If no girt is above the opening, tt ends as the last girt location, or 0 if
+                    // If no girt is above the opening, columnTop ends as the last girt location, or 0 if
                     // there are none. The fallbacks below then replace it.
-                    double tt = 0;
-                    foreach (double girthHeight in bay.Wall.GirtLocations)
+                    double columnTop = 0;
+                    foreach (double girtHeight in bay.Wall.GirtLocations)
                     {
-                        tt = girthHeight;
-                        if (girthHeight > doorTop)
+                        columnTop = girtHeight;
+                        if (girtHeight > doorTop)
                         {
                             girtAboveOpeningFound = true;
                             break;
                         }
                     }
-                    framedOpeningFrameColumnTopLeft = tt;
-                    framedOpeningFrameColumnTopRight = tt;
+                    framedOpeningFrameColumnTopLeft = columnTop;
+                    framedOpeningFrameColumnTopRight = columnTop;
                 }
                 if (!girtAboveOpeningFound)
                 {
@@ -3129,14 +3129,14 @@ namespace ALTENOR.Dxf
                 }
 
                 // Make sure the columns reach at least the top of the header above the opening.
-                double thinger = door.Top + doorFrameHeight;
-                if (framedOpeningFrameColumnTopLeft < thinger)
+                double headerTop = door.Top + doorFrameHeight;
+                if (framedOpeningFrameColumnTopLeft < headerTop)
                 {
-                    framedOpeningFrameColumnTopLeft = thinger;
+                    framedOpeningFrameColumnTopLeft = headerTop;
                 }
-                if (framedOpeningFrameColumnTopRight < thinger)
+                if (framedOpeningFrameColumnTopRight < headerTop)
                 {
-                    framedOpeningFrameColumnTopRight = thinger;
+                    framedOpeningFrameColumnTopRight = headerTop;
                 }
 
                 Matrix4D ceeLeftColumnTransform;
@@ -3237,23 +3237,23 @@ namespace ALTENOR.Dxf
                 double columnRightOpeningBottom = right;
                 double columnRightX2 = right + frameColumnWidth;
                 double columnRightOpeningTop = top;
-                bool framedOpeningFrameColumnBottomLeftFound = false;
+                bool girtAboveOpeningFound = false;
                 if (window.FrameColumnUntilGirt)
                 {
-                    double tt = 0;
-                    foreach (double girthHeight in bay.Wall.GirtLocations)
+                    double columnTop = 0;
+                    foreach (double girtHeight in bay.Wall.GirtLocations)
                     {
-                        tt = girthHeight;
-                        if (girthHeight > top)
+                        columnTop = girtHeight;
+                        if (girtHeight > top)
                         {
-                            framedOpeningFrameColumnBottomLeftFound = true;
+                            girtAboveOpeningFound = true;
                             break;
                         }
                     }
-                    columnLeftOpeningTop = tt;
-                    columnRightOpeningTop = tt;
+                    columnLeftOpeningTop = columnTop;
+                    columnRightOpeningTop = columnTop;
                 }
-                if (!framedOpeningFrameColumnBottomLeftFound)
+                if (!girtAboveOpeningFound)
                 {
                     if (endWallFrameInnerContour == null && bay is SideWallBay)
                     {
@@ -3293,14 +3293,14 @@ namespace ALTENOR.Dxf
                 }
 
                 // Make sure the columns reach at least the top of the header above the opening.
-                double thinger = window.Top + frameColumnHeight;
-                if (columnLeftOpeningTop < thinger)
+                double headerTop = window.Top + frameColumnHeight;
+                if (columnLeftOpeningTop < headerTop)
                 {
-                    columnLeftOpeningTop = thinger;
+                    columnLeftOpeningTop = headerTop;
                 }
-                if (columnRightOpeningTop < thinger)
+                if (columnRightOpeningTop < headerTop)
                 {
-                    columnRightOpeningTop = thinger;
+                    columnRightOpeningTop = headerTop;
                 }
 
                 if (!Comparer.AreApproxEqual(window.Offset, 0))
