@@ -79,22 +79,22 @@ namespace ALTENOR.Dxf.Approval
 				// roof contour reversed.
 				Matrix4D m = Transformation4D.Translation(0.5 * building.Width, 0, 0)
 					*  Transformation4D.Scaling(1, 1, 1);
-				Polyline2D roofContourWithoutExtensions = GeoUtil.TransformRoofContour(building.GetRoofContour(true, 0), m);
-				Polyline2D roofContour = GeoUtil.TransformRoofContour(building.GetRoofContour(false, 0), m);
+				Polyline2D roofContourWithExtensions = GeoUtil.TransformRoofContour(building.GetRoofContour(true, 0), m);
+				Polyline2D roofContourWithoutExtensions = GeoUtil.TransformRoofContour(building.GetRoofContour(false, 0), m);
 				Polyline2D roofContourInner = GeoUtil.TransformRoofContour(building.GetRoofContour(true, building.RoofTrim.Width), m);
 				Polyline2D roofContourInnerBottom = GeoUtil.TransformRoofContour(building.GetRoofContour(false, building.RoofTrim.Width), m);
 
 				ALTENOR.Data.EndWall wall = building.LeftWall;
 				DrawWallFace(wall, roofContourInnerBottom);
-				DrawRoof(roofContourWithoutExtensions, roofContourInner, wall.IsParapet);
+				DrawRoof(roofContourWithExtensions, roofContourInner, wall.IsParapet);
 				ResizeViewport();
 				// The back and front eave extensions swap roles between left and right here and in
 				// DrawRightWall, because the right wall is viewed mirrored.
 				DrawDimensions(Building.LeftWall,
 					Building.BackWall.GetMaxEaveExtension(),
 					Building.FrontWall.GetMaxEaveExtension(),
-					roofContourWithoutExtensions,
-					roofContour);
+					roofContourWithExtensions,
+					roofContourWithoutExtensions);
 			}
 
 			public void DrawRightWall()
@@ -103,20 +103,20 @@ namespace ALTENOR.Dxf.Approval
 				ReplaceTexts();
 				Matrix4D m = Transformation4D.Translation(0.5 * building.Width, 0, 0)
 					* Transformation4D.Scaling(-1, 1, 1);
-				Polyline2D roofContourWithoutExtensions = GeoUtil.TransformRoofContour(building.GetRoofContour(true, 0), m);
-				Polyline2D roofContour = GeoUtil.TransformRoofContour(building.GetRoofContour(false, 0), m);
+				Polyline2D roofContourWithExtensions = GeoUtil.TransformRoofContour(building.GetRoofContour(true, 0), m);
+				Polyline2D roofContourWithoutExtensions = GeoUtil.TransformRoofContour(building.GetRoofContour(false, 0), m);
 				Polyline2D roofContourInner = GeoUtil.TransformRoofContour(building.GetRoofContour(true, building.RoofTrim.Width), m);
 				Polyline2D roofContourInnerBottom = GeoUtil.TransformRoofContour(building.GetRoofContour(false, building.RoofTrim.Width), m);
 
 				ALTENOR.Data.EndWall wall = building.RightWall;
 				DrawWallFace(wall, roofContourInnerBottom);
-                DrawRoof(roofContourWithoutExtensions, roofContourInner, wall.IsParapet);
+                DrawRoof(roofContourWithExtensions, roofContourInner, wall.IsParapet);
 				ResizeViewport();
 				DrawDimensions(building.RightWall,
 					building.FrontWall.GetMaxEaveExtension(),
 					building.BackWall.GetMaxEaveExtension(),
-					roofContourWithoutExtensions,
-					roofContour);
+					roofContourWithExtensions,
+					roofContourWithoutExtensions);
 			}
 
 			private void ResizeViewport()
@@ -2443,18 +2443,18 @@ namespace ALTENOR.Dxf.Approval
 
 		private void AddCanopyIfDifferent(List<Canopy> displayedCanopies, Canopy canopy)
 		{
-			// The flag means "not yet listed". It is cleared when a value-equal canopy is already
-			// present, so identical canopies are shown once.
-			bool equals = true;
+			// The flag is cleared when a value-equal canopy is already listed, so identical
+			// canopies are shown once.
+			bool isNew = true;
 			foreach (Canopy displayedCanopy in displayedCanopies)
 			{
 				if (Canopy.AreValuesEqual(displayedCanopy, canopy))
 				{
-					equals = false;
+					isNew = false;
 					break;
 				}
 			}
-			if (equals) displayedCanopies.Add(canopy);
+			if (isNew) displayedCanopies.Add(canopy);
 		}
 
 		private void DrawCanopy(Canopy canopy, double left, double right, double bottom, double top)
