@@ -27,7 +27,7 @@ namespace ALTENOR
 		/// <summary>
 		/// Saves the given export and returns the stored form.
 		/// </summary>
-		JobExport SaveJobExport(Byte[] sessionId, JobExport joblogicalID);
+		JobExport SaveJobExport(Byte[] sessionId, JobExport jobExport);
 
 		#endregion
 

@@ -14,8 +14,8 @@ namespace ALTENOR.Security
         {
             UnicodeEncoding encoding = new UnicodeEncoding();
             byte[] byteValue = encoding.GetBytes(clearValue);
-            SHA512Managed sha50 = new SHA512Managed();
-            byte[] hashValue = sha50.ComputeHash(byteValue);
+            SHA512Managed sha512 = new SHA512Managed();
+            byte[] hashValue = sha512.ComputeHash(byteValue);
 
             // Hash value is returned as Base64 encoded string.
             // This allows for storage anywhere without further encoding. 
@@ -29,8 +29,8 @@ namespace ALTENOR.Security
 		{
 			UnicodeEncoding encoding = new UnicodeEncoding();
 			byte[] byteValue = encoding.GetBytes(clearValue);
-			SHA512Managed sha50 = new SHA512Managed();
-			byte[] hashValue = sha50.ComputeHash(byteValue);	
+			SHA512Managed sha512 = new SHA512Managed();
+			byte[] hashValue = sha512.ComputeHash(byteValue);	
 		
 			return hashValue;
 		}

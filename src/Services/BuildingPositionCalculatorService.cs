@@ -254,8 +254,8 @@ namespace ALTENOR.Services
             double? startOffsetFeet, double? endOffsetFeet,
             out double centerAlongWall)
         {
-            bool attachToEnd = attachmentSide == Side.Front || attachmentSide == Side.Back;
-            if (attachToEnd)
+            bool attachToSideWall = attachmentSide == Side.Front || attachmentSide == Side.Back;
+            if (attachToSideWall)
             {
                 // Panel-snap along the parent's roof-bay spans, relative to the parent's own start/end walls.
                 int bayCount = parentBuilding.RoofBays.Count;
