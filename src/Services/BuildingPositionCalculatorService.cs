@@ -27,7 +27,6 @@ namespace ALTENOR.Services
 
             // Step 1: Place ALL main buildings at origin first
             // This ensures references are established before attached buildings use them
-            var allBuildings = job.Buildings.Select(jb => jb.Building).ToList();
             // Every main building is placed at the origin, so several main buildings in one job
             // overlap.
             var mainBuildings = job.Buildings.Where(b => b.RelationshipType == BuildingRelationshipType.Main).ToList();
@@ -40,9 +39,6 @@ namespace ALTENOR.Services
 
             // Step 2: Process attached/lean-to buildings 
             var attachedBuildings = job.Buildings.Where(b => b.IsAttached()).ToList();
-            
-            // Track solved buildings, starting with the main buildings
-            var solvedBuildings = new HashSet<JobBuilding>(mainBuildings);
             
             // Process attached buildings in multiple passes to handle dependencies
             var unsolvedBuildings = attachedBuildings.ToList();
@@ -64,9 +60,6 @@ namespace ALTENOR.Services
                         // Calculate position directly from the parent reference
                         CalculateAttachedBuildingPosition(currentBuilding, currentBuilding.ParentBuilding, currentBuilding.AttachmentSide);
                         
-                        // solvedBuildings is only written to, so it has no effect on which
-                        // buildings are processed or in what order.
-                        solvedBuildings.Add(currentBuilding);
                         unsolvedBuildings.RemoveAt(i);
                     }
                 }
