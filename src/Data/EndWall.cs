@@ -562,15 +562,15 @@ namespace ALTENOR.Data {
 		/// <param name="roofIntersection">The Polyline2D that will be populated
 		/// with the roof intersection.</param>
 		public override void GetRoofIntersection( IList<Point2D> roofIntersection, bool applyExtensions ) {
-			int baySlope;
+			int roofBayIndex;
 			// This picks the roof bay whose profile forms this gable, which is the first bay
 			// inside the inset bays at this end of the building.
 			if( Side == Side.Left )
-				baySlope = Building.NrOfLeftInsetBays;
+				roofBayIndex = Building.NrOfLeftInsetBays;
 			else
-				baySlope = Building.RoofBays.Count - 1 - Building.NrOfRightInsetBays;
+				roofBayIndex = Building.RoofBays.Count - 1 - Building.NrOfRightInsetBays;
 
-            Polyline2D roofContour = Building.GetRoofContour( baySlope, applyExtensions );
+            Polyline2D roofContour = Building.GetRoofContour( roofBayIndex, applyExtensions );
 
 			if( Side == Side.Left ){
 				// The roof contour is centred on the building. Translating by half the width moves

@@ -28,12 +28,11 @@ namespace ALTENOR.Data.Business
 			{
 				foreach (JobVariableId key in a.Keys)
 				{
-					string value;
-					if (b.TryGetValue(key, out value))
+					string bValue;
+					if (b.TryGetValue(key, out bValue))
 					{
-						// This is the value from a. The out variable holds the one from b.
-						string theirValue = a[key];
-						eq = theirValue == value;
+						string aValue = a[key];
+						eq = aValue == bValue;
 						if (!eq) break;
 					}
 					else

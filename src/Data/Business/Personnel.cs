@@ -281,9 +281,9 @@ namespace ALTENOR.Data.Business
         /// </summary>
         public object Clone()
         {
-            Personnel from = new Personnel();
-            from.CopyFrom(this);
-            return from;
+            Personnel clone = new Personnel();
+            clone.CopyFrom(this);
+            return clone;
         }
 
         #endregion
@@ -297,14 +297,14 @@ namespace ALTENOR.Data.Business
         /// </summary>
         public IGraphCloneable GraphClone(GraphCloneContext context)
         {
-            Personnel GC_from = (Personnel)context.GetClone(this);
-            if (GC_from == null)
+            Personnel clone = (Personnel)context.GetClone(this);
+            if (clone == null)
             {
-                GC_from = new Personnel();
-                context.RegisterClone(this, GC_from);
-                GC_from.CopyFrom(this);
+                clone = new Personnel();
+                context.RegisterClone(this, clone);
+                clone.CopyFrom(this);
             }
-            return GC_from;
+            return clone;
         }
 
         #endregion
@@ -338,13 +338,13 @@ namespace ALTENOR.Data.Business
 
         public IRevisionable CreateNewRevision()
         {
-            Personnel from = new Personnel();
-            from.CopyFrom(this);
+            Personnel revision = new Personnel();
+            revision.CopyFrom(this);
             // Clears the read-only flag on the copy and on the PopServer it shares with this
             // record, so unlocking a revision also unlocks that server object for the source
             // record.
-            from.SetIsReadOnly(false, true);
-            return from;
+            revision.SetIsReadOnly(false, true);
+            return revision;
         }
 
         #endregion
