@@ -820,8 +820,8 @@ namespace ALTENOR.Data
 			bool foundOpen = false;
 			foreach (Bay bay in Bays)
 			{
-				SideWallBay sow=bay as SideWallBay;
-				if (( sow==null || !sow.IsInset )&& bay.IsOpen)
+				SideWallBay sideWallBay=bay as SideWallBay;
+				if (( sideWallBay==null || !sideWallBay.IsInset )&& bay.IsOpen)
 				{
 					foundOpen = true;
 					break;

@@ -988,13 +988,13 @@ namespace ALTENOR.Data.Business
                     else
                     {
                         // Definitive price for the rest of the jobs
-                        BuildingPricesCollection l = this.soldJob.GetAccumulatedBuildingsPricesLayers(this.soldJob.CurrentVendor, true, true);
-                        BuildingPrices c = new BuildingPrices();
-                        foreach (BuildingPrices p in l)
+                        BuildingPricesCollection buildingPricesLayers = this.soldJob.GetAccumulatedBuildingsPricesLayers(this.soldJob.CurrentVendor, true, true);
+                        BuildingPrices totalBuildingPrices = new BuildingPrices();
+                        foreach (BuildingPrices p in buildingPricesLayers)
                         {
-                            c += p;
+                            totalBuildingPrices += p;
                         }
-                        this.GetJobQuoteMarkupAndTotal(jq, c, this.soldJob.CurrentVendor, this.soldJob.SalesPerson.Employer.IsRootCompany);
+                        this.GetJobQuoteMarkupAndTotal(jq, totalBuildingPrices, this.soldJob.CurrentVendor, this.soldJob.SalesPerson.Employer.IsRootCompany);
                     }
                 }
                 else

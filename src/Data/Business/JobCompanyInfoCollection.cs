@@ -205,11 +205,11 @@ namespace ALTENOR.Data.Business
 			// through AssertWritable.
 			id = from.id;
 
-			foreach (ALTENOR.Data.Business.JobCompanyInfo jobRequestInfo in from)
+			foreach (ALTENOR.Data.Business.JobCompanyInfo jobCompanyInfo in from)
 			{
 				// Entries are graph-cloned through the shared context, so an entry reached
 				// elsewhere in the same job maps to one clone.
-				JobCompanyInfo result = (JobCompanyInfo)context.GraphClone(jobRequestInfo);
+				JobCompanyInfo result = (JobCompanyInfo)context.GraphClone(jobCompanyInfo);
 				this.Add(result);
 			}
 		}
@@ -232,9 +232,9 @@ namespace ALTENOR.Data.Business
 
 			if (applyToChildren)
 			{
-				foreach (JobCompanyInfo db in this)
+				foreach (JobCompanyInfo jobCompanyInfo in this)
 				{
-					db.SetIsReadOnly(isReadOnly, applyToChildren);
+					jobCompanyInfo.SetIsReadOnly(isReadOnly, applyToChildren);
 				}
 			}
 			

@@ -123,11 +123,11 @@ namespace ALTENOR.Data.Business {
                 this.POAmount = job.JobQuote.JobFastrackQuote.Total;
             } else {
                 try {
-                    JobAccounting joba = new JobAccounting();
+                    JobAccounting jobAccounting = new JobAccounting();
                     // The seed value is overwritten by ChangeSoldJob when it succeeds.
-                    joba.TotalAmount = 1;
-                    joba.ChangeSoldJob(job);
-                    this.POAmount = joba.TotalAmount;
+                    jobAccounting.TotalAmount = 1;
+                    jobAccounting.ChangeSoldJob(job);
+                    this.POAmount = jobAccounting.TotalAmount;
                 } catch {
                     // Any failure in the accounting step leaves the PO amount at 0 and the report
                     // is still built.
