@@ -458,47 +458,47 @@ namespace ALTENOR.Data
         /// <returns>Polygon2D</returns>
         public override Polygon2D GetParapetBackPanelContour()
         {
-            Polygon2D PP;
+            Polygon2D backPanelContour;
             if (IsParapet)
             {
-                var p1 = new Polygon2D();
+                var parapetRectangle = new Polygon2D();
                 // The rectangle is built from Width, not EffectiveWidth, so the back panel ignores
                 // any difference between the two.
-                p1.Add(new Point2D(Width, 0));
-                p1.Add(new Point2D(Width, ParapetHeight));
-                p1.Add(new Point2D(0, ParapetHeight));
-                p1.Add(new Point2D(0, 0));
+                parapetRectangle.Add(new Point2D(Width, 0));
+                parapetRectangle.Add(new Point2D(Width, ParapetHeight));
+                parapetRectangle.Add(new Point2D(0, ParapetHeight));
+                parapetRectangle.Add(new Point2D(0, 0));
 
-                var p2 = new Polygon2D();
+                var belowRoof = new Polygon2D();
                 Polyline2D roofContour = GetBayRoofContour();
                 for (int i = 0; i < roofContour.Count; i++)
                 {
-                    p2.Add(roofContour[i]);
+                    belowRoof.Add(roofContour[i]);
                 }
 
-                p2.Add(new Point2D(0, 0));
-                p2.Add(new Point2D(Width, 0));
+                belowRoof.Add(new Point2D(0, 0));
+                belowRoof.Add(new Point2D(Width, 0));
 
 
 
                 // The back panel is the part of the parapet rectangle above the roof line. If the
                 // roof reaches the parapet height everywhere, nothing is left and an empty polygon
                 // is returned.
-                var parapetPP = Polygon2D.GetDifference(new[] { p1 }, new[] { p2 });
-                if (parapetPP.Count == 0)
+                var partsAboveRoof = Polygon2D.GetDifference(new[] { parapetRectangle }, new[] { belowRoof });
+                if (partsAboveRoof.Count == 0)
                 {
-                    PP = new Polygon2D();
+                    backPanelContour = new Polygon2D();
                 }
                 else
                 {
-                    PP = parapetPP[0];
+                    backPanelContour = partsAboveRoof[0];
                 }
             }
             else
             {
-                PP = new Polygon2D();
+                backPanelContour = new Polygon2D();
             }
-            return PP;
+            return backPanelContour;
         }
         #endregion
 

@@ -227,10 +227,7 @@ namespace ALTENOR.Data
 
         public override double GetMinWidth()
         {
-            // 3.0480 is 10 ft in metres.
-            double minWith = 3.0480;
-
-            return minWith;
+            return 10 * UnitConstants.Feet;
         }
 
         public override double GetMaxWidth()
