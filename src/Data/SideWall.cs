@@ -97,7 +97,7 @@ namespace ALTENOR.Data
 							// The opposite wall is updated only while the building is active, so
 							// loading or building up a model does not cascade.
 							SideWall oppositeWall = ( ( Side == Side.Front ) ?
-								(SideWall) Building.BackWall : (SideWall) Building.FrontWall );
+								Building.BackWall : Building.FrontWall );
 
 							// Gable roofs keep both eaves equal. Other profiles that are not
 							// single slope leave the opposite wall as it is.

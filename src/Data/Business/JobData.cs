@@ -655,8 +655,8 @@ namespace ALTENOR.Data.Business {
                     (x.WallTrimColor == y.WallTrimColor) &&
                     (x.RoofTrimColor == y.RoofTrimColor) &&
                     (x.DownspoutsColor == y.DownspoutsColor) &&
-                    ((NamedColor)x.PrimaryFramesColor == (NamedColor)y.PrimaryFramesColor) &&
-                    ((NamedColor)x.SecondaryFramesColor == (NamedColor)y.SecondaryFramesColor) &&
+                    (x.PrimaryFramesColor == y.PrimaryFramesColor) &&
+                    (x.SecondaryFramesColor == y.SecondaryFramesColor) &&
                     (x.AdditionalColors == y.AdditionalColors));
                 return equal;
             }

@@ -27,7 +27,7 @@ namespace ALTENOR.Data.Business
 			else
 			{
 				JobStatusRange range = new JobStatusRange();
-				return (JobStatusRange) (object) EnumRange<JobStatus>.FromString(range, value);
+				return (JobStatusRange) EnumRange<JobStatus>.FromString(range, value);
 			}
 		}
 	}

@@ -122,7 +122,7 @@ namespace ALTENOR.Data.Business
 		/// </summary>
 		public double GetFactor( decimal price )
 		{
-			double accMarkup = 0;
+			double weightedPrice = 0;
 			// The tiers are assumed to be in ascending order; the early exits rely on it.
 			decimal[] mins = new decimal[] { 0, min1, min2, min3 };
 			double[] factors = new double[] { 1.0, factor1, factor2, factor3 };
@@ -136,24 +136,24 @@ namespace ALTENOR.Data.Business
 				}
 				if( i == mins.Length - 1 )
 				{
-					accMarkup += ( double )( ( ( double )( price - curMin ) ) * curFactor );
+					weightedPrice += ( double )( price - curMin ) * curFactor;
 				}
 				else
 				{
 					decimal nextMin = mins[ i + 1 ];
 					if( price > nextMin )
 					{
-						accMarkup += ( double )( ( ( double )( nextMin - curMin ) ) * curFactor );
+						weightedPrice += ( double )( nextMin - curMin ) * curFactor;
 					}
 					else
 					{
-						accMarkup += ( double )( ( ( double )( price - curMin ) ) * curFactor );
+						weightedPrice += ( double )( price - curMin ) * curFactor;
 						break; // done with calculation
 					}
 				}
 			}
 			// A price of zero returns 1 instead of dividing by zero.
-			return price != 0 ? accMarkup / ( double )price : 1;
+			return price != 0 ? weightedPrice / ( double )price : 1;
 		}
 
 		#region IGraphCloneable Members
