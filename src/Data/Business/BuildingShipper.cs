@@ -180,15 +180,15 @@ namespace ALTENOR.Data.Business {
 		public override decimal GetShippingPrice(double weight, double distance, BuildingShipperLocation location) {
 			// The total is the per-truck price, minimum included, times the truck count, so the
 			// minimum is charged once per truck. Example: 2 trucks at 750 each give 1500.
-			double numberOfTrucks = GetNumberOfTrucks(weight);
+			int numberOfTrucks = GetNumberOfTrucks(weight);
 			decimal singleTruckPrice = GetSingleTruckShippingPrice(distance, location);
-			decimal totalPrice = (decimal)numberOfTrucks * singleTruckPrice;
+			decimal totalPrice = numberOfTrucks * singleTruckPrice;
 			return totalPrice;
 		}
 		public override decimal GetShippingPrimaryPrice(bool isWestCoast, double weight, double distance, BuildingShipperLocation location) {
-			double numberOfTrucks = GetNumberOfTrucks(weight);
+			int numberOfTrucks = GetNumberOfTrucks(weight);
 			decimal singleTruckPrice = GetSingleTruckShippingPrimaryPrice(isWestCoast, distance, location);
-			decimal totalPrice = (decimal)numberOfTrucks * singleTruckPrice;
+			decimal totalPrice = numberOfTrucks * singleTruckPrice;
 			return totalPrice;
 		}
 		public override string ShippingMethodDescription {

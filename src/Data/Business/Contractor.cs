@@ -28,8 +28,7 @@ namespace ALTENOR.Data.Business
 		{
 			get
 			{
-				string ret = StringUtil.GetAddress(this.Address);
-				return (ret);
+				return StringUtil.GetAddress(this.Address);
 			}
 		}
 		#endregion
