@@ -1016,7 +1016,7 @@ namespace ALTENOR.Data
 				return proposedOffset;
 			// Find a nearby offset that is valid while preserving the user's drag direction, falling back to previousOffset
 			// when nothing in the direction of motion is valid.
-			double columnDistance = 0.3048;
+			double columnDistance = MinStackColumnDistance;
 			bool movingLeft = proposedOffset < previousOffset - Tolerance;
 			bool movingRight = proposedOffset > previousOffset + Tolerance;
 			double snapped = previousOffset;
@@ -1132,7 +1132,7 @@ namespace ALTENOR.Data
 			// Only the right edge moves when the width changes, so candidates line that edge up
 			// with, or one column distance away from, a neighbour's edges. The result is turned
 			// back into a width by subtracting the fixed left edge.
-			double columnDistance = 0.3048;
+			double columnDistance = MinStackColumnDistance;
 			double previousRight = left + previousWidth;
 			bool movingRight = proposedRight > previousRight + Tolerance;
 			bool movingLeft = proposedRight < previousRight - Tolerance;
