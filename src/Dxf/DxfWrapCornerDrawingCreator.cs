@@ -93,7 +93,7 @@ namespace ALTENOR.Dxf
             Matrix4D aboveFloorTransform)
         {
             // The Building sizes are in meters, but the frame geometry works in feet.
-            const double meters2Feet = 1 / 0.3048;
+            const double meters2Feet = 1 / UnitConverter.FeetToMeter;
 
             double bldgWidthFt = parent.Width * meters2Feet;
             double bldgLengthFt = parent.Length * meters2Feet;
@@ -131,11 +131,11 @@ namespace ALTENOR.Dxf
             // by 0.3048 gives meters to match the base points.
             if (sidewall.ShowWallSheeting(sidewall.BackWall))
                 EmitCornerWall(transform, sidewall, ToLocal(frame.Ox, frame.Pz, 0),
-                    ToLocal(frame.Ox, frame.Oz, 0), frame.LowEave * 0.3048);
+                    ToLocal(frame.Ox, frame.Oz, 0), frame.LowEave * UnitConverter.FeetToMeter);
 
             if (endwall.ShowWallSheeting(endwall.BackWall))
                 EmitCornerWall(transform, endwall, ToLocal(frame.Px, frame.Oz, 0),
-                    ToLocal(frame.Ox, frame.Oz, 0), frame.LowEave * 0.3048);
+                    ToLocal(frame.Ox, frame.Oz, 0), frame.LowEave * UnitConverter.FeetToMeter);
         }
 
         /// <summary>
@@ -432,8 +432,8 @@ namespace ALTENOR.Dxf
         {
             Color color = frameSource.PrimaryFramesColor.Color;
             // Sizes are given in inches and multiplied by 0.0254 to get meters.
-            double webDepth = 10.2 * 0.0254;
-            double flangeWidth = 5.75 * 0.0254;
+            double webDepth = 10.2 * UnitConverter.InchToMeter;
+            double flangeWidth = 5.75 * UnitConverter.InchToMeter;
 
             // The second argument, 0, matches the 0 passed to HipRafterCenterlineY for the high
             // end.
@@ -456,8 +456,8 @@ namespace ALTENOR.Dxf
         void EmitPurlinStubs(WrapCornerFrame frame, Matrix4D transform, Building frameSource)
         {
             Color color = frameSource.SecondaryFramesColor.Color;
-            double webDepth = 8 * 0.0254;       // 8 in
-            double flangeWidth = 2.5 * 0.0254;  // 2.5 in
+            double webDepth = 8 * UnitConverter.InchToMeter;       // 8 in
+            double flangeWidth = 2.5 * UnitConverter.InchToMeter;  // 2.5 in
 
             List<WrapCornerPurlinStub> stubs = WrapCornerGeometry.ComputePurlinStubs(frame);
             foreach (WrapCornerPurlinStub stub in stubs)
@@ -577,13 +577,13 @@ namespace ALTENOR.Dxf
         /// </summary>
         static Point3D ToLocal(double widthFeet, double lengthFeet, double heightFeet)
         {
-            const double feet2Meters = 0.3048;
+            const double feet2Meters = UnitConverter.FeetToMeter;
             return new Point3D(widthFeet * feet2Meters, -lengthFeet * feet2Meters, heightFeet * feet2Meters);
         }
 
         static Point3D FloorPoint(double widthFeet, double lengthFeet, double heightMeters)
         {
-            const double feet2Meters = 0.3048;
+            const double feet2Meters = UnitConverter.FeetToMeter;
             return new Point3D(widthFeet * feet2Meters, -lengthFeet * feet2Meters, heightMeters);
         }
 

@@ -278,8 +278,8 @@ namespace ALTENOR.Services
 
             // Rubber-band: distances measured from each of the parent's two corner walls along its width.
             // centerAlongWall stays in parent-local coords (0 = parent box center along the wall).
-            double startFromCornerRaw = ((startOffsetFeet ?? 0.0) * 0.3048);
-            double endFromCornerRaw = ((endOffsetFeet ?? 0.0) * 0.3048);
+            double startFromCornerRaw = ((startOffsetFeet ?? 0.0) * UnitConverter.FeetToMeter);
+            double endFromCornerRaw = ((endOffsetFeet ?? 0.0) * UnitConverter.FeetToMeter);
             // For example, a 20 m wide parent with offsets of 2 m and 5 m leaves a 13 m span.
             double derivedLength = parentBuilding.Width - startFromCornerRaw - endFromCornerRaw;
             // Zero or negative means the two offsets overlap or meet. Both offsets are reset so

@@ -26,8 +26,8 @@ namespace ALTENOR.Services
       /// Insets closer to 0 than this are snapped to exactly 0.
       /// </summary>
       private const double InsetToleranceFeet = 0.001;
-      private const double FeetToMeters = 0.3048;
-      private const double MetersToFeet = 3.280839895013123;
+      private const double FeetToMeters = UnitConverter.FeetToMeter;
+      private const double MetersToFeet = 1 / UnitConverter.FeetToMeter;
       private const double MinLeanToLengthMeters = 2.4384;
       private const double MaxLeanToLengthMeters = 243.84;
       private readonly BuildingPositionCalculatorService positionCalculator = new BuildingPositionCalculatorService();

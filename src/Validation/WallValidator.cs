@@ -23,12 +23,12 @@ namespace ALTENOR.Validation
         /// Six inches in meters (6 × 0.0254 = 0.1524); a parapet must clear the roof line by at
         /// least this much.
         /// </summary>
-        private const double RoofGap = 6 * 0.0254;
+        private const double RoofGap = 6 * UnitConverter.InchToMeter;
         /// <summary>
         /// Two feet in meters (24 × 0.0254 = 0.6096), the least horizontal distance from the peak
         /// to where a below-peak parapet meets the roof.
         /// </summary>
-        private const double TwoFeet = 24 * 0.0254;
+        private const double TwoFeet = 24 * UnitConverter.InchToMeter;
 
         #endregion
 

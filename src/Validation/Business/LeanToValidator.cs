@@ -11,8 +11,8 @@ namespace ALTENOR.Validation.Business
 
 		private const double ConnectionToleranceFt = 0.001;
 		private const double DistanceTolerance = 1e-05;
-		private const double FeetToMeters = 0.3048;
-		private const double MetersToFeet = 1 / 0.3048;
+		private const double FeetToMeters = UnitConverter.FeetToMeter;
+		private const double MetersToFeet = 1 / UnitConverter.FeetToMeter;
 
 		#endregion
 
@@ -34,7 +34,7 @@ namespace ALTENOR.Validation.Business
 		/// One hundredth of a foot in meters; a frameline this close to an opening edge is not an
 		/// overlap.
 		/// </summary>
-		private static readonly double FrameOverlapTolerance = 0.01 * 0.3048;
+		private static readonly double FrameOverlapTolerance = 0.01 * FeetToMeters;
 
 		#endregion
 

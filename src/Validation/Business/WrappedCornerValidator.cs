@@ -61,7 +61,7 @@ namespace ALTENOR.Validation.Business
             if (root == null || root.Building == null || root.Building.WrappedCorners == WrappedCorners.None) return;
             // MinEaveClearanceFt is in feet but eave heights are in meters; 2.0 ft becomes 0.6096
             // m here.
-            var minEaveClearance = MinEaveClearanceFt * 0.3048;
+            var minEaveClearance = MinEaveClearanceFt * UnitConverter.FeetToMeter;
             foreach (var cornerId in CornerIds)
             {
                 if ((root.Building.WrappedCorners & FlagFor(cornerId)) == 0) continue;
