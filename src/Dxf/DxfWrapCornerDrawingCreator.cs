@@ -101,9 +101,9 @@ namespace ALTENOR.Dxf
             // The slope is a rise per unit run, so it is scaled to a rise per 12. For example,
             // 0.25 gives 3.
             double slopeRisePer12 = sidewall.FrontRoofSlope * 12;
-            // The higher of the two lean-to eaves is used as the corner's low eave, so the corner
-            // meets the taller lean-to.
-            double lowerEave = Math.Max(sidewall.FrontWall.EffectiveEaveHeight,
+            // The higher of the two lean-tos' high eaves is used, so the corner meets the taller
+            // lean-to.
+            double highEaveFt = Math.Max(sidewall.FrontWall.EffectiveEaveHeight,
                 endwall.FrontWall.EffectiveEaveHeight) * meters2Feet;
 
             // A lean-to of near-zero width would give a degenerate frame, so nothing is drawn for
@@ -112,7 +112,7 @@ namespace ALTENOR.Dxf
                 return;
 
             WrapCornerFrame frame = WrapCornerGeometry.ComputeFrame(bldgWidthFt, bldgLengthFt, cornerId,
-                sideWidthFt, lowerEave, slopeRisePer12);
+                sideWidthFt, highEaveFt, slopeRisePer12);
 
             // The floor uses buildingTransform, not aboveFloorTransform, so its bottom is at
             // ground level and its top at FloorThickness.
@@ -281,11 +281,11 @@ namespace ALTENOR.Dxf
             Point3D miterVertex = ToLocal(frame.Ox, frame.Oz, frame.LowEave);
             // Both directions point from the other low corner toward the shared corner. Their
             // difference bisects the angle between the eaves, and the miter plane is normal to it.
-            Vector3D toXx = HorizontalUnit(miterVertex, ToLocal(frame.Ox, frame.Pz, frame.LowEave));
+            Vector3D toPz = HorizontalUnit(miterVertex, ToLocal(frame.Ox, frame.Pz, frame.LowEave));
             Vector3D toPx = HorizontalUnit(miterVertex, ToLocal(frame.Px, frame.Oz, frame.LowEave));
-            // For example, eaves along +X and -Y meeting at the shared corner give toXx=(0,-1) and
+            // For example, eaves along +X and -Y meeting at the shared corner give toPz=(0,-1) and
             // toPx=(1,0). The normal is then (-1,-1)/√2.
-            return new Vector3D(toXx.X - toPx.X, toXx.Y - toPx.Y, 0).GetUnit();
+            return new Vector3D(toPz.X - toPx.X, toPz.Y - toPx.Y, 0).GetUnit();
         }
 
         /// <summary>
