@@ -19,15 +19,15 @@ namespace ALTENOR.Dxf
     /// </summary>
     public class TextReplacer
     {
-        private MeasurementsSystem distanceUnit;
+        private MeasurementsSystem measurementsSystem;
         private DxfDimensionStyle dimStyle;
         private DxfDimensionStyleOverrides dimStyleOverrides;
         private Dictionary<string, string> originalToReplacementText = new Dictionary<string, string>();
         private double meterToAutocadScaling = 1;
 
-        public TextReplacer(MeasurementsSystem distanceUnit, DxfDimensionStyle dimStyle, double meterToAutocadScaling)
+        public TextReplacer(MeasurementsSystem measurementsSystem, DxfDimensionStyle dimStyle, double meterToAutocadScaling)
         {
-            this.distanceUnit = distanceUnit;
+            this.measurementsSystem = measurementsSystem;
             this.dimStyle = dimStyle;
             this.meterToAutocadScaling = meterToAutocadScaling;
 
@@ -152,7 +152,7 @@ namespace ALTENOR.Dxf
                             else if (id.Quantity == Quantity.Mass)
                             {
                                 string massKey = string.Empty;
-                                switch (distanceUnit)
+                                switch (measurementsSystem)
                                 {
                                     case MeasurementsSystem.Imperial:
                                         // Converts kilograms to pounds at 2.2 lbs per kg, e.g. 100

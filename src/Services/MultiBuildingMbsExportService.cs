@@ -472,9 +472,9 @@ namespace ALTENOR.Services
 							Encoding.UTF8.GetBytes($"Mezzanine MBS.IN generation failed for {mezzanineFolderName}. Please contact support with job number {job.JobNumber}.")));
 					}
 
-					// Add file list to mezzanine folder
-					FileNode fileListNode = GenerateMezzanineReadme(job, jobBuilding, mezzanineIndex + 1, safeBuildingName);
-					mezzanineDirNode.Children.Add(fileListNode);
+					// Add the readme to the mezzanine folder
+					FileNode readmeNode = GenerateMezzanineReadme(job, jobBuilding, mezzanineIndex + 1, safeBuildingName);
+					mezzanineDirNode.Children.Add(readmeNode);
 
 					// Add mezzanine as sibling to root buildings with unique name handling
 					FileNodeUtil.AddWithUniqueName(rootExportDir, mezzanineDirNode);
@@ -703,16 +703,16 @@ namespace ALTENOR.Services
 
 			// Export Statistics
 			content.AppendLine("## Export Summary");
-			var totalBuildings = job.Buildings.Count(b => b.RelationshipType == BuildingRelationshipType.Main);
-			var attachedBuildings = job.Buildings.Count(b => b.RelationshipType != BuildingRelationshipType.Main);
+			var mainBuildingCount = job.Buildings.Count(b => b.RelationshipType == BuildingRelationshipType.Main);
+			var attachedBuildingCount = job.Buildings.Count(b => b.RelationshipType != BuildingRelationshipType.Main);
 			// Mezzanines are summed over every vendor's pricing, not just the chosen vendor, so
 			// this count can be higher than the number of mezzanine folders exported.
 			var totalMezzanines = job.Buildings.Sum(b => b.VendorBuildingPricesDictionary?.Values.Sum(v => v.JobMezzanineVendorPricesCollection?.Count ?? 0) ?? 0);
 			// Count of active corner lean-tos exported as wrap-corner stand-ins.
 			var totalWrapCorners = job.Buildings.Sum(b => WrapCornerLeanToFactory.GetActiveCornerPairs(job, b).Count);
 
-			content.AppendLine($"- **Main Buildings**: {totalBuildings}");
-			content.AppendLine($"- **Attached Buildings**: {attachedBuildings}");
+			content.AppendLine($"- **Main Buildings**: {mainBuildingCount}");
+			content.AppendLine($"- **Attached Buildings**: {attachedBuildingCount}");
 			content.AppendLine($"- **Mezzanines**: {totalMezzanines}");
 			content.AppendLine($"- **Wrapped Corners**: {totalWrapCorners}");
 			content.AppendLine($"- **Export Date**: {DateTime.Now:yyyy-MM-dd HH:mm:ss}");
