@@ -247,13 +247,13 @@ namespace ALTENOR.Validation.Business
 
 				foreach( double childDistance in childFramelineDistances )
 				{
-					// The default Side value gets the mirrored path; any other end-wall side is
-					// measured from the start offset.
-					double distanceFromParentLeft = attachmentSide == default( Side )
+					// The left wall gets the mirrored path; any other end-wall side is measured
+					// from the start offset.
+					double distanceFromParentLeft = attachmentSide == Side.Left
 						? parentWidth - endOffsetMeters - childDistance
 						: startOffsetMeters + childDistance;
 
-					parentOffsets.Add( attachmentSide == default( Side )
+					parentOffsets.Add( attachmentSide == Side.Left
 					                   ? distanceFromParentLeft
 					                   : parentWidth - distanceFromParentLeft );
 				}

@@ -192,9 +192,9 @@ namespace ALTENOR.Validation.Business
 
         private static bool PresetsMatch(JobBuilding sidewallLeanTo, JobBuilding endwallLeanTo, Dictionary<JobBuilding, string> leanToPresets)
         {
-            var leftPreset = ResolvePreset(sidewallLeanTo, leanToPresets);
-            var rightPreset = ResolvePreset(endwallLeanTo, leanToPresets);
-            return string.Equals(leftPreset, rightPreset, StringComparison.OrdinalIgnoreCase);
+            var sidewallPreset = ResolvePreset(sidewallLeanTo, leanToPresets);
+            var endwallPreset = ResolvePreset(endwallLeanTo, leanToPresets);
+            return string.Equals(sidewallPreset, endwallPreset, StringComparison.OrdinalIgnoreCase);
         }
 
         // Prefer the supplied preset, falling back to the one derived from the lean-to's
@@ -260,8 +260,8 @@ namespace ALTENOR.Validation.Business
             // Left-endwall corners only need the lean-to to start at frameline 0; right ones need
             // it to end at the last frameline, whose index equals the roof bay count.
             if (cornerId.EndsWith("LEW", StringComparison.OrdinalIgnoreCase)) return sidewallLeanTo.StartFramelineIndex == 0;
-            var rootFrameLineCount = root.RoofBays.Count;
-            return sidewallLeanTo.EndFramelineIndex == rootFrameLineCount;
+            var lastFramelineIndex = root.RoofBays.Count;
+            return sidewallLeanTo.EndFramelineIndex == lastFramelineIndex;
         }
 
         // The endwall lean-to's flush sidewall wall must sit flush with the specified main
