@@ -254,7 +254,6 @@ namespace ALTENOR.Dxf.Approval
 				{
 					Matrix4D paperToModelSpaceMatrix = viewport.GetTransform() * MeterToAutocadTransform;
 
-					double halfWidth = (0.5 * building.Width);
 					double roofPeakHeight = Building.GetRoofPeakHeight(roofContour);
 					// The horizontal dimensions above the roof sit at the peak height, or at the
 					// parapet top when that is higher, so they never overlap the parapet outline.
@@ -307,7 +306,6 @@ namespace ALTENOR.Dxf.Approval
 					// Left dimension.
 					DxfDimension.Linear dimLeft = new DxfDimension.Linear(dimStyle);
 					Point3D dimLeftI1 = new Point3D(0, 0, 0);
-					double leftEaveIntersection = Building.GetIntersectionHeight(building.Width * 0.5, roofContour);
 					// The eave heights come from the side walls to the relative left and right of
 					// this end wall. The cast assumes those neighbours are always side walls.
 					Point3D dimLeftI2 = new Point3D(0, ((ALTENOR.Data.SideWall)wall.RelativeLeftWall).EffectiveEaveHeight, 0);
@@ -321,7 +319,6 @@ namespace ALTENOR.Dxf.Approval
 					// Right dimension.
 					DxfDimension.Linear dimRight = new DxfDimension.Linear(dimStyle);
 					Point3D dimRightI1 = new Point3D(building.Width, 0, 0);
-					double rightEaveIntersection = Building.GetIntersectionHeight(building.Width * 0.5, roofContour);
 					Point3D dimRightI2 = new Point3D(building.Width, ((ALTENOR.Data.SideWall)wall.RelativeRightWall).EffectiveEaveHeight, 0);
 					Point3D dimRightP = new Point3D(building.Width + rightEaveExtension, dimRightI2.Y * 0.5, 0);
 					dimRight.ExtensionLine1StartPoint = paperToModelSpaceMatrix.Transform(dimRightI1);
@@ -336,7 +333,6 @@ namespace ALTENOR.Dxf.Approval
 						Point2D roofPeakPosition = building.GetRoofPeakPosition();
 						DxfDimension.Linear dimHeight = new DxfDimension.Linear(dimStyle);
 						Point3D dimI1 = new Point3D(0, 0, 0);
-						double dimI2Y = Building.GetIntersectionHeight(building.Width * 0.5, roofContour);
 						Point3D dimI2 = new Point3D(roofPeakPosition.X, roofPeakPosition.Y, 0);
 						Point3D dimP = new Point3D(0.0 - leftEaveExtension, dimI2.Y * 0.5, 0);
 						dimHeight.ExtensionLine1StartPoint = paperToModelSpaceMatrix.Transform(dimI1);
@@ -351,7 +347,6 @@ namespace ALTENOR.Dxf.Approval
 					{
 						DxfDimension.Linear dimHeight = new DxfDimension.Linear(dimStyle);
 						Point3D dimI1 = new Point3D(building.Width, 0, 0);
-						double dimI1Y = Building.GetIntersectionHeight(building.Width * 0.5, roofContour);
 						Point3D dimI2 = new Point3D(building.Width, wall.GetParapetMaxHeight(), 0);
 						Point3D dimP = new Point3D(building.Width + rightEaveExtension, dimI2.Y * 0.5, 0);
 						dimHeight.ExtensionLine1StartPoint = paperToModelSpaceMatrix.Transform(dimI1);
@@ -371,7 +366,6 @@ namespace ALTENOR.Dxf.Approval
 
 						DxfDimension.Linear dim = new DxfDimension.Linear(dimStyle);
 						Point3D i1 = (Point3D)prevPos;
-						double i2X = Building.GetIntersectionHeight(-building.Width * 0.5, roofContour);
 						Point3D i2 = (Point3D)pos;
 						Point3D p = i1; p.Y = heightForLeftHorizontalDimension;
 
@@ -434,8 +428,6 @@ namespace ALTENOR.Dxf.Approval
 							}
 
 							{
-								double openingHeight = bay.WideOpening.WedgeTop;
-
 								double x = left + (1.0 / 3.0) * (right - left);
 								DxfDimension.Linear bapatureDim = new DxfDimension.Linear(dimStyle);
 								Point3D bapatureP1 = new Point3D(x, 0, 0);
