@@ -758,10 +758,10 @@ namespace ALTENOR.Dxf.Approval
 				// Left parapet height dimension.
 				if (wall.IsParapet)
 				{
-					double parapetHeight = wall.RoofLeft;
+					double roofLeft = wall.RoofLeft;
 					DxfDimension.Linear dimHeight = new DxfDimension.Linear(dimStyle);
 					Point3D dimI1 = new Point3D(0, 0, 0);
-					Point3D dimI2 = new Point3D(parapetHeight, wall.EaveHeight, 0);
+					Point3D dimI2 = new Point3D(roofLeft, wall.EaveHeight, 0);
 					dimHeight.Rotation = Math.PI * 0.5;
 					dimHeight.ExtensionLine1StartPoint = m.Transform(dimI1);
 					dimHeight.ExtensionLine2StartPoint = m.Transform(dimI2);
@@ -839,17 +839,17 @@ namespace ALTENOR.Dxf.Approval
 				double halfWidth = 0.5 * building.Width;
 				double halfLength = 0.5 * building.Length;
 
-				double leftInset = building.FrontWall.Left;
-				double rightInset = building.FrontWall.Right;
+				double wallLeft = building.FrontWall.Left;
+				double wallRight = building.FrontWall.Right;
 
 				// Each wall is drawn in its own local frame: X runs along the wall, and the wall
 				// line is at Y = 0. The translations put the wall's origin on a building corner,
 				// and the rotations turn the frames by 0, 180, 90 and 270 degrees.
 				DrawWall(building.LeftWall, meterToAutocadTransform *
-					Transformation4D.Translation(-halfWidth, -halfLength + leftInset, 0)
+					Transformation4D.Translation(-halfWidth, -halfLength + wallLeft, 0)
 					* Transformation4D.RotateZ(0.0));
 				DrawWall(building.RightWall, meterToAutocadTransform *
-					Transformation4D.Translation(halfWidth, -halfLength + rightInset, 0)
+					Transformation4D.Translation(halfWidth, -halfLength + wallRight, 0)
 					* Transformation4D.RotateZ(Math.PI));
 				DrawWall(building.FrontWall, meterToAutocadTransform *
 					Transformation4D.Translation(+halfWidth, -halfLength, 0)
@@ -861,10 +861,10 @@ namespace ALTENOR.Dxf.Approval
 				DrawFrameLines();
 
 				Polygon2D inner = new Polygon2D(
-					new Point2D(-halfWidth, -halfLength + leftInset),
-					new Point2D(-halfWidth, -halfLength + rightInset),
-					new Point2D(halfWidth, -halfLength + rightInset),
-					new Point2D(halfWidth, -halfLength + leftInset));
+					new Point2D(-halfWidth, -halfLength + wallLeft),
+					new Point2D(-halfWidth, -halfLength + wallRight),
+					new Point2D(halfWidth, -halfLength + wallRight),
+					new Point2D(halfWidth, -halfLength + wallLeft));
 				// The dotted interior outline is offset by 1% of the smaller plan dimension; the
 				// value passed to Outset is negative. For example, a 20 m × 30 m building gives
 				// -0.2 m.
@@ -943,14 +943,14 @@ namespace ALTENOR.Dxf.Approval
 						p1 = p2;
 						p2 = partitionWall.GetPosition(framedOpening.Right);
 
-						DxfLwPolyline obsticle = new DxfLwPolyline(
+						DxfLwPolyline outline = new DxfLwPolyline(
 							Transform(meterToAutocadTransform, p1 + o),
 							Transform(meterToAutocadTransform, p2 + o),
 							Transform(meterToAutocadTransform, p2 - o),
 							Transform(meterToAutocadTransform, p1 - o));
-						obsticle.Color = lineColor;
-						obsticle.Closed = true;
-						model.Entities.Add(obsticle);
+						outline.Color = lineColor;
+						outline.Closed = true;
+						model.Entities.Add(outline);
 
 						prevDist = framedOpening.Right;
 					}
@@ -2166,13 +2166,13 @@ namespace ALTENOR.Dxf.Approval
 					IList<Polygon2D> visibleColumnPolygons = Polygon2D.GetIntersection(unsheetedWallContours, new Polygon2D[] { columnSegmentPolygon });
 					foreach (Polygon2D visibleColumnPolygon in visibleColumnPolygons)
 					{
-						DxfLwPolyline obsticle = new DxfLwPolyline(TransformToAcad(visibleColumnPolygon));
-						obsticle.Closed = true;
+						DxfLwPolyline outline = new DxfLwPolyline(TransformToAcad(visibleColumnPolygon));
+						outline.Closed = true;
 						if (useDottedLine)
 						{
-							obsticle.LineType = lineTypeDotted;
+							outline.LineType = lineTypeDotted;
 						}
-						model.Entities.Add(obsticle);
+						model.Entities.Add(outline);
 					}
 				}
 
@@ -2213,9 +2213,9 @@ namespace ALTENOR.Dxf.Approval
 								IList<Polygon2D> visibleDoorFramePolygons = Polygon2D.GetIntersection(unsheetedWallContours, new Polygon2D[] { doorFrameLeftPolygon });
 								foreach (Polygon2D visibleDoorFramePolygon in visibleDoorFramePolygons)
 								{
-									DxfLwPolyline obsticle = new DxfLwPolyline(TransformToAcad(visibleDoorFramePolygon));
-									obsticle.Closed = true;
-									model.Entities.Add(obsticle);
+									DxfLwPolyline outline = new DxfLwPolyline(TransformToAcad(visibleDoorFramePolygon));
+									outline.Closed = true;
+									model.Entities.Add(outline);
 								}
 							}
 							else
@@ -2248,9 +2248,9 @@ namespace ALTENOR.Dxf.Approval
 								IList<Polygon2D> visibleDoorFramePolygons = Polygon2D.GetIntersection(unsheetedWallContours, new Polygon2D[] { windowFrameHorizontalPolygon, windowFrameLeftPolygon });
 								foreach (Polygon2D visibleDoorFramePolygon in visibleDoorFramePolygons)
 								{
-									DxfLwPolyline obsticle = new DxfLwPolyline(TransformToAcad(visibleDoorFramePolygon));
-									obsticle.Closed = true;
-									model.Entities.Add(obsticle);
+									DxfLwPolyline outline = new DxfLwPolyline(TransformToAcad(visibleDoorFramePolygon));
+									outline.Closed = true;
+									model.Entities.Add(outline);
 								}
 							}
 						}
@@ -2275,13 +2275,13 @@ namespace ALTENOR.Dxf.Approval
 				IList<Polygon2D> visibleColumnPolygons = Polygon2D.GetIntersection(unsheetedWallContours, new Polygon2D[] { columnSegmentPolygon });
 				foreach (Polygon2D visibleColumnPolygon in visibleColumnPolygons)
 				{
-					DxfLwPolyline obsticle = new DxfLwPolyline(TransformToAcad(visibleColumnPolygon));
-					obsticle.Closed = true;
+					DxfLwPolyline outline = new DxfLwPolyline(TransformToAcad(visibleColumnPolygon));
+					outline.Closed = true;
 					if (useDottedLine)
 					{
-						obsticle.LineType = lineTypeDotted;
+						outline.LineType = lineTypeDotted;
 					}
-					model.Entities.Add(obsticle);
+					model.Entities.Add(outline);
 				}
 			}
 		}
