@@ -49,7 +49,7 @@ namespace ALTENOR.Example
 
             BuildingManagerService buildingManager = new BuildingManagerService();
             JobBuilding main = buildingManager.CreateBuilding(job, null, BuildingRelationshipType.Main);
-            JobBuilding leanTo = buildingManager.CreateLeanTo(job, main, Side.Front);
+            buildingManager.CreateLeanTo(job, main, Side.Front);
 
             // The vendor the job is quoted against: its quote and each building's vendor prices.
             Vendor vendor = new Vendor { LogicalId = Guid.NewGuid(), Name = "Example Steel" };

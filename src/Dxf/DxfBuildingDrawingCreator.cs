@@ -51,8 +51,6 @@ namespace ALTENOR.Dxf
 
             buildingTransform *= Transformation4D.Translation(0, 0, building.FloorThickness);
 
-            double backRoofDropoffLength = halfWidth * building.BackRoofSlope;
-
             int nrOfBays = building.RoofBays.Count - 1;
 
             List<Polyline2D> outsetRoofBayRoofContours = new List<Polyline2D>();

@@ -44,7 +44,6 @@ namespace ALTENOR.Dxf
 			quoteSheetCreator.CreateDrawing();
 
 			//Each paper space layout becomes a page.
-			int pageIndex = 1;
 			foreach (DxfLayout dxfLayout in model.Layouts)
 			{
 				if (dxfLayout.PaperSpace)
@@ -54,8 +53,6 @@ namespace ALTENOR.Dxf
 					dxfGdiDrawing.ShowActiveLayout = false;
 					dxfGdiDrawing.DxfLayout = dxfLayout;
 					pages.Add(dxfGdiDrawing);
-					// pageIndex is counted but not used.
-					pageIndex++;
 				}
 			}
 		}

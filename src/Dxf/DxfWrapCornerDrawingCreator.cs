@@ -17,8 +17,6 @@ namespace ALTENOR.Dxf
     /// </summary>
     public class DxfWrapCornerDrawingCreator
     {
-        const double PurlinFlangeFeet = 0.20833333333333334; //2.5"
-
         /// <summary>
         /// CornerIds and CornerFlags are parallel arrays, so index i names the same corner in both.
         /// Keep their order and length in step.

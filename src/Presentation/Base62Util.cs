@@ -29,7 +29,7 @@ namespace ALTENOR.Presentation
 
             for (int j = 0; j < result.Length; j++)
             {
-                returnValue += sTable[(int)result.GetValue(j)].ToString();
+                returnValue += sTable[result[j]].ToString();
             }
 
             // Removes the leading zero digits from the unused slots. For example, 62 becomes "10"
