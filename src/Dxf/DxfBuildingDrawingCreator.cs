@@ -3104,15 +3104,15 @@ namespace ALTENOR.Dxf
                     else
                     {
                         // This is a door on an end wall.
-                        double columnIntersectionLeft = Building.GetIntersectionHeight(
+                        double columnIntersectionRight = Building.GetIntersectionHeight(
                             bayToBuildingCsTransform.Transform(new Point3D(columnRightX, 0, 0)).X,
                             endWallFrameInnerContour);
 
-                        double columnIntersectionRight = Building.GetIntersectionHeight(
+                        double columnIntersectionLeft = Building.GetIntersectionHeight(
                             bayToBuildingCsTransform.Transform(new Point3D(columnLeftX, 0, 0)).X,
                             endWallFrameInnerContour);
 
-                        framedOpeningFrameColumnTopLeft = Math.Min(columnIntersectionRight, columnIntersectionLeft);
+                        framedOpeningFrameColumnTopLeft = Math.Min(columnIntersectionLeft, columnIntersectionRight);
 
                         double columnIntersectionRight2 = Building.GetIntersectionHeight(
                             bayToBuildingCsTransform.Transform(new Point3D(columnRightX2, 0, 0)).X,
@@ -3268,15 +3268,15 @@ namespace ALTENOR.Dxf
                     else
                     {
                         // This is a window on an end wall.
-                        double columnIntersectionLeft = Building.GetIntersectionHeight(
+                        double columnIntersectionRight = Building.GetIntersectionHeight(
                             bayToBuildingCsTransform.Transform(new Point3D(columnRightX, 0, 0)).X,
                             endWallFrameInnerContour);
 
-                        double columnIntersectionRight = Building.GetIntersectionHeight(
+                        double columnIntersectionLeft = Building.GetIntersectionHeight(
                             bayToBuildingCsTransform.Transform(new Point3D(columnLeftX, 0, 0)).X,
                             endWallFrameInnerContour);
 
-                        columnLeftOpeningTop = Math.Min(columnIntersectionRight, columnIntersectionLeft);
+                        columnLeftOpeningTop = Math.Min(columnIntersectionLeft, columnIntersectionRight);
 
                         double columnIntersectionRight2 = Building.GetIntersectionHeight(
                             bayToBuildingCsTransform.Transform(new Point3D(columnRightX2, 0, 0)).X,
