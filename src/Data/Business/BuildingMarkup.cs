@@ -20,8 +20,7 @@ namespace ALTENOR.Data.Business {
 		public void SetBuildingMaterialsMarkupFraction( double fraction ) {
 			// The values are set through the properties, so read-only is checked and change
 			// events are raised. The fee and door fractions and the reductions
-			// are left unchanged.
-			AssertWritable();
+			// are left unchanged. FramesFraction's setter checks read-only before any value changes.
 			this.FramesFraction = fraction;
 			this.JambsAndHeadersFraction = fraction;
 			this.PurlinsGirtsAndEaveStrutsFraction = fraction;
