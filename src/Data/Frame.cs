@@ -42,11 +42,11 @@ namespace ALTENOR.Data
         /// <param name="template">The template used as the base for this instance.</param>
         public Frame(WindColumn template)
         {
-            // This overload never subscribes to events. Spacing and wind column edits on such a
-            // frame do not raise Modified.
             if (template != null)
             {
             }
+
+            SubscribeToEvents();
         }
         #endregion
 
@@ -133,8 +133,13 @@ namespace ALTENOR.Data
             get { return columnsEnabled; }
             set
             {
-                // Unlike the other setters, this one skips the read-only check and raises Modified
-                // even when the value does not change.
+                AssertWritable();
+
+                if (columnsEnabled == value)
+                {
+                    return;
+                }
+
                 columnsEnabled = value;
                 OnModified();
             }

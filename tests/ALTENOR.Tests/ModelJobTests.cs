@@ -384,6 +384,40 @@ namespace ALTENOR.Tests
             Assert.Equal(1.2, b.FrontWall.Bays[1].FramedOpenings[0].Width);
         }
 
+        // J10: a clone or revision copies what its source owns, and a lock reaches it.
+        [Fact]
+        public void CloneRevisionAndReadOnly_CopyAndLockWhatTheSourceOwns()
+        {
+            var contractor = new Contractor();
+            contractor.Address.City = "Boise";
+            ((Contractor)contractor.Clone()).Address.City = "Reno";
+            Assert.Equal("Boise", contractor.Address.City);
+
+            var quote = new JobQuote { JobFastrackQuote = new JobFastrackQuote { Id = Guid.NewGuid(), Building = 1000 } };
+            quote.SetIsReadOnly(true, true);
+            ((JobQuote)quote.CreateNewRevision()).JobFastrackQuote.Building = 1200;
+            Assert.Equal(1000, quote.JobFastrackQuote.Building);
+            Assert.True(quote.JobFastrackQuote.IsReadOnly);
+            Assert.True(JobQuote.AreValuesEqual(quote, (JobQuote)quote.Clone()));
+
+            var child = new LineItemMarkup();
+            var item = new LineItem { Markup = new LineItemMarkup() };
+            item.Markup.Children.Add(child);
+            item.SetIsReadOnly(true, true);
+            Assert.True(item.Markup.IsReadOnly);
+            Assert.True(child.IsReadOnly);
+
+            var frame = new Frame(new WindColumn());
+            int modified = 0;
+            frame.Modified += (s, e) => modified++;
+            frame.ColumnSpacings.Add(3);
+            frame.FrontLeftWindColumn.Height = 5;
+            frame.ColumnsEnabled = true;
+            Assert.Equal(2, modified);
+            frame.SetIsReadOnly(true, true);
+            Assert.Throws<NotSupportedException>(() => frame.ColumnsEnabled = false);
+        }
+
         // J11
         [Fact]
         public void DoorModel_PicksTheCheapestFittingSizeAndCountsMatchingOpenings()

@@ -50,9 +50,7 @@ namespace ALTENOR.Data.Business
 			CompanyName = from.CompanyName;
 			Phone = from.Phone;
 			Email = from.Email;
-            // The Address reference is shared rather than copied, so a clone and its source edit
-            // the same Address object.
-            Address = from.Address;
+            Address = (Address)new GraphCloneContext().GraphClone(from.Address);
 			Description = from.Description;
 			Radius = from.Radius;
         }

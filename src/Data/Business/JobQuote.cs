@@ -324,7 +324,8 @@ namespace ALTENOR.Data.Business
 		}
 
 		/// <summary>
-		/// Locations and the fast-track quote are shared with the source rather than cloned.
+		/// Locations are shared with the source rather than cloned; the fast-track quote is copied
+		/// with its Id and read-only state.
 		/// Unlike JobPrices, read-only state is copied here.
 		/// </summary>
 		private void CopyFrom(GraphCloneContext context, JobQuote from)
@@ -348,7 +349,12 @@ namespace ALTENOR.Data.Business
 			jobPricesLayers = (JobPricesCollection) context.GraphClone(from.jobPricesLayers);
 			projectFeesPricesLayers = (BuildingPricesCollection)context.GraphClone(from.projectFeesPricesLayers);
 
-			jobFastrackQuote = from.jobFastrackQuote;
+			jobFastrackQuote = from.jobFastrackQuote == null ? null : (JobFastrackQuote)from.jobFastrackQuote.Clone();
+			if (jobFastrackQuote != null)
+			{
+				jobFastrackQuote.Id = from.jobFastrackQuote.Id;
+				jobFastrackQuote.SetIsReadOnly(from.jobFastrackQuote.IsReadOnly, false);
+			}
 			jobSheetQuoteUrl = from.jobSheetQuoteUrl;
 
 			isReadOnly = from.isReadOnly;

@@ -257,14 +257,14 @@ namespace ALTENOR.Data.Business
 			}
 		}
 
-		/// <summary>
-		/// There are no child objects to pass the flag on to, so applyToChildren has no effect
-		/// here.
-		/// </summary>
 		public bool SetIsReadOnly( bool isReadOnly, bool applyToChildren )
 		{
 			bool wasReadOnly = this.isReadOnly;
 			this.isReadOnly = isReadOnly;
+			if( applyToChildren && markup != null )
+			{
+				markup.SetIsReadOnly( isReadOnly, applyToChildren );
+			}
 			return wasReadOnly;
 		}
 		#endregion

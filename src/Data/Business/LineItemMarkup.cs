@@ -413,13 +413,17 @@ namespace ALTENOR.Data.Business
 			get { return isReadOnly;  }
 		}
 
-		/// <summary>
-		/// Only this node is flagged; children keep their own read-only state.
-		/// </summary>
 		public bool SetIsReadOnly( bool isReadOnly, bool applyToChildren )
 		{
 			bool wasReadOnly = this.isReadOnly;
 			this.isReadOnly = isReadOnly;
+			if( applyToChildren )
+			{
+				foreach( LineItemMarkup child in children )
+				{
+					child.SetIsReadOnly( isReadOnly, applyToChildren );
+				}
+			}
 			return wasReadOnly;
 		}
 
